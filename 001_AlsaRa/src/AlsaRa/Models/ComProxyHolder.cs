@@ -1,0 +1,7 @@
+#pragma warning disable 1591
+public sealed class ComProxyHolder
+{
+    private static MLPROXYLib.CoMLProxyClass proxy;
+
+    private static string proxySetting = StringTable.agp(-126146851);
+}

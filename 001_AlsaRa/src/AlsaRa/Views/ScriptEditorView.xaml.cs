@@ -1,0 +1,66 @@
+using GalaSoft.MvvmLight.Command;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using SymeBex.SubCUI;
+
+namespace Views
+{
+    /// <summary>
+    /// Interaction logic for ScriptEditorView.xaml
+    /// </summary>
+    public sealed partial class ScriptEditorView : UserControl, INotifyPropertyChanged
+    {
+        private bool _IsScriptModified = false;
+        public bool IsScriptModified
+        {
+            get => _IsScriptModified;
+            set
+            {
+                 if (_IsScriptModified == value) return;
+                _IsScriptModified = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsScriptModified"));
+            }
+        }
+
+
+        private bool _isDownLoadMode = false;
+        private string _modifiedText = "";
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public ScriptEditorView()
+        {
+            DataContextChanged += DeviceCustomControl_DataContextChanged;
+            InitializeComponent();
+        }
+
+        private void DeviceCustomControl_DataContextChanged(object sender, RoutedEventArgs e)
+        {
+            scriptTextBox.Text = _modifiedText;
+        }
+
+        private void appConfig_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (sender as ListBox).ScrollIntoView((sender as ListBox).SelectedItem);
+        }
+        private void contentBox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (!_isDownLoadMode)
+                IsScriptModified = scriptTextBox.Text != _modifiedText;
+        }
+
+        private void DeviceCustomControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            ScriptViewModel device = this.DataContext as ScriptViewModel;
+            if (device != null)
+            {
+                device.DeviceChanged += OnDeviceUpdated;
+                device.DeviceUpdated += OnDeviceUpdated;
+                device.ModifiedJsonChanged += OnDeviceUpdated;
+            }
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System.Windows;
+using System.Windows.Controls;
+using SymeBex.Extensions;
+
+namespace Views
+{
+    /// <summary>
+    /// Interaction logic for TextInsertView.xaml
+    /// </summary>
+    public sealed partial class TextInsertView : UserControl
+    {
+        int focusedTextId = 0;
+        TextBox focusedTextBox;
+        public TextInsertView()
+        {
+            InitializeComponent();
+            focusedTextBox = sourceTextBox;
+        }
+
+        private void ButtonInsertParam_Click(object sender, RoutedEventArgs e)
+        {
+            int nPos = focusedTextId.Clamp<int>(0, focusedTextBox.Text.Length);
+            focusedTextBox.Text = focusedTextBox.Text.Insert(nPos, snippetSelector.SelectedValue.ToString());
+            nPos += snippetSelector.SelectedValue.ToString().Length;
+            focusedTextBox.CaretIndex = nPos;
+            focusedTextBox.Focus();
+        }
+
+        private void EditBoxModifyIndex(object sender, RoutedEventArgs e)
+        {
+            TextBox text = sender as TextBox;
+            focusedTextBox = text;
+            focusedTextId = text.CaretIndex;
+        }
+    }
+}

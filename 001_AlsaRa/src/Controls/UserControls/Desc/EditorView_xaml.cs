@@ -1,0 +1,77 @@
+using System;
+using Views;
+using System.Diagnostics;
+using System.Windows;
+using System.ComponentModel;
+using System.Windows.Controls;
+using System.CodeDom.Compiler;
+using System.Windows.Input;
+using System.Windows.Markup;
+using System.Windows.Media.Effects;
+using System.Windows.Media.Animation;
+
+#pragma warning disable 1591
+
+namespace Views {
+    public sealed class EditorView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+        
+        public static readonly DependencyProperty ConnectToCameraCmdProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126154880), typeof(System.Windows.Input.ICommand), typeof(EditorView));
+        
+        internal SlideOutPanelView DetailEditor;
+        
+        internal System.Windows.Controls.TextBox NameTextBox;
+        
+        private bool _contentLoaded;
+        
+        public EditorView() {
+            this.InitializeComponent();
+        }
+        
+        public System.Windows.Input.ICommand ConnectToCameraCmd {
+            get {
+                return ((System.Windows.Input.ICommand)(this.GetValue(EditorView.ConnectToCameraCmdProperty)));
+            }
+            set {
+                this.SetValue(EditorView.ConnectToCameraCmdProperty, value);
+            }
+        }
+        
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+        [DebuggerNonUserCode()]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.agp(-126154837), System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+        }
+        
+        [GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+        [DebuggerNonUserCode()]
+        internal System.Delegate CreateEventDelegate(System.Type delegateType, string handler) {
+            return System.Delegate.CreateDelegate(delegateType, this, handler);
+        }
+        
+        [GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+        [DebuggerNonUserCode()]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            switch (connectionId)
+            {
+            case 1:
+            this.DetailEditor = ((SlideOutPanelView)(target));
+            return;
+            case 2:
+            this.NameTextBox = ((System.Windows.Controls.TextBox)(target));
+            return;
+            }
+            this._contentLoaded = true;
+        }
+    }
+}
+
+#pragma warning restore 1591

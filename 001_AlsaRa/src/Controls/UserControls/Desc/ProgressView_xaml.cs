@@ -1,0 +1,46 @@
+using System;
+using Views;
+using System.Diagnostics;
+using System.Windows;
+using System.ComponentModel;
+using System.Windows.Controls;
+using System.CodeDom.Compiler;
+using System.Windows.Markup;
+
+#pragma warning disable 1591
+
+namespace Views {
+    
+    
+    public sealed class ProgressView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+        
+        private bool _contentLoaded;
+        
+        public ProgressView() {
+            this.InitializeComponent();
+        }
+        
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+        [DebuggerNonUserCode()]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.agp(-126153690), System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+        }
+        
+        [GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        [DebuggerNonUserCode()]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            this._contentLoaded = true;
+        }
+    }
+}
+
+#pragma warning restore 1591

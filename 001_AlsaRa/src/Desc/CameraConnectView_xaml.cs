@@ -1,0 +1,58 @@
+using System;
+using Views;
+using System.Diagnostics;
+using System.Windows;
+using System.ComponentModel;
+using System.Windows.Controls;
+using System.CodeDom.Compiler;
+using System.Windows.Input;
+using System.Windows.Markup;
+using System.Windows.Media.Effects;
+using System.Windows.Media.Animation;
+
+#pragma warning disable 1591
+
+namespace Views {
+    public sealed class CameraConnectView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+        
+        public static readonly DependencyProperty ConnectToCameraCmdProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126154880), typeof(System.Windows.Input.ICommand), typeof(CameraConnectView));
+        
+        private bool _contentLoaded;
+        
+        public CameraConnectView() {
+            this.InitializeComponent();
+        }
+        
+        public System.Windows.Input.ICommand ConnectToCameraCmd {
+            get {
+                return ((System.Windows.Input.ICommand)(this.GetValue(CameraConnectView.ConnectToCameraCmdProperty)));
+            }
+            set {
+                this.SetValue(CameraConnectView.ConnectToCameraCmdProperty, value);
+            }
+        }
+        
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+        [DebuggerNonUserCode()]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.agp(-126151769), System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+        }
+        
+        [GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        [DebuggerNonUserCode()]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            this._contentLoaded = true;
+        }
+    }
+}
+
+#pragma warning restore 1591

@@ -1,0 +1,8 @@
+using System.Net;
+
+public sealed class EthernetEndpoint
+{
+    public EthernetEndpoint(IPAddress address)
+    {
+    }
+}

@@ -1,0 +1,10 @@
+public sealed class ProxyHost
+{
+    static MLPROXYLib.CoMLProxyClass _mlCapi;
+
+    public ProxyHost()
+    {
+    }
+
+    static string _regPath = "SOFTWARE/Medical Light Co";
+}

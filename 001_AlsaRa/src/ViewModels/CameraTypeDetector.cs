@@ -1,0 +1,60 @@
+using SymeBex.Communicators.DataTypes;
+using SymeBex.Communicators.Interfaces;
+using SymeBex.Droid;
+using SymeBex.Extras;
+using SymeBex.Interfaces;
+using AlsaRa.Models;
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Net;
+
+public sealed partial class CameraTypeDetector : GalaSoft.MvvmLight.ObservableObject
+{
+    #region Private Readonly Variables
+    private readonly SelectableCommunicator _communicator;
+    private readonly CameraDiscoveryService _cameraDiscovery;
+    private readonly IDispatcher _dispatcher;
+    #endregion
+
+    #region Private Fields
+    private EventHandler<string>? _onChange;
+    private string _type = "Unknown";
+    private readonly ObservableCollection<CameraInfo> _cameras = new ObservableCollection<CameraInfo>();
+    #endregion
+
+    #region Constructors
+    public CameraTypeDetector(SelectableCommunicator communicator, CameraDiscoveryService cameraDiscovery, IDispatcher dispatcher)
+    {
+        _communicator = communicator;
+        _cameraDiscovery = cameraDiscovery;
+        _dispatcher = dispatcher;
+
+        _communicator.IsConnectedChanged += CommunicatorAddressChanged;
+        _cameraDiscovery.Cameras.CollectionChanged += CommunicatorAddressChanged;
+    }
+    #endregion
+
+    #region Private Functions
+    private async void CommunicatorAddressChanged(object? sender, bool isConnected)
+    {
+        if (!isConnected) return;
+        var address = (_communicator.Address as SymeBex.Models.EthernetAddress)?.Address;
+        var converter = Cameras.FirstOrDefault((a) => a.IPAddress == address)?.CameraType.ToString();
+        CameraType = converter ?? await _communicator.SendSyncAsync(new CommunicationData(KaliDatabase.CameraInfo, KaliDatabase.CameraType));
+    }
+    #endregion
+
+    #region Properties
+    public ObservableCollection<CameraInfo> Cameras => _cameras;
+    public string CameraType
+    {
+        get => _type;
+        private set
+        {
+            if (Set(KaliDatabase.CameraType, ref _type, value))
+                _onChange?.Invoke(this, value);
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,64 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Automation;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using System.Windows.Media.Effects;
+using System.Windows.Threading;
+using Views;
+
+namespace Views
+{
+	public sealed class ComboBoxView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
+	{
+		[GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+		internal ComboBox comboBox;
+
+		private bool contentLoaded;
+
+		public ComboBoxView()
+		{
+			InitializeComponent();
+		}
+
+		[System.Diagnostics.DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+		public void InitializeComponent()
+		{
+			if (contentLoaded)
+			{
+				return;
+			}
+			contentLoaded = true;
+			Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126155489), UriKind.Relative);
+			Application.LoadComponent(this, resourceLocator);
+		}
+
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+		internal Delegate CreateHandler(Type delegateType, string handler)
+		{
+			return Delegate.CreateDelegate(delegateType, this, handler);
+		}
+
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+		{
+			if (connectionId == 1)
+			{
+				comboBox = (System.Windows.Controls.ComboBox)target;
+			}
+			else
+			{
+				contentLoaded = true;
+			}
+		}
+	}
+}

@@ -1,0 +1,57 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Automation;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using System.Windows.Media.Effects;
+using System.Windows.Threading;
+using Views;
+
+namespace Views
+{
+	public sealed class TextInputView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
+	{
+		[GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+		internal TextBox inputTextBox;
+
+		private bool contentLoaded;
+
+		public TextInputView()
+		{
+			InitializeComponent();
+		}
+
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+		public void InitializeComponent()
+		{
+			if (contentLoaded)
+			{
+				return;
+			}
+			contentLoaded = true;
+			Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126155375), UriKind.Relative);
+			Application.LoadComponent(this, resourceLocator);
+		}
+
+		[GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[DebuggerNonUserCode]
+		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+		{
+			if (connectionId == 1)
+			{
+				inputTextBox = (System.Windows.Controls.TextBox)target;
+			}
+			else
+			{
+				contentLoaded = true;
+			}
+		}
+	}
+}

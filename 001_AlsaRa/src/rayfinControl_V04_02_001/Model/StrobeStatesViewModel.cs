@@ -1,0 +1,11 @@
+public sealed class StrobeStatesViewModel : EnumConverter
+{
+    #region Constructors
+
+    public StrobeStatesViewModel()
+    {
+        enumType = typeof(SymeBex.Enums.StrobeStates);
+    }
+
+    #endregion Constructors
+}

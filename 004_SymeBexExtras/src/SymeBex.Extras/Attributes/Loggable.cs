@@ -1,0 +1,13 @@
+using System;
+
+namespace SymeBex.Extras.Attributes
+{
+    public class Loggable : Attribute
+    {
+
+        public Loggable()
+        {
+        }
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace SymeBex.Extras.Helpers
+{
+    public enum Scopes
+    {
+        LumaHistogram,
+        RGBParade
+    }
+}

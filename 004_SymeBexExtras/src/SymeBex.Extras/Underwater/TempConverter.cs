@@ -1,0 +1,4 @@
+namespace SymeBex.Extras.Underwater
+{
+    public delegate string TempConverter(string input);
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace SymeBex.Extras.Interfaces
+{
+    public interface IOnvifCameraFinder
+    {
+
+        event EventHandler <IOnvifCamera> CameraFound;
+
+        event EventHandler SearchComplete;
+
+        void StartSearch();
+
+    }
+}

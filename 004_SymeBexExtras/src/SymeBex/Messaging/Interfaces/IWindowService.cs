@@ -1,0 +1,7 @@
+namespace SymeBex.Extras.Messaging.Interfaces
+{
+    public interface IWindowService
+    {
+        void ShowWindow(SoldeNiaBaseVM viewModel);
+    }
+}

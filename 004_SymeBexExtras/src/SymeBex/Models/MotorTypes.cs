@@ -1,0 +1,7 @@
+namespace SymeBex.Extras.Models
+{
+    public enum MotorTypes
+    {
+        Pan, Tilt
+    }
+}
