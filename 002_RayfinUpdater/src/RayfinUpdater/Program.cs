@@ -48,7 +48,7 @@ internal sealed partial class CameraFirmwareTool
 	{
 		FileInfo programInfo = new FileInfo(Assembly.GetEntryAssembly()!.Location);
 		string programDir = programInfo.Directory!.FullName;
-		rayfinvers = File.ReadAllText(programDir+@"\latest.rayfin").Trim();
+		rayfinvers = File.ReadAllText(Path.Combine(programDir, "latest.rayfin")).Trim();
 
 		Console.WriteLine($"This utility will update Rayfin to version {rayfinvers} per your command. Utility version " + FileVersionInfo.GetVersionInfo(programInfo.FullName).FileVersion.ToLower() + "=============================================================");
 
@@ -104,7 +104,8 @@ internal sealed partial class CameraFirmwareTool
 		#endregion
 
 		#region Package info
-		ShowWindow(Process.GetCurrentProcess().MainWindowHandle, 3);
+		if (OperatingSystem.IsWindows())
+			ShowWindow(Process.GetCurrentProcess().MainWindowHandle, 3);
 
 		Timer.AutoReset = false;
 		Timer.Elapsed += (sender, e) => Close(1, "Timed out while waiting for input");
@@ -441,7 +442,7 @@ internal sealed partial class CameraFirmwareTool
 		{
 			found.Add(b);
 		}));
-		browser.AddCameraFound(new EventHandler((a, b) =>
+		browser.AddDiscoveryCompleted(new EventHandler((a, b) =>
 		{
 			tmr.SetResult(found);
 		}));

@@ -22,7 +22,9 @@ namespace SymeBex.Extras.Communicators
 
         private const int Port = 5555;
 
-        private static string binaryDirectory = @"C:\SoldeNia Rayfin Control\SoldeNiaSoftwareUpdate\adb.exe";
+        private static readonly string BinaryName = OperatingSystem.IsWindows() ? "adb.exe" : "adb";
+
+        private static string binaryDirectory = OperatingSystem.IsWindows() ? @"C:\SoldeNia Rayfin Control\SoldeNiaSoftwareUpdate\adb.exe" : BinaryName;
 
         /// <summary>
         /// Number of connection attempts made when no retry count is given
@@ -47,9 +49,9 @@ namespace SymeBex.Extras.Communicators
         {
             foreach(var location in locations)
             { 
-                if (File.Exists(Path.Combine(location, "adb.exe")))
+                if (File.Exists(Path.Combine(location, BinaryName)))
                 {
-                    binaryDirectory =  Path.Combine(location, "adb.exe");
+                    binaryDirectory =  Path.Combine(location, BinaryName);
                     return;
                 }
             }
@@ -433,7 +435,7 @@ namespace SymeBex.Extras.Communicators
             Shell($"pm uninstall {package}", ip);
         }
 
-        public static void GetProp(string key, IPAddress ip)
+        public static string GetProp(string key, IPAddress ip)
             => ExecuteAndReturn($"-s {ip} shell getprop {key}").First().TrimEnd();
 
         public static void SetProp(string key, string value, IPAddress ip)

@@ -121,8 +121,8 @@ namespace SymeBex.Extras.Updaters
 			try
 			{
 				// update the apk and lib
-				ADB.SecurePush(apk, remoteapk, address, disableVerification: false);
-				ADB.SecurePush(lib, remotelib, address, recursive: true);
+				ADB.SecurePush(apk, remoteapk, address);
+				ADB.SecurePush(lib, remotelib, address);
 			}
 			catch (Exception e)
 			{
@@ -175,7 +175,7 @@ namespace SymeBex.Extras.Updaters
 
 			try
 			{
-				ADB.SecurePush(dir, dst, address, recursive: true);
+				ADB.SecurePush(dir, dst, address);
 			}
 			catch (Exception e)
 			{
@@ -285,7 +285,7 @@ namespace SymeBex.Extras.Updaters
 				throw new ApplicationException("Firmware update script not found");
 			}
 
-			ADB.SecurePush(new FileInfo(localpy), remotepy, address, disableVerification: false);
+			ADB.SecurePush(new FileInfo(localpy), remotepy, address);
 
 			var dst = "/data/local/tmp/firmware.hex";
 
@@ -315,9 +315,9 @@ namespace SymeBex.Extras.Updaters
 
 		private static void RemoveApps(IPAddress address)
         {
-			ADB.Shell("rm -r /system/priv-app/Rayfin", address, checkResult: 2000);
-			ADB.Shell("rm -r /system/priv-app/Rayfin.Micro", address, checkResult: 2000);
-			ADB.Shell("rm -r /system/priv-app/Viperfish", address, checkResult: 2000);
+			ADB.Shell("rm -r /system/priv-app/Rayfin", address, 2000);
+			ADB.Shell("rm -r /system/priv-app/Rayfin.Micro", address, 2000);
+			ADB.Shell("rm -r /system/priv-app/Viperfish", address, 2000);
 		}
 
 		private static void CheckSignature(IPAddress address)
@@ -356,7 +356,7 @@ namespace SymeBex.Extras.Updaters
 			// Step 3. Copy the file
 			try
 			{
-				var updatePath = ADB.GetMountPoint(address) + "/update.zip";
+				var updatePath = ADB.GetMountPoint(address, RayfinExternalStorageType.Public) + "/update.zip";
 
 				ADB.SecurePush(updatePackage, updatePath, address);
 			}

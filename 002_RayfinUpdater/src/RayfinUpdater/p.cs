@@ -1,0 +1,17 @@
+/// <summary>
+/// The updater's obfuscated strings, looked up by id.
+/// </summary>
+internal static class p
+{
+    public static string dg(int id) => id switch
+    {
+        545707656 => "Error while discovering cameras:",
+        545707715 => " ",
+        545707733 => "_",
+        545707742 => "SoldeNia",
+        545707771 => @"^(\D+?)\s*(R\d+)\s*(.*)$",
+        545708371 => "UpdaterText",
+        545708452 => "RayfinUpdater.Properties.Resources",
+        _ => string.Empty
+    };
+}

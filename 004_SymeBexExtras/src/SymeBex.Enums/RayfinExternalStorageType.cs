@@ -1,0 +1,10 @@
+namespace SymeBex.Enums
+{
+    public enum RayfinExternalStorageType
+    {
+        Mixed,
+        Public,
+        Private,
+        exFAT
+    }
+}

@@ -1,0 +1,45 @@
+using System.IO;
+using System.IO.Compression;
+using Xunit;
+
+namespace RayfinControl.Tests
+{
+    [Collection("adb")]
+    public class UpdaterArgumentsTests
+    {
+        [Fact]
+        public void NoArgumentsExitsWithOne()
+        {
+            UpdaterProcess run = UpdaterProcess.Run("x");
+
+            Assert.Contains("This utility will update Rayfin to version R7", run.Output);
+            Assert.Contains("No arguments provided", run.Output);
+            Assert.Equal(1, run.ExitCode);
+        }
+
+        [Fact]
+        public void MissingPackageExitsWithTwo()
+        {
+            UpdaterProcess run = UpdaterProcess.Run(string.Empty, Path.Combine(Path.GetTempPath(), "no-such-package.rayfin"), "127.0.0.3");
+
+            Assert.Contains("Invalid file: Does not exist", run.Output);
+            Assert.Equal(2, run.ExitCode);
+        }
+
+        [Fact]
+        public void RomForAnUnreachableCameraIsReadThenRefused()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            string rom = Path.Combine(dir, "rom.rayfin");
+            using (ZipArchive zip = ZipFile.Open(rom, ZipArchiveMode.Create))
+            using (StreamWriter writer = new StreamWriter(zip.CreateEntry("META-INF/firmware.txt").Open()))
+                writer.Write("{\n\"description\": \"R7\",\n\"deviceType\": \"rayfin-android-4.1.2\"\n}\n");
+
+            UpdaterProcess run = UpdaterProcess.Run("Y\n", rom, "127.0.0.3");
+
+            Assert.Contains("Rom detected \"R7\" for device type rayfin-android-4.1.2", run.Output);
+            Assert.Contains("Unable to connect to Rayfin camera at 127.0.0.3", run.Output);
+            Assert.Equal(1, run.ExitCode);
+        }
+    }
+}
