@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace RayfinControl.Tests
 {
@@ -37,7 +38,8 @@ namespace RayfinControl.Tests
                 if (!process.WaitForExit(120000))
                     process.Kill(true);
                 process.WaitForExit();
-                return new UpdaterProcess { Output = output + error.Result, ExitCode = process.ExitCode };
+                // The terminal's keypad escapes come between the lines the updater writes
+                return new UpdaterProcess { Output = Regex.Replace(output + error.Result, @"\x1b(\[[0-9;?]*[A-Za-z]|=)", string.Empty), ExitCode = process.ExitCode };
             }
         }
     }

@@ -265,7 +265,7 @@ internal sealed partial class CameraFirmwareTool
 							oldIst = "R7";
 
 						var NoAnat = oldIst == "R7" ? "R7_NO_ANATOMY" : "R7_AUTO_SNAPS";
-						var oldIstNames = GetZipFileConstant(info as FileInfo, @"\[post_script_commands\]\nsed[\d\D]*?\n");
+						var oldIstNames = GetZipFileConstant(info as FileInfo, @"\[post_script_commands\]\n(sed[\d\D]*?)\n");
 
 						if (string.IsNullOrEmpty(oldIstNames))
 							oldIstNames = "R7_NO_ANATOMY";
@@ -275,7 +275,7 @@ internal sealed partial class CameraFirmwareTool
 							if (!and.Success)
 								Close(1, "Unable to identify android release version from ROM");
 
-							if (!Version.TryParse(and.Value, out Version anVer) || anVer < new Version(3, 4, 5))
+							if (!Version.TryParse(and.Groups[2].Value, out Version anVer) || anVer < new Version(3, 4, 5))
 							{
 								Close(1, $"This firmware contains new ISTA IDs that require Android version >=3.4.5\r\n" +
 									$"Device has {rayfinvers} {NoAnat}; ROM appears to contain {rayfinvers} {oldIstNames}; Cannot continue. Bailing out");
@@ -283,7 +283,7 @@ internal sealed partial class CameraFirmwareTool
 							if (anVer.Major >= 4)
 							{
 								ExtractMediaDataPartition(info as FileInfo);
-								newIsta = File.Exists(((FileInfo)info).DirectoryName + "\\mediad.yaffs");
+								newIsta = File.Exists(Path.Combine(((FileInfo)info).DirectoryName, "mediad.yaffs"));
 							}
 						}
 					}
@@ -296,7 +296,7 @@ internal sealed partial class CameraFirmwareTool
 					{
 						if (newIsta)
 						{
-							FileInfo mediaPartitionImage = new FileInfo(((FileInfo)info).DirectoryName + "\\mediad.yaffs");
+							FileInfo mediaPartitionImage = new FileInfo(Path.Combine(((FileInfo)info).DirectoryName, "mediad.yaffs"));
 							RayfinUpdater.UpdateRayfinFirmwareInternal(rayfinvers, UserIp, mediaPartitionImage);
 						}
 
@@ -620,7 +620,7 @@ internal sealed partial class CameraFirmwareTool
 	/// </summary>
 	private static void ExtractMediaDataPartition(FileInfo updateBundle)
 	{
-		string deldir = updateBundle.DirectoryName + @"\mediad.yaffs";
+		string deldir = Path.Combine(updateBundle.DirectoryName, "mediad.yaffs");
 		File.Delete(deldir);
 
 		ZipArchive archive = ZipFile.OpenRead(updateBundle.FullName);

@@ -83,14 +83,14 @@ namespace SymeBex.Extras.Communicators
 
         public static void FormatMedia(IPAddress address, RayfinExternalStorageType type)
         {
-            if (!type.Equals(RayfinExternalStorageType.Mixed))
+            if (!type.Equals(RayfinExternalStorageType.Mixed) && !type.Equals(RayfinExternalStorageType.exFAT))
                 throw new NotImplementedException("Not yet implemented, currently only mixed type is supported");
 
             var disks = Shell(address, "sm list-disks").FirstOrDefault();
             if (string.IsNullOrEmpty(disks))
                 throw new InvalidOperationException("Camera doesn't contain a SD card.");
 
-            Shell(address, $"sm partition {disks} {type.ToString().ToLower()} {10}");
+            Shell(address, $"sm partition {disks} {(type == RayfinExternalStorageType.exFAT ? "public" : type.ToString().ToLower())} {10}");
 
             var newType = GetStorageType(address);
 
@@ -133,8 +133,9 @@ namespace SymeBex.Extras.Communicators
             if (hasPublic && hasPrivate)
                 return RayfinExternalStorageType.Mixed;
             
+            // A public volume alone is the exFAT card the ROM update needs
             if (hasPublic)
-                return RayfinExternalStorageType.Public;
+                return RayfinExternalStorageType.exFAT;
 
             if (hasPrivate)
                 return RayfinExternalStorageType.Private;

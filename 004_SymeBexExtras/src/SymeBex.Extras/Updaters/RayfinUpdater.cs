@@ -105,7 +105,7 @@ namespace SymeBex.Extras.Updaters
 			var apkDir = new DirectoryInfo(Path.Combine(apk.DirectoryName, "ApkExtract"));
 			Zip.UnzipFile(apk, apkDir, true);
 
-			var lib = new DirectoryInfo(Path.Combine(apkDir.FullName, "lib\\arm64-v8a"));
+			var lib = new DirectoryInfo(Path.Combine(apkDir.FullName, "lib", "arm64-v8a"));
 			if (!Directory.Exists(lib.FullName))
 			{
 				Console.WriteLine("Could not find libraries in APK");
@@ -277,7 +277,7 @@ namespace SymeBex.Extras.Updaters
 
 			// Step 3. Copy the script and hex file
 			var dir = AppDomain.CurrentDomain.BaseDirectory ?? "";
-			var localpy = dir + "\\update_firmware_internal.py";
+			var localpy = Path.Combine(dir, "update_firmware_internal.py");
 			var remotepy = "/system/subcimaging/python/update_firmware_internal.py";
 			
 			if (!File.Exists(localpy))
