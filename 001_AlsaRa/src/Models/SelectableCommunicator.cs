@@ -161,9 +161,9 @@ namespace AlsaRa.Models
         {
             return ((ISenderReceiver<CommunicationData>)SelectedCommunicator)?.SendAsync(data);
         }
-        public Task<string> SendSyncAsync(CommunicationData data)
+        public Task<string> SendSync(CommunicationData data)
         {
-            return ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator)?.SendSyncAsync(data);
+            return ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator)?.SendSync(data);
         }
 
         // Events

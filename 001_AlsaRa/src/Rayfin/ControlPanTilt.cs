@@ -581,7 +581,7 @@ public sealed partial class PanTiltViewModel : ObservableObject, INotifier
             string send = $"{c}";
             int t = 0;
             string response;
-            while ((response = await this.PanTilt.Communicator.SendSyncAsync(new CommunicationData(send, "OK:" + c))) != "OK:" + c && t < 5)
+            while ((response = await this.PanTilt.Communicator.SendSync(new CommunicationData(send, "OK:" + c))) != "OK:" + c && t < 5)
             {
                 Console.WriteLine("Sending...");
                 Thread.Sleep(100);

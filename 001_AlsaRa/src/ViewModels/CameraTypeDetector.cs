@@ -41,7 +41,7 @@ public sealed partial class CameraTypeDetector : GalaSoft.MvvmLight.ObservableOb
         if (!isConnected) return;
         var address = (_communicator.Address as SymeBex.Models.EthernetAddress)?.Address;
         var converter = Cameras.FirstOrDefault((a) => a.IPAddress == address)?.CameraType.ToString();
-        CameraType = converter ?? await _communicator.SendSyncAsync(new CommunicationData(KaliDatabase.CameraInfo, KaliDatabase.CameraType));
+        CameraType = converter ?? await _communicator.SendSync(new CommunicationData(KaliDatabase.CameraInfo, KaliDatabase.CameraType));
     }
     #endregion
 

@@ -97,7 +97,7 @@ public sealed partial class StillsViewModel : ObservableObject
         if (this.StillsList.Where(s => s.Item2.Add(this._timeDiff) >= DateTime.Now).Any())
         {
             if (string.IsNullOrEmpty(this.BaseDirectory))
-                await this._comms.SendSyncAsync(Commands.GET_STATUS);
+                await this._comms.SendSync(Commands.GET_STATUS);
             if (!this.IsSerialComms && !string.IsNullOrEmpty(this.BaseDirectory))
                 this.CreateThumbnail(systemFilePath, filePath);
         }

@@ -139,9 +139,9 @@ public sealed partial class SensorMonitor : ObservableObject
     {
         await Task.Delay(5000);
 
-        var key = await _communicator.SendSyncAsync(new CommunicationData(nameof(UnitID), 2000, "?" + nameof(UnitID)));
+        var key = await _communicator.SendSync(new CommunicationData(nameof(UnitID), 2000, "?" + nameof(UnitID)));
 
-        var app = await _communicator.SendSyncAsync(new CommunicationData(nameof(StorageKey), 10000, "?StorageKey"));
+        var app = await _communicator.SendSync(new CommunicationData(nameof(StorageKey), 10000, "?StorageKey"));
 
         if (app != string.Empty)
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
-using System.Windows.Threading;
 
 namespace SymeBex.Extras.Interfaces
 {

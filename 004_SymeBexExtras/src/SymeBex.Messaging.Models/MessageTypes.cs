@@ -1,0 +1,12 @@
+namespace SymeBex.Messaging.Models
+{
+    public enum MessageTypes
+    {
+        Information,
+        Verbose,
+        Alert,
+        Dialog,
+        Device,
+        Data
+    }
+}
