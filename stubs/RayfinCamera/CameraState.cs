@@ -54,6 +54,15 @@ namespace RayfinCamera
             return Path.GetFullPath(Path.Combine(this.Root, path.TrimStart('/')));
         }
 
+        public string Property(string name)
+        {
+            string file = this.Map("/system/build.prop");
+            string[] property = File.Exists(file)
+                ? File.ReadAllLines(file).Select(l => l.Split('=', 2)).LastOrDefault(p => p.Length == 2 && p[0].Trim() == name)
+                : null;
+            return property == null ? string.Empty : property[1].Trim();
+        }
+
         public void RecordReboot(string argument)
         {
             lock (this.gate)

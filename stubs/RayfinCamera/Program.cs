@@ -1,4 +1,4 @@
-// Stand-in for the Rayfin camera (an Android device): starts the adb device listener on a loopback address for a folder.
+// Stand-in for the Rayfin camera (an Android device): starts the adb device listener for a folder, and on a network address its discovery answers.
 using System;
 using System.IO;
 using System.Net;
@@ -24,6 +24,15 @@ namespace RayfinCamera
 
             var listener = new TcpListener(address, port);
             listener.Start();
+            // On a network address the camera also answers discovery; on loopback nothing could find it
+            if (!IPAddress.IsLoopback(address))
+            {
+                var state = new CameraState(root);
+                ControlPort.Start(address);
+                WsDiscoveryResponder.Start(state, address);
+                MdnsAnnouncer.Start(state, address);
+            }
+
             Console.WriteLine("listening on " + address + ":" + port);
 
             while (true)

@@ -20,6 +20,7 @@ public sealed partial class CameraDiscoveryService
     public CameraDiscoveryService()
     {
         timer.Elapsed += OnTimerElapsed;
+        timer.AutoReset = false;
     }
 
     public void AddCameraFound(EventHandler<CameraInfo> handler)

@@ -405,7 +405,7 @@ internal sealed partial class CameraFirmwareTool
 	private static async Task<IEnumerable<CameraInfo>> GetCamerasAsync()
 	{
 		IEnumerable<CameraInfo> cams = await new OnoBrowser().GetCamerasAsync().ConfigureAwait(false);
-		if (cams.Count() == 1 && cams.First().Name == @"No Cameras on Network")
+		if (cams.Count() == 1 && cams.First().Name == @"Skipped")
 		{
 			EscapePressed = true;
 

@@ -49,7 +49,7 @@ namespace SymeBex.Zeroconf
 
         public async Task<IEnumerable<Dictionary<string, string>>> GetDevices(string type)
         {
-            if (server == null)
+            if (server == null && OperatingSystem.IsWindows())
             {
                 throw new Exception("Start server before trying to find devices");
             }
@@ -144,7 +144,7 @@ namespace SymeBex.Zeroconf
 
         public void Search(string type)
         {
-            if (server == null)
+            if (server == null && OperatingSystem.IsWindows())
             {
                 throw new Exception("Start server before trying to find devices");
             }
@@ -158,6 +158,7 @@ namespace SymeBex.Zeroconf
 
         public void StartServer(string mdnsResponderPath)
         {
+            if (!OperatingSystem.IsWindows()) return;
             ProcessStartInfo procStartInfo = new ProcessStartInfo(mdnsResponderPath);
             procStartInfo.CreateNoWindow = true;
             procStartInfo.UseShellExecute = false;

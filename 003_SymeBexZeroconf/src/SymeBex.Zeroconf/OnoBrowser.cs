@@ -113,6 +113,7 @@ namespace SymeBex.Zeroconf
             var pingReply = await ping.SendPingAsync(ip, 100);
             if (pingReply.Status == IPStatus.Success)
             {
+                MacAddressTable = GetAllMacAddressesAndIppairs();
                 string mac = GetMacByIp(ip);
                 if (mac!=null && mac.StartsWith("58-FC-DB", StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -140,11 +141,11 @@ namespace SymeBex.Zeroconf
 
             pProcess.Start();
             string cmdOutput = pProcess.StandardOutput.ReadToEnd();
-            string pattern = @"(?<ip>([0-9]{1,3}\.?){4})\s*(?<mac>([a-f0-9]{2}-?){6})";
+            string pattern = @"(?<ip>([0-9]{1,3}\.?){4})\)?\s*(at\s+)?(?<mac>([a-f0-9]{2}[-:]?){6})";
 
             foreach (Match m in Regex.Matches(cmdOutput, pattern, RegexOptions.IgnoreCase))
             {
-                ret[m.Groups["ip"].Value] = m.Groups["mac"].Value;
+                ret[m.Groups["ip"].Value] = m.Groups["mac"].Value.Replace(':', '-');
             }
 
             return ret;
