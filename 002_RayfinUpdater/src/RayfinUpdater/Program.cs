@@ -409,7 +409,7 @@ internal sealed partial class CameraFirmwareTool
 		{
 			EscapePressed = true;
 
-			return Enumerable.Empty<CameraInfo>();
+			return System.Linq.Enumerable.Empty<CameraInfo>();
 		}
 		return cams;
 	}

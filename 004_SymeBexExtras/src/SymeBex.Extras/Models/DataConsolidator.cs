@@ -1,0 +1,24 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using SymeBex.Models;
+
+namespace SymeBex.Extras.Models
+{
+    /// <summary>
+    /// Joins the NMEA sentences matched on the inputs into one record, whose header names their fields.
+    /// </summary>
+    public class DataConsolidator
+    {
+        public DataConsolidator()
+        {
+            this.NmeaMatchers.CollectionChanged += (_, __) => this.HeaderChanged?.Invoke(this, this.Header);
+        }
+
+        public event EventHandler<string> HeaderChanged;
+
+        public ObservableCollection<NmeaMatcher> NmeaMatchers { get; } = new ObservableCollection<NmeaMatcher>();
+
+        public string Header => string.Join(",", this.NmeaMatchers.SelectMany(m => m.Definition.FieldNames));
+    }
+}
