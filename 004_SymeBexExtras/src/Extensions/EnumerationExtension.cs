@@ -32,7 +32,7 @@ namespace SymeBex.Extras.Extensions
                 if (enumType.IsEnum == false)
                     throw new ArgumentException("Type must be an Enum.");
 
-                this.enumType = value;
+                this.enumType = enumType;
             }
         }
 

@@ -40,5 +40,17 @@ namespace SymeBex.Extras.Helpers
             else
                 Application.Current?.Dispatcher?.BeginInvoke(action);
         }
+
+        public void ExecuteOnUIThread(Action action) => Invoke(action);
+
+        public Task ExecuteOnUIThreadAsync(Func<Task> action)
+        {
+            if (action is null)
+                return Task.CompletedTask;
+
+            return Application.Current?.Dispatcher?.CheckAccess() == false
+                ? Application.Current.Dispatcher.InvokeAsync(action).Task.Unwrap()
+                : action();
+        }
     }
 }

@@ -30,7 +30,7 @@ namespace SymeBex.Extras.Helpers
                 if(TimeSpan.TryParse(objFolder.GetDetailsOf(objFolderItem, 27),out TimeSpan length))
                 {
                     actualLength = TimeSpan.FromSeconds(Math.Round(length.TotalSeconds, 1));
-                    return (actualLength - expectedLength) >= TimeSpan.FromSeconds(expectedLength.TotalSeconds * tolerence);
+                    return (actualLength - expectedLength).Duration() <= TimeSpan.FromSeconds(expectedLength.TotalSeconds * tolerence);
                 }
             }
             catch { return false; }
@@ -47,7 +47,7 @@ namespace SymeBex.Extras.Helpers
                     if (!Directory.Exists(directory))
                         Directory.CreateDirectory(directory);
 
-                    Process.Start(directory);
+                    Process.Start(new ProcessStartInfo(directory) { UseShellExecute = true });
                 }
                 else
                     dialog?.Show("The drive doesn't exist, please choose an existing drive.", "SoldeNia", MessageBoxButton.OK);

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 
 namespace SymeBex.Interfaces
 {
@@ -8,5 +9,11 @@ namespace SymeBex.Interfaces
     public interface IDispatcher
     {
         void Invoke(Action action);
+
+        Task BeginInvoke(Action action);
+
+        void ExecuteOnUIThread(Action action);
+
+        Task ExecuteOnUIThreadAsync(Func<Task> action);
     }
 }

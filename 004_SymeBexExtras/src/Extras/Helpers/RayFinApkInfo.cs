@@ -512,8 +512,8 @@ namespace SymeBex.Extras.Helpers
             string sdCard = ShellOut("adb -s " + serial + " shell ls /mnt/expand")[0];
             string path1 = @"mnt/expand/" + sdCard + "/Stills";
             string path2 = @"mnt/expand/" + sdCard + "/Videos";
-            Shell("mkdir " + path1);
-            Shell("mkdir " + path2);
+            Shell("adb -s " + serial + " shell mkdir " + path1);
+            Shell("adb -s " + serial + " shell mkdir " + path2);
             string[] smb = File.ReadAllLines(sambaConfig);
             for (int i = 0; i < smb.Length; i++)
             {

@@ -84,7 +84,7 @@ namespace SymeBex.Extras.ViewModels
 								this.Outputs.Remove(o);
 							}
 
-							this.settings.Remove($@"Outputs\[{o.Id}][{o}]");
+							this.settings.Remove($@"DataOutputs\Output{o.Id}");
 						}));
 			}
 		}
@@ -190,7 +190,7 @@ namespace SymeBex.Extras.ViewModels
 
 		private async void Load()
 		{
-			IEnumerable<XInfo> outputs = this.settings.LoadAll("Outputs");
+			IEnumerable<XInfo> outputs = this.settings.LoadAll("DataOutputs");
 			foreach (XInfo i in outputs)
 			{
 				IDataRouter output = JsonConvert.DeserializeObject<IDataRouter>(i.Value, this.jsonSettings);

@@ -12,8 +12,19 @@ namespace SymeBex.Extras.Models
     {
         public DataConsolidator()
         {
-            this.NmeaMatchers.CollectionChanged += (_, __) => this.HeaderChanged?.Invoke(this, this.Header);
+            this.NmeaMatchers.CollectionChanged += (_, e) =>
+            {
+                foreach (NmeaMatcher matcher in e.NewItems ?? new NmeaMatcher[0])
+                    this.DefinitionChanged?.Invoke(this, matcher.Definition);
+
+                this.HeaderChanged?.Invoke(this, this.Header);
+            };
         }
+
+        /// <summary>
+        /// Raised with the definition of each matcher that joins.
+        /// </summary>
+        public event EventHandler<NmeaDefinition> DefinitionChanged;
 
         public event EventHandler<string> HeaderChanged;
 

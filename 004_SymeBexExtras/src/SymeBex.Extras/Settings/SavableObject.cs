@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using SymeBex.Interfaces;
 using SymeBex.Settings;
 using SymeBex.Settings.Interfaces;
 
@@ -12,10 +13,18 @@ namespace SymeBex.Extras.Settings
     {
         protected readonly ISettingsService fq;
         private readonly bool nest;
+        private readonly IDispatcher dispatcher = Helpers.AppDispatcher.Instance;
 
         public SavableObject(ISettingsService settings, bool nest = false) : this(settings, string.Empty, nest) { }
 
         public SavableObject(ISettingsService settings, string id, bool nest = false) : this(settings, new SettingsID(id), nest) { }
+
+        public SavableObject(ISettingsService settings, IDispatcher dispatcher, bool nest = false) : this(settings, string.Empty, dispatcher, nest) { }
+
+        public SavableObject(ISettingsService settings, string id, IDispatcher dispatcher, bool nest = false) : this(settings, new SettingsID(id), nest)
+        {
+            this.dispatcher = dispatcher;
+        }
 
         public SavableObject(ISettingsService settings, SettingsID id, bool nest = false)
         {
@@ -73,7 +82,7 @@ namespace SymeBex.Extras.Settings
             if (this.fq == null)
                 return;
 
-            SoldeNiaPropertySettings.LoadSettings(this, this.fq, Helpers.AppDispatcher.Instance, nest ? ID + @"\" : string.Empty, this.SettingsID.ID);
+            SoldeNiaPropertySettings.LoadSettings(this, this.fq, this.dispatcher, nest ? ID + @"\" : string.Empty, this.SettingsID.ID);
         }
 
         public virtual void LoadSettings(string path)

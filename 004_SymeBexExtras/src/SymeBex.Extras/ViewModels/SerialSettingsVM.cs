@@ -1,4 +1,5 @@
 using SymeBex.Communicators.Interfaces;
+using SymeBex.Communicators.Serial;
 using SymeBex.Extras.Communicators;
 using SymeBex.Extras.IOC;
 using SymeBex.Extras.Messaging.Interfaces;

@@ -105,7 +105,7 @@ namespace SymeBex.Extras.ViewModels
 				{
 					IsConnected = null;
 
-					if (!IPAddress.ToLower().StartsWith("subcrayfin", StringComparison.CurrentCulture))
+					if (!IPAddress.ToLower().StartsWith("soldeniarayfin", StringComparison.CurrentCulture))
 					{
 						IPAddress = "SoldeNiaRayfin" + IPAddress;
 					}

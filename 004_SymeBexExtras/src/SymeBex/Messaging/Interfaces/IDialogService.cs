@@ -1,4 +1,5 @@
 using System.Security.Cryptography.X509Certificates;
+using System.Threading.Tasks;
 using System.Windows;
 using SymeBex.Helpers;
 
@@ -21,6 +22,8 @@ namespace SymeBex.Extras.Messaging.Interfaces
         MessageBoxResult ShowDialog(string message,
                           string title,
                           SoldeNiaMessageBoxButtons buttons);
+
+        Task ShowDialogAsync(string viewModelName);
     }
 
     public interface IDialogService<T> : IDialogService
