@@ -15,5 +15,13 @@ namespace SymeBex.Helpers
                 process.Kill();
             }
         }
+
+        /// <summary>
+        /// Opens the file with the program the system associates with it.
+        /// </summary>
+        public static void OpenWithDefaultProgram(string path)
+        {
+            Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
+        }
     }
 }

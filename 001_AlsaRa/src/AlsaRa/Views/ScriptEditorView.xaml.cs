@@ -62,5 +62,11 @@ namespace Views
                 device.ModifiedJsonChanged += OnDeviceUpdated;
             }
         }
+
+        private void OnDeviceUpdated(object sender, System.EventArgs e)
+        {
+            _modifiedText = scriptTextBox.Text;
+            IsScriptModified = false;
+        }
     }
 }

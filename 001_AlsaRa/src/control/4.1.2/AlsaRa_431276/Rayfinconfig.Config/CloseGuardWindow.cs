@@ -36,6 +36,7 @@ namespace Views
 		public CloseGuardWindow()
 		{
 			Application.Current.MainWindow.Closed += OnMainWindowClosed;
+			InitializeComponent();
 		}
 
 		public void SetCanClose(object sender, bool value)

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace SymeBex.SubCUI.Controls
+{
+    /// <summary>
+    /// A box to type an IP address in.
+    /// </summary>
+    public class IPAddressBox : TextBox
+    {
+    }
+}
