@@ -265,7 +265,7 @@ public sealed partial class PanTiltViewModel : ObservableObject, INotifier
         {
             if (Set(ref this._TiltMaxROT, value))
             {
-                this.PanTilt.PanMaxROT = value;
+                this.PanTilt.TiltMaxROT = value;
             }
         }
     }
@@ -317,7 +317,7 @@ public sealed partial class PanTiltViewModel : ObservableObject, INotifier
             if (Set(ref this.tiltRot, value))
             {
                 this.PanTilt.TiltROT = value;
-                this.TiltMaxROT = TiltMaxROT;
+                this.TiltMaxROT = PanTilt.TiltMaxROT;
             }
         }
     }

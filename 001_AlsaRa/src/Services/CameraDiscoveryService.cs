@@ -23,12 +23,12 @@ public sealed partial class CameraDiscoveryService
 	/// </summary>
 	public CameraDiscoveryService(IZeroConfDetector detector, IDispatcher dispatcher)
 	{
+		this.detector = detector;
+		this.dispatcher = dispatcher;
 		var timer = new Timer { Interval = TimeSpan.FromSeconds(4d).TotalMilliseconds };
 		timer.Elapsed += OnTimerElapsed;
 		timer.Start();
 		Task.Run(StartDiscovery);
-		this.detector = detector;
-		this.dispatcher = dispatcher;
 	}
 
 	/// <summary>

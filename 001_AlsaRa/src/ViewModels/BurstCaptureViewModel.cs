@@ -31,7 +31,7 @@ public sealed class BurstCaptureViewModel : ObservableObject
         get => _isBurstCapturing;
         set => Set(nameof(IsBurstCapturing), ref _isBurstCapturing, value);
     }
-    public RelayCommand StartBurstCmd => _startCmd ?? new RelayCommand(async () => await _communicator?.SendAsync(Commands.ImageCapture.StartBurst), false);
+    public RelayCommand StartBurstCmd => _startCmd ??= new RelayCommand(async () => await _communicator?.SendAsync(Commands.ImageCapture.StartBurst), false);
     public RelayCommand StopBurstCmd => _stopCmd ??= new RelayCommand(async () => await _communicator?.SendAsync(Commands.ImageCapture.StopBurst), false);
     #endregion
 }

@@ -40,13 +40,13 @@ public sealed partial class CameraTypeDetector : GalaSoft.MvvmLight.ObservableOb
     {
         if (!isConnected) return;
         var address = (_communicator.Address as SymeBex.Models.EthernetAddress)?.Address;
-        var converter = Cameras.FirstOrDefault((a) => a.IPAddress == address)?.CameraType.ToString();
+        var converter = Cameras.FirstOrDefault((a) => Equals(a.TCPAddress?.Address, address))?.CameraType.ToString();
         CameraType = converter ?? await _communicator.SendSync(new CommunicationData(KaliDatabase.CameraInfo, KaliDatabase.CameraType));
     }
     #endregion
 
     #region Properties
-    public ObservableCollection<CameraInfo> Cameras => _cameras;
+    public ObservableCollection<CameraInfo> Cameras => _cameraDiscovery.Cameras;
     public string CameraType
     {
         get => _type;

@@ -70,8 +70,8 @@ public sealed class DiveLogSettings : SavableObject
             var tagsFile = loader.Load("tags.txt");
             foreach (var tag in tagsFile)
             {
-                var name = Regex.Match(tag.Value, ".+(?=({)|($))").Groups[0].Value;
-                var args = SoldeNia.Core.Desktop.Models.Tags.GetTag(Regex.Match(tag.Value, "(?<={).+(?=})").Groups[1].Value);
+                var name = Regex.Match(tag.Value, ".+?(?=({)|($))").Groups[0].Value;
+                var args = SoldeNia.Core.Desktop.Models.Tags.GetTag(Regex.Match(tag.Value, "(?<={).+(?=})").Groups[0].Value);
                 var processCmd = name + SoldeNia.Core.Desktop.Models.Tags.CliSpacer + args + SoldeNia.Core.Desktop.Models.Tags.CliSpacer;
                 _tags.Add(new SoldeNia.Core.Desktop.Models.Tags(tag.Key, processCmd));
             }

@@ -7,7 +7,7 @@ using SymeBex.Enums;
 using SymeBex.Extras;
 using SymeBex.Settings.Interfaces;
 
-public sealed partial class LaserViewModel : ObservableObject
+public sealed partial class LaserViewModel : GalaSoft.MvvmLight.ObservableObject
 {
     #region Private Readonly Variables
     private readonly ICommunicator _communicator;

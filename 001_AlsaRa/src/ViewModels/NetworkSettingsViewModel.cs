@@ -52,7 +52,7 @@ public sealed class NetworkSettingsViewModel : ObservableObject
             try
             {
                 var response = await client.GetFromJsonAsync<Dictionary<string, string>>("", System.Threading.CancellationToken.None).ConfigureAwait(false);
-                if (!response.ContainsKey("address") && !response.ContainsKey("gateway") && !response.ContainsKey("dns1") && !response.ContainsKey("dns2") && !response.ContainsKey("isStatic") && !response.ContainsKey("netmask")) return;
+                if (!response.ContainsKey("address") || !response.ContainsKey("gateway") || !response.ContainsKey("dns1") || !response.ContainsKey("dns2") || !response.ContainsKey("isStatic") || !response.ContainsKey("netmask")) return;
                 IPAddress = response["address"];
                 Gateway = response["gateway"];
                 DNS1 = response["dns1"];
@@ -67,7 +67,7 @@ public sealed class NetworkSettingsViewModel : ObservableObject
     {
         using var client = new HttpClient
         {
-            BaseAddress = new System.Uri("http://" + _communicator.Address[KaliDatabase.IPAddress] + "/Eclair1/KaliLaser")
+            BaseAddress = new System.Uri("http://" + _communicator.Address[KaliDatabase.IPAddress] + "/Eclair1/KaliLaser/")
         };
         try
         {
@@ -84,7 +84,7 @@ public sealed class NetworkSettingsViewModel : ObservableObject
         if (!System.Net.IPAddress.TryParse(Gateway, out _)) Gateway = "0.0.0.0";
         if (!System.Net.IPAddress.TryParse(SubnetMask, out _)) { _dialog.Show("Please select a valid Subnet Mask (i.e. 255.255.255.0).", "IP Address"); return; }
         if (!System.Net.IPAddress.TryParse(DNS1, out _)) { _dialog.Show("Please select a valid DNS (i.e. 172.0.0.1).", "IP Address"); return; }
-        if (!string.IsNullOrEmpty(DNS2) && !System.Net.IPAddress.TryParse(DNS2, out _)) { _dialog.Show("Please select a valid Gateway (i.e. 192.168.1.1), or leave it empty.", "IP Address"); return; }
+        if (!string.IsNullOrEmpty(DNS2) && !System.Net.IPAddress.TryParse(DNS2, out _)) { _dialog.Show("Please select a valid DNS (i.e. 172.0.0.1), or leave it empty.", "IP Address"); return; }
 
         var netInfo = new Dictionary<string, string>
         {
@@ -97,7 +97,7 @@ public sealed class NetworkSettingsViewModel : ObservableObject
         var serialized = JsonConvert.SerializeObject(netInfo);
         using var client = new HttpClient
         {
-            BaseAddress = new System.Uri("http://" + _communicator.Address[KaliDatabase.IPAddress] + "/Eclair1/KaliLaser")
+            BaseAddress = new System.Uri("http://" + _communicator.Address[KaliDatabase.IPAddress] + "/Eclair1/KaliLaser/")
         };
         try
         {

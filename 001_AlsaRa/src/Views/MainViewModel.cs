@@ -51,7 +51,7 @@ namespace Views
 		private readonly CameraDiscoveryService cameraDiscoveryService;
 		private readonly SelectableCommunicator communicator;
 		private int activeSlideIndex;
-		private SubCTeensySerial teensySerial;
+		private SoldeNiaTeensySerial teensySerial;
 		private DataSelectionVM? dataSelectionVM;
 		private DataWizardService? dataWizardService;
 		private bool inspectionSuiteToggle;
@@ -60,7 +60,7 @@ namespace Views
 		private LiveSourceVM? liveSourceVM;
 		private CommunicatorViewModel? mainWindowVM;
 		private CameraViewModel? rayfinVM;
-		private SubCObservableTCPClient? tcpAdapter;
+		private SoldeNiaObservableTCPClient? tcpAdapter;
 		private readonly DeviceSettingsViewModel aux0VM;
 		private readonly DeviceSettingsViewModel aux1VM;
 		private readonly BurstCaptureViewModel burstVM;
@@ -137,7 +137,6 @@ namespace Views
 			{
 				this.diContainer.Register<IDialogService, SubCDialogService>();
 			}
-			this.diContainer.Register<IDialogService, SubCDialogService>();
 
 			this.InputDetector = this.diContainer.CreateInstance<InputDetectionService>();
 			this.diContainer.Register(() => this.InputDetector);
@@ -155,7 +154,7 @@ namespace Views
 			EthernetVMFactory.Create(0, this.diContainer);
 
 			this.NotifyStatus("Creating Serial VM");
-			this.teensySerial = new SubCTeensySerial(new SerialAppender())
+			this.teensySerial = new SoldeNiaTeensySerial(new SerialAppender())
 			{
 				Prepend = "ping",
 				Append = "\r",
@@ -180,7 +179,7 @@ namespace Views
 			this.teensySerial.Notify += (s, e) => { };
 
 			this.NotifyStatus("Creating TCP, UDP and Serial adapters.");
-			this.tcpAdapter = new SubCObservableTCPClient();
+			this.tcpAdapter = new SoldeNiaObservableTCPClient();
 			SubCUDP udp = new SubCUDP();
 
 			this.communicator = new SelectableCommunicator(this.tcpAdapter, this.teensySerial, udp);
@@ -271,7 +270,7 @@ namespace Views
 
 			this.DataWizardService = this.diContainer.CreateInstance<DataWizardService>(this.diContainer.CreateInstance<DataIOCollectionVM>(dataRelayService, 1), this.diContainer.CreateInstance<DataSelectionVM>(), MsgHelper.SensorHelpMenu);
 
-			this.ReviewVM = new StillsViewModel(this.AddFrameInfoHandler, this.RemoveFrameInfoHandler, this.communicator, this.diContainer.GetInstance<ISettingsService>(), this.diContainer.GetInstance<IDialogService>(), this.diContainer.GetInstance<IDispatcher>());
+			this.ReviewVM = new StillsViewModel(this.AddFrameInfoHandler, this.AddFrameInfoHandler, this.communicator, this.diContainer.GetInstance<ISettingsService>(), this.diContainer.GetInstance<IDialogService>(), this.diContainer.GetInstance<IDispatcher>());
 
 			this.NotifyStatus("Registering VMs");
 			PropertySetter propertySetter = new PropertySetter((INotifier)this.diContainer.GetInstance<ICommunicator>(), this.diContainer.GetInstance<IDispatcher>())
@@ -323,7 +322,7 @@ namespace Views
 
 			EventLog.WriteEntry("Rayfin Control", "App Started");
 
-			this.InspectionSuiteToggle = this.Features.IsFeatureOn(Features.Names.InspectionSuite);
+			this.InspectionSuiteToggle = this.Features.IsFeatureOn(SymeBex.Settings.Features.Names.InspectionSuite);
 
 			this.NotifyStatus("Constructor DONE. State: Single Threaded");
 		}
@@ -350,7 +349,7 @@ namespace Views
 			get
 			{
 				ISettingsService ss = this.diContainer.GetInstance<ISettingsService>();
-				return new NetworkAddressViewModel(ss, this.diContainer.GetInstance<ICommunicator>() as SubCObservableSerial, this.diContainer.GetInstance<IDispatcher>());
+				return new NetworkAddressViewModel(ss, this.diContainer.GetInstance<ICommunicator>("_serial") as SoldeNiaObservableSerial, this.diContainer.GetInstance<IDispatcher>());
 			}
 		}
 
@@ -577,7 +576,7 @@ namespace Views
 			{
 				if (this.mainWindowVM is null)
 				{
-					this.mainWindowVM = new CommunicatorViewModel(this.diContainer.GetInstance<ISettingsService>(), this.diContainer.GetInstance<IDialogService>(), this.diContainer.GetInstance<IHelpService>(), (handler) => { }, this.diContainer.GetInstance<ICommunicator>(), 1280, 720, "Rayfin Control");
+					this.mainWindowVM = new CommunicatorViewModel(this.diContainer.GetInstance<ISettingsService>(), this.diContainer.GetInstance<IDialogService>(), this.diContainer.GetInstance<IHelpService>(), (handler) => { }, this.diContainer.GetInstance<ICommunicator>(), 720, 1280, "Rayfin Control");
 				}
 				return this.mainWindowVM;
 			}

@@ -27,7 +27,7 @@ using System.Collections.ObjectModel;
 using SymeBex.Extensions;
 using Views;
 
-public sealed partial class CameraViewModel : ObservableObject, INotifier
+public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObject, INotifier
 {
     private readonly ICommunicator mppCommunicator;
     private readonly IDialogService dialogService;

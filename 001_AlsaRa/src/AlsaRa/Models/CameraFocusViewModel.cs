@@ -13,7 +13,7 @@ public sealed class CameraFocusViewModel : ObservableObject
     public string AutoFocusState
     {
         get { return _AutoFocusState; }
-        set { if (Set(nameof(AutoFocusState), ref _AutoFocusState, value)) IsFocused = IsManualFocus || (value?.ToLower().Contains("focus interne enclenchï¿½") ?? false); }
+        set { if (Set(nameof(AutoFocusState), ref _AutoFocusState, value)) IsFocused = IsManualFocus || (value?.ToLower().Contains("focus interne enclenché") ?? false); }
     }
 
     float _FocusDistance = 15f;

@@ -19,7 +19,7 @@ using SymeBex.Settings.Interfaces;
 using static SymeBex.TecLabMessages.MessageFormatter;
 
 #pragma warning disable 1591
-public sealed partial class SystemClockViewModel : ObservableObject
+public sealed partial class SystemClockViewModel : GalaSoft.MvvmLight.ObservableObject
 {
     RayfinClockMode _ClockMode;
 

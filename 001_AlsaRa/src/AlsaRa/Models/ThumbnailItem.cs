@@ -1,10 +1,12 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using GalaSoft.MvvmLight;
 using SymeBex.Interfaces;
 using System.Drawing.Imaging;
 using System.Windows;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 
 #pragma warning disable 1591
 /// <summary>
@@ -86,4 +88,24 @@ public sealed class ThumbnailItem : ObservableObject
     /// </summary>
     /// <param name="dispatcher"><see cref="IDispatcher"/> used</param>
     public ThumbnailItem(IDispatcher dispatcher) : this(StringTable.agp(-126152121), thumbWidth: 110, thumbHeight: 80, dispatcher) { }
+
+    /// <summary>
+    /// Loads the image of the <paramref name="file"/> as the <see cref="ImageSource"/>, decoded at <see cref="ThumbWidth"/>
+    /// </summary>
+    /// <param name="file"><see cref="FileInfo"/> of the image</param>
+    public async Task AddThumbnailAsync(FileInfo file)
+    {
+        ImageSource image = await Task.Run(() =>
+        {
+            BitmapImage bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.UriSource = new Uri(file.FullName);
+            bitmap.DecodePixelWidth = ThumbWidth;
+            bitmap.CacheOption = BitmapCacheOption.OnLoad;
+            bitmap.EndInit();
+            bitmap.Freeze();
+            return bitmap;
+        });
+        dispatcher.Invoke(() => ImageSource = image);
+    }
 }

@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SymeBex.Settings;
-using SymeBex.SoldeNiaLive.Interfaces;
+using SymeBex.Settings.Interfaces;
+using SymeBex.SubCLive.Interfaces;
 
 using GalaSoft.MvvmLight;
 
@@ -12,6 +13,15 @@ public sealed class LiveInputsViewModel : ObservableObject
     private int _selectedIndex;
     private IPreviewInput _selectedItem;
     private EventHandler<bool?> _startedStopped;
+
+    public LiveInputsViewModel(ISettingsService settingsService, string id, IPreviewInput[] inputs)
+    {
+        this.Inputs = inputs;
+        this.ControllableInputs = inputs;
+        this.LiveInputs = inputs.ToDictionary(i => i.Name);
+        foreach (IPreviewInput input in inputs)
+            input.IsStartedChanged += this.SelectInput;
+    }
 
     public IEnumerable<IPreviewInput> ControllableInputs { get; }
     public IEnumerable<IPreviewInput> Inputs { get; }

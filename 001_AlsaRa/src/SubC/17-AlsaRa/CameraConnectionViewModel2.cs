@@ -6,6 +6,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using SymeBex;
 using SymeBex.Communicators.Interfaces;
+using SymeBex.Communicators.Serial;
 using SymeBex.Extras.Communicators;
 using SymeBex.Extras.Messaging.Interfaces;
 using SymeBex.Models;
@@ -101,7 +102,7 @@ public sealed partial class CameraConnectionViewModel2 : ObservableObject
             RayfinComPorts.Clear();
             foreach (ICommunicator comm in SerialLibrary.Instance.AvailableSerial.ToList())
             {
-                if (comm is SubCObservableSerial subC && !subC.IsConnected)
+                if (comm is SoldeNiaObservableSerial subC && !subC.IsConnected)
                 {
                     foreach (int rate in SerialLibrary.BaudRates)
                     {

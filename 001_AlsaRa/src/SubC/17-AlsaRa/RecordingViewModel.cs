@@ -1,7 +1,7 @@
 using System;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
-using SubC.Standard.Helpers;
+using SoldeNia.Standard.Helpers;
 using SymeBex.Attributes;
 using SymeBex.Communicators.Commands;
 using SymeBex.Communicators.DataTypes;
@@ -91,7 +91,7 @@ public sealed partial class RecordingViewModel : ObservableObject
     }
 
     [Converter(typeof(StringToVideoFormat))]
-    [SubC.Standard.Attributes.PropertyConverter(typeof(StringToVideoFormat))]
+    [SoldeNia.Standard.Attributes.PropertyConverter(typeof(StringToVideoFormat))]
     public VideoFormat Preset
     {
         get => mPreset;
@@ -169,6 +169,6 @@ public sealed partial class RecordingViewModel : ObservableObject
     public string VideosDirectory
     {
         get => mVideosDirectory;
-        set => Set(nameof(VideosDirectory), ref mVideosDirectory, Paths.RemoveIllegalPathCharacters(value.Replace("\\", string.Empty), Paths.FileSystem.Windows));
+        set => Set(nameof(VideosDirectory), ref mVideosDirectory, Paths.RemoveIllegalPathCharacters(value.Replace(@"\Rayfin", string.Empty), Paths.FileSystem.Windows));
     }
 }

@@ -7,7 +7,7 @@ public sealed partial class NasSettingsViewModel : ObservableObject
 {
     #region Fields
 
-    private bool buttonEnabled;
+    private bool buttonEnabled = true;
     private ICommunicator communicator;
     private bool nasEnabled;
     private string nasIP;

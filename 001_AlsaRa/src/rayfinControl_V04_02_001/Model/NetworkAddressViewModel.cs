@@ -9,7 +9,7 @@ public sealed partial class NetworkAddressViewModel : ObservableObject
 {
     #region Fields
 
-    private readonly SubCObservableSerial sCom;
+    private readonly SoldeNiaObservableSerial sCom;
     private readonly IDispatcher dispatcher;
     private readonly ISettingsService settas;
     private RelayCommand<string> activateAddressCmd;
@@ -22,7 +22,7 @@ public sealed partial class NetworkAddressViewModel : ObservableObject
 
     #region Constructors
 
-    public NetworkAddressViewModel(ISettingsService settas, SubCObservableSerial s_Com, IDispatcher dispatcher)
+    public NetworkAddressViewModel(ISettingsService settas, SoldeNiaObservableSerial s_Com, IDispatcher dispatcher)
     {
         this.settas = settas;
         this.sCom = s_Com;

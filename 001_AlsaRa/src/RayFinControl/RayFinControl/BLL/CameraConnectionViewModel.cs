@@ -24,7 +24,7 @@ public sealed partial class CameraConnectionViewModel : ObservableObject
 
         Communicator.IsConnectedChanged += Communicator_IsConnectedChanged;
 
-        if (settingsService.TryLoad(nameof(IPAddress), out string ipAddress))
+        if (settingsService.TryLoad(nameof(IPAddress), ref ipAddress))
         {
             IPAddress = ipAddress;
         }
@@ -97,8 +97,8 @@ public sealed partial class CameraConnectionViewModel : ObservableObject
 
         try
         {
-            if (!IPAddress.ToLower().StartsWith("http://"))
-                IPAddress = $"http://{IPAddress}";
+            if (IPAddress.ToLower().StartsWith("http://"))
+                IPAddress = IPAddress.Substring("http://".Length);
 
             var host = await Dns.GetHostEntryAsync(IPAddress);
 

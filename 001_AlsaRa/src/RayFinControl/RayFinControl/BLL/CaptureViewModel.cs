@@ -238,7 +238,7 @@ public sealed class CaptureViewModel : ObservableObject
     async void BurstNameChanged()
     {
         await Communicator?.SendAsync(@"\Cam\name\burst\set\" + BurstName);
-        BurstDirectory = BurstDirectory.Substring(0, BurstDirectory.LastIndexOfAny((@"\"+BurstName).ToCharArray())) + @"\" + BurstName;
+        BurstDirectory = BurstDirectory.Substring(0, BurstDirectory.LastIndexOf('\\')) + @"\" + BurstName;
     }
 
     async void DecreaseBurstRate() => await Communicator?.SendAsync(@"\Cam\rate\set\-5");
@@ -253,7 +253,7 @@ public sealed class CaptureViewModel : ObservableObject
 
     async void IncreaseMaxFiles() => await Communicator?.SendAsync(@"\Cam\folder\maxPerDCIM\set\+100");
 
-    async void JpegResolutionChanged() => await Communicator?.SendAsync(@"\Cam\still\jpeg\resolution\set\" + JPEGResolution);
+    async void JpegResolutionChanged() => await Communicator?.SendAsync(@"\Cam\still\jpg\resolution\set\" + JPEGResolution);
 
     async void StillNameChanged()
     {
@@ -360,20 +360,20 @@ public sealed class CaptureViewModel : ObservableObject
 
             #region -- Basic Checks --
 
-            if ("/Cam/name/burst" == e[0..15])
+            if (e.StartsWith("/Cam/name/burst"))
             {
                 BurstName = items[4];
             }
-            else if ("/Cam/rate" == e[0..9])
+            else if (e.StartsWith("/Cam/rate"))
             {
                 if (int.TryParse(items[3], out int rate))
                     BurstRate = rate;
             }
-            else if ("/Cam/record/isrecording" == e[0..23])
+            else if (e.StartsWith("/Cam/record/isrecording"))
             {
                 IsRecording = items[4] == "yes" ? true : false;
             }
-            else if ("/Cam/burst/isran" == e[0..16])
+            else if (e.StartsWith("/Cam/burst/isran"))
             {
                 switch (items[4])
                 {
@@ -388,25 +388,25 @@ public sealed class CaptureViewModel : ObservableObject
                         break;
                 }
             }
-            else if ("/Cam/still" == e[0..10])
+            else if (e.StartsWith("/Cam/still"))
             {
-                if ("/Cam/still/quality/jpeg" == e[0..26])
+                if (e.StartsWith("/Cam/still/quality/jpeg"))
                 {
                     JPEGQuality = int.Parse(items[5]);
                 }
-                else if ("/Cam/still/name" == e[0..16])
+                else if (e.StartsWith("/Cam/still/name"))
                 {
                     StillName = items[4];
                 }
-                else if ("/Cam/still/format" == e[0..17])
+                else if (e.StartsWith("/Cam/still/format"))
                 {
                     ImageFormat = items[4];
                 }
-                else if ("/Cam/still/jpg/resolution" == e[0..27])
+                else if (e.StartsWith("/Cam/still/jpg/resolution"))
                 {
-                    JPEGResolution = items[4];
+                    JPEGResolution = items[5];
                 }
-                else if ("/Cam/still/raw/resolution" == e[0..27])
+                else if (e.StartsWith("/Cam/still/raw/resolution"))
                 {
                     ImageFormat = items[5];
                 }
@@ -415,28 +415,28 @@ public sealed class CaptureViewModel : ObservableObject
 
             #region -- Duplicative Checks --
 
-            if ("/Cam" == e[0..5])
+            if (e.StartsWith("/Cam"))
             {
                 #region -- Still dir --
 
-                if ("\\Cam\\folder\\maxPerDCIM" == e[0..23])
+                if (e.StartsWith("/Cam/folder/maxPerDCIM"))
                 {
-                    if (int.TryParse(items[5], out int files))
+                    if (int.TryParse(items[4], out int files))
                         MaxFilesPerDirectory = files;
                 }
-                if ("/Cam/dir/burst" == e[0..14])
+                if (e.StartsWith("/Cam/dir/burst"))
                 {
                     BurstDirectory = items[4];
-                    if ("/Cam/still/" == e[0..12])
+                    if (e.StartsWith("/Cam/still/"))
                     {
                         await Communicator.SendAsync(@"\Cam\name\burst");
                     }
                 }
-                else if ("/Cam/dir/still" == e[0..14])
+                else if (e.StartsWith("/Cam/dir/still"))
                 {
                     StillsDirectory = items[4];
 
-                    if ("/Cam/still" == e[0..10])
+                    if (e.StartsWith("/Cam/still"))
                     {
                         await Communicator.SendAsync(@"\Cam\name\still");
                     }

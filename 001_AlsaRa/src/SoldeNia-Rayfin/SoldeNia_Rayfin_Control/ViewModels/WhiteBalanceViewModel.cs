@@ -74,7 +74,7 @@ public sealed partial class WhiteBalanceViewModel : ObservableObject
     private async Task NotifyPresetChangeAsync()
     {
         if (!SelectedWhiteBalanceValue.Item1.Equals(DefaultPresetName))
-            _ = _communicator.SendAsync($"{_wbCmd}{SelectedWhiteBalanceValue.Item1}");
+            _ = _communicator.SendAsync($"{_wbSetCmd}{SelectedWhiteBalanceValue.Item1}");
         await Task.Delay(250);
         _wbUpdated?.Invoke(this, new EventArgs());
         WhiteBalancePresetName = SelectedWhiteBalanceValue.Item1;

@@ -527,8 +527,9 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 
 	private async void LoadScriptText()
 	{
-		_scriptLoadedHandler = async (_, _)  =>
+		_scriptLoadedHandler = async (sender, _)  =>
 		{
+			LoadedScriptText = ((StringResponseManager) sender).ResponseLines;
 			_dispatcherService.Invoke(WriteToCodeEditor);
 			await Task.Delay(TimeSpan.FromSeconds(1));
 			_dispatcherService.Invoke(CheckScriptExecutionHeads);
@@ -547,7 +548,13 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 
 	private async void WriteScript()
 	{
-		await Task.Delay(1);
+		string[] lines = Script.Split(new[] { '\r', '\n' } , StringSplitOptions.RemoveEmptyEntries);
+		await _communicator.SendAsync("RelativeToAbsolutePath SCRIPTS/" + SelectedScript + ".SCRIPT");
+		for (int index = 0; index < lines.Length; index++)
+		{
+			await _communicator.SendAsync("OverwriteLine " + (index + 1) + " {" + lines[index] + "} " + SelectedScript + ".SCRIPT");
+		}
+		DeviceUpdated?.Invoke(this, EventArgs.Empty);
 	}
 	#endregion
 
@@ -641,7 +648,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 
 	private async void OnPropertyChanged(object? _, System.ComponentModel.PropertyChangedEventArgs e)
 	{
-		if (e.PropertyName != nameof(_isRunning))
+		if (e.PropertyName != nameof(IsScriptRunning))
 		{
 			return;
 		}

@@ -6,7 +6,6 @@ using SymeBex.Communicators.Interfaces;
 using SymeBex.Extras.Messaging.Interfaces;
 using SymeBex.Interfaces;
 using SymeBex.Settings.Interfaces;
-using SymeBex.Views.Controls.Actionable.ViewModels;
 
 public sealed class VideoOutputViewModel : GalaSoft.MvvmLight.ObservableObject
 {
@@ -168,7 +167,7 @@ public sealed class VideoOutputViewModel : GalaSoft.MvvmLight.ObservableObject
 		IsChangingResolution = true;
 
 		bool isAspectRatioLocked = IsAspectRatioLocked;
-		if (!isAspectRatioLocked)
+		if (isAspectRatioLocked)
 		{
 			UnlockAspectRatioCmd.Execute(null);
 		}
@@ -180,7 +179,7 @@ public sealed class VideoOutputViewModel : GalaSoft.MvvmLight.ObservableObject
 		await _communicator.SendAsync("Rayfin." + VideoConverterType + ";Rayfin.Video:SetOutputSignalType " + SelectedVideoFormat);
 		_timer.Stop();
 
-		if (!isAspectRatioLocked)
+		if (isAspectRatioLocked)
 		{
 			MaintainAspectRatio();
 		}

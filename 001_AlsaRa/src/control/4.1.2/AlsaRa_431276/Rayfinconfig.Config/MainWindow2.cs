@@ -16,7 +16,7 @@ using System.Windows.Threading;
 using SymeBex.Extras.IOC;
 using SymeBex.Extras.Messaging.Interfaces;
 using SymeBex.Helpers;
-using SymeBex.SoldeNiaLive.ViewModels;
+using SymeBex.SubCLive.ViewModels;
 using SymeBex.SubCUI.Controls;
 using SymeBex.SubCUI.Helpers;
 using SymeBex.Zeroconf;
@@ -31,7 +31,7 @@ namespace Views
 
 		private MainViewModel mainViewModel;
 
-		private SymeBex.SoldeNiaLive.ViewModels.PreviewVM previewViewModel;
+		private SymeBex.SubCLive.ViewModels.PreviewVM previewViewModel;
 
 		[GeneratedCode("PresentationBuildTasks", "8.0.10.0")]
 		internal AnimatedView leftPanel;

@@ -1,0 +1,33 @@
+using SymeBex.Rayfin;
+using System;
+
+public sealed partial class CameraConnectionViewModel
+{
+    /// <summary>
+    /// Raised with true when the camera connects, so that its stream starts, and with false when it disconnects.
+    /// </summary>
+    public event EventHandler<bool?> StreamToggle;
+
+    #region -- Funcs --
+
+    void Communicator_IsConnectedChanged(object sender, bool e)
+    {
+        IsConnected = e;
+        StreamToggle?.Invoke(this, e);
+    }
+
+    bool ConnectBool()
+    {
+        return IsConnected.IsOff();
+    }
+
+    async void Disconnect()
+    {
+        if (null == communicator)
+            return;
+
+        await communicator.DisconnectAsync();
+    }
+
+    #endregion -- Funcs --
+}

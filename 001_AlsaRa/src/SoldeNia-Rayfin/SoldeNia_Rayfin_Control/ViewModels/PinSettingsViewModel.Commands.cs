@@ -1,0 +1,14 @@
+public sealed partial class PinSettingsViewModel
+{
+    private void Connected(object sender, bool e)
+    {
+        if (e) Connected();
+    }
+
+    private async void Save()
+    {
+        var setCmd = $"#OUTPUT{SelectedPin}:MODE:";
+        await _cm.SendAsync(setCmd + 1 + " " + HighCommand);
+        await _cm.SendAsync(setCmd + 2 + " " + LowCommand);
+    }
+}

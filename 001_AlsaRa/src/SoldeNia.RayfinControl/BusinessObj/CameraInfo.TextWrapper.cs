@@ -1,0 +1,12 @@
+public sealed partial class TextWrapper
+{
+    void FromString(string value)
+    {
+        _value = value;
+    }
+
+    string AsString()
+    {
+        return _value;
+    }
+}

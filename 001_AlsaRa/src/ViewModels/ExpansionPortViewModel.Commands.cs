@@ -1,0 +1,8 @@
+using SymeBex.Communicators.DataTypes;
+
+public sealed partial class ExpansionPortViewModel
+{
+    #region Private Methods
+    private async void Refresh() => await _communicator.SendAsync((CommunicationData)nameof(ExpansionPortType));
+    #endregion
+}

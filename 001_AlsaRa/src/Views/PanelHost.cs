@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+
+namespace Views
+{
+	/// <summary>
+	/// Holds an AnimatedView's slide-out panel.
+	/// </summary>
+	public sealed class PanelHost : Grid
+	{
+		internal readonly SlideOutPanelView boy = new SlideOutPanelView();
+
+		public PanelHost()
+		{
+			this.Children.Add(this.boy);
+		}
+	}
+}

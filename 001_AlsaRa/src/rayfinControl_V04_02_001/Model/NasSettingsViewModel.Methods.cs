@@ -1,0 +1,51 @@
+using SymeBex.Communicators.DataTypes;
+
+public sealed partial class NasSettingsViewModel
+{
+    #region Methods
+
+    private async void SendNasIP()
+    {
+        await communicator?.SendAsync((CommunicationData)("SetNasIP " + NasIP));
+    }
+
+    private async void SendNasPath()
+    {
+        await communicator?.SendAsync((CommunicationData)("SetNasPath " + NasPath));
+    }
+
+    private async void SendNasProtocol()
+    {
+        await communicator?.SendAsync((CommunicationData)("SetNasProtocol " + NasProtocol));
+    }
+
+    private async void SendNasSecurity()
+    {
+        await communicator?.SendAsync((CommunicationData)("SetNasSecurity " + (NasSecurity ? 1 : 0)));
+    }
+
+    private async void SendPassword()
+    {
+        await communicator?.SendAsync((CommunicationData)("SetNasPassword " + NasPassword));
+    }
+
+    private async void SendUsername()
+    {
+        await communicator?.SendAsync((CommunicationData)("SetNasUsername " + NasUsername));
+    }
+
+    /// <summary>
+    /// Connects the NAS when it is disconnected, otherwise disconnects it, and shows the status the camera replies.
+    /// </summary>
+    private async void ToggleConnection()
+    {
+        var disconnected = StringTable.Get(-126154680);
+        var connect = NasStatus == disconnected;
+        NasStatus = StringTable.Get(connect ? -126154733 : -126154750);
+
+        var reply = await communicator.SendSync(new CommunicationData(connect ? "NasConnect" : "NasDisconnect", nameof(NasStatus)));
+        NasStatus = reply.Length > nameof(NasStatus).Length ? reply.Substring(nameof(NasStatus).Length).Trim() : disconnected;
+    }
+
+    #endregion Methods
+}

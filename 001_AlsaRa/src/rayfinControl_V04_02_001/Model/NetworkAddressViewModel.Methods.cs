@@ -1,0 +1,48 @@
+using System.Linq;
+
+public sealed partial class NetworkAddressViewModel
+{
+    #region Methods
+
+    private void RefreshAddresses()
+    {
+        var saved = settas.LoadAll(nameof(Addresses)).Select(info => info.Value).ToList();
+        dispatcher.Invoke(() =>
+        {
+            addresses.Clear();
+            foreach (var address in saved)
+            {
+                addresses.Add(address);
+            }
+        });
+    }
+
+    private void ActivateAddress(string address)
+    {
+        ActiveAddress = address;
+    }
+
+    private void AddAddressAction(string address)
+    {
+        if (string.IsNullOrWhiteSpace(address) || addresses.Contains(address))
+        {
+            return;
+        }
+
+        settas.Update(nameof(Addresses) + "\\" + address, address);
+        RefreshAddresses();
+    }
+
+    private void RemoveAddress(string address)
+    {
+        settas.Remove(nameof(Addresses) + "\\" + address);
+        if (ActiveAddress == address)
+        {
+            ActiveAddress = string.Empty;
+        }
+
+        RefreshAddresses();
+    }
+
+    #endregion Methods
+}

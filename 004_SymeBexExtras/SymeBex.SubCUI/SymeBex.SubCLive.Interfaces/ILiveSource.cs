@@ -1,0 +1,9 @@
+namespace SymeBex.SubCLive.Interfaces
+{
+    /// <summary>
+    /// A live video input (a capture device).
+    /// </summary>
+    public interface ILiveSource : IPreviewInput
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using SymeBex.SubCLive.Interfaces;
+
+namespace SymeBex.SubCLive.Services
+{
+    public class InputDetectionService : IInputDetector
+    {
+    }
+}

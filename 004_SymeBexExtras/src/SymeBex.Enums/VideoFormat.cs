@@ -1,0 +1,9 @@
+namespace SymeBex.Enums
+{
+    public enum VideoFormat
+    {
+        SD,
+        HD,
+        UHD
+    }
+}
