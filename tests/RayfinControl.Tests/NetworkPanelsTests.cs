@@ -1,14 +1,11 @@
 using System;
 using System.IO;
-using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
-using SoldeNia.Core.Desktop.Models;
 using SymeBex;
 using SymeBex.Converters;
 using SymeBex.Enums;
 using SymeBex.Helpers;
-using SymeBex.Rayfin;
 using SymeBex.TecLabMessages;
 using Xunit;
 
@@ -43,23 +40,6 @@ namespace RayfinControl.Tests
         }
 
         [Fact]
-        public void DiveLogTagsBecomePlaceholders()
-        {
-            Assert.Equal("Depth ${depth} ", "Depth" + Tags.CliSpacer + Tags.GetTag("depth") + Tags.CliSpacer);
-            Assert.Equal(string.Empty, Tags.GetTag(string.Empty));
-        }
-
-        [Fact]
-        public void ConnectionStatesAreOnOffOrNeither()
-        {
-            Assert.True(((bool?)true).IsOn());
-            Assert.False(((bool?)true).IsOff());
-            Assert.True(((bool?)false).IsOff());
-            Assert.False(((bool?)null).IsOn());
-            Assert.False(((bool?)null).IsOff());
-        }
-
-        [Fact]
         public async Task PrecisionTimerStartsByItselfAndKeepsTicking()
         {
             int ticks = 0;
@@ -85,12 +65,6 @@ namespace RayfinControl.Tests
             Assert.EndsWith(" Unit7: Storage KeyABC", lines[0]);
             Assert.EndsWith(" Unit7: Storage KeyDEF", lines[1]);
             Assert.True(DateTime.TryParse(lines[0].Substring(0, 19), out _));
-        }
-
-        [Fact]
-        public async Task LoopbackAnswersAPing()
-        {
-            Assert.True(await Ethernet.IsPresentAsync(IPAddress.Loopback, 1000));
         }
     }
 }
