@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace RayfinControl.Tests
@@ -80,8 +79,7 @@ namespace RayfinControl.Tests
                 }
 
                 process.WaitForExit();
-                // The terminal's keypad escapes come between the lines the program writes
-                return (Regex.Replace(output.ToString(), @"\x1b(\[[0-9;?]*[A-Za-z]|=)", string.Empty), process.ExitCode);
+                return (UpdaterProcess.WithoutTerminalEscapes(output.ToString()), process.ExitCode);
             }
         }
 

@@ -38,9 +38,13 @@ namespace RayfinControl.Tests
                 if (!process.WaitForExit(120000))
                     process.Kill(true);
                 process.WaitForExit();
-                // The terminal's keypad escapes come between the lines the updater writes
-                return new UpdaterProcess { Output = Regex.Replace(output + error.Result, @"\x1b(\[[0-9;?]*[A-Za-z]|=)", string.Empty), ExitCode = process.ExitCode };
+                return new UpdaterProcess { Output = WithoutTerminalEscapes(output + error.Result), ExitCode = process.ExitCode };
             }
         }
+
+        /// <summary>
+        /// The text without the terminal's keypad escapes, which come between the lines a program writes.
+        /// </summary>
+        public static string WithoutTerminalEscapes(string text) => Regex.Replace(text, @"\x1b(\[[0-9;?]*[A-Za-z]|=)", string.Empty);
     }
 }

@@ -1,6 +1,4 @@
-using System.Collections.ObjectModel;
 using GalaSoft.MvvmLight;
-using SymeBex.Models;
 
 namespace SymeBex.ViewModels
 {
@@ -9,6 +7,5 @@ namespace SymeBex.ViewModels
     /// </summary>
     public class DataSelectionVM : ObservableObject
     {
-        public ObservableCollection<NmeaDefinition> Definitions { get; } = new ObservableCollection<NmeaDefinition>();
     }
 }
