@@ -83,6 +83,19 @@ namespace RayfinControl.Tests
             }
         }
 
+        /// <summary>
+        /// Runs a program of the tests' folder in the searching namespace with its input redirected, as a windowed program has it.
+        /// </summary>
+        public string Exec(params string[] command)
+        {
+            using (Process process = Start(new[] { "netns", "exec", host, "dotnet", System.IO.Path.Combine(AppContext.BaseDirectory, command[0]) }.Concat(command.Skip(1)).ToArray()))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output + process.StandardError.ReadToEnd();
+            }
+        }
+
         public void Dispose()
         {
             // The stand-in, and the adb server that the updater started, run inside the namespaces

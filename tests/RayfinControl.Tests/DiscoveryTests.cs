@@ -76,9 +76,10 @@ namespace RayfinControl.Tests
         {
             using (DiscoveryNetwork network = new DiscoveryNetwork())
             {
-                var run = network.Run(new[] { "DiscoveryProbe.dll", browser });
+                // Input redirected, as in the desktop program: OnoBrowser reads no keys
+                string output = network.Exec("DiscoveryProbe.dll", browser);
 
-                CameraInfo camera = Assert.Single(JsonConvert.DeserializeObject<List<CameraInfo>>(Regex.Match(run.Output, @"\[.*\]").Value));
+                CameraInfo camera = Assert.Single(JsonConvert.DeserializeObject<List<CameraInfo>>(Regex.Match(output, @"\[.*\]").Value));
                 Assert.Equal("Rayfin_0042", camera.Name);
                 Assert.Equal(CameraType.IvoryR7, camera.CameraType);
                 Assert.Equal("4.1.2", camera.RomVersion);

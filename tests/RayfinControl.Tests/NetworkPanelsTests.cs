@@ -40,17 +40,29 @@ namespace RayfinControl.Tests
         }
 
         [Fact]
-        public async Task PrecisionTimerStartsByItselfAndKeepsTicking()
+        public async Task PrecisionTimerTicksThroughTheContextItWasMadeUnder()
         {
-            int ticks = 0;
+            var context = new CountingContext();
+            SynchronizationContext previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
             var timer = new PrecisionTimer(TimeSpan.Zero, TimeSpan.FromMilliseconds(20));
-            timer.Tick += (s, running) => { if (running) Interlocked.Increment(ref ticks); };
+            SynchronizationContext.SetSynchronizationContext(previous);
+            var ticked = new TaskCompletionSource<int>();
+            timer.Tick += (s, running) => ticked.TrySetResult(Volatile.Read(ref context.Posts));
 
-            for (int i = 0; i < 100 && Volatile.Read(ref ticks) < 3; i++)
-                await Task.Delay(20);
-
-            Assert.True(Volatile.Read(ref ticks) >= 3);
+            Assert.True(await ticked.Task.WaitAsync(TimeSpan.FromSeconds(5)) > 0);
             GC.KeepAlive(timer);
+        }
+
+        private sealed class CountingContext : SynchronizationContext
+        {
+            public int Posts;
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                Interlocked.Increment(ref Posts);
+                callback(state);
+            }
         }
 
         [Fact]

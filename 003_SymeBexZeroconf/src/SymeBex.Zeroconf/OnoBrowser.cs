@@ -24,12 +24,13 @@ namespace SymeBex.Zeroconf
             bool alreadyCancelled = false;
             bool finished = false;
             bool cancelled = false;
+            bool keys = !Console.IsInputRedirected;
             
             List<CameraInfo> newCameras = new List<CameraInfo>();
             IEnumerable<IZeroconfHost> cameras = Enumerable.Empty<IZeroconfHost>();
             do
             {
-                while (!finished && !Console.KeyAvailable)
+                while (!finished && !(keys && Console.KeyAvailable))
                 {
                     if (!alreadyCancelled)
                     {
@@ -47,7 +48,7 @@ namespace SymeBex.Zeroconf
                     await Task.Delay(100);
                 }
 
-                if (Console.KeyAvailable)
+                if (keys && Console.KeyAvailable)
                 {
                     if (Console.ReadKey(true).Key == ConsoleKey.Escape)
                     {

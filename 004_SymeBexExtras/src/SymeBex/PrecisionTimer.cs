@@ -4,7 +4,8 @@ using System.Threading;
 namespace SymeBex
 {
     /// <summary>
-    /// A timer that starts when it is made and ticks after the due time, then at each period.
+    /// A timer that starts when it is made and ticks after the due time, then at each period,
+    /// through the synchronization context it was made under (the UI thread's, as a dispatcher timer) or the thread pool.
     /// </summary>
     public class PrecisionTimer
     {
@@ -12,7 +13,8 @@ namespace SymeBex
 
         public PrecisionTimer(TimeSpan dueTime, TimeSpan period)
         {
-            timer = new Timer(_ => Tick?.Invoke(this, true), null, dueTime, period);
+            SynchronizationContext context = SynchronizationContext.Current ?? new SynchronizationContext();
+            timer = new Timer(_ => context.Post(__ => Tick?.Invoke(this, true), null), null, dueTime, period);
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace GalaSoft.MvvmLight.Command
             this.canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public virtual event EventHandler CanExecuteChanged;
 
         public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 

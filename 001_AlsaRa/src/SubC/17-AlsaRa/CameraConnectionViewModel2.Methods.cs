@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
-using SymeBex.Extras.Communicators;
+using SymeBex.Communicators;
+using SymeBex.Extras.Helpers;
 using SymeBex.Models;
 
 public sealed partial class CameraConnectionViewModel2
@@ -19,9 +20,13 @@ public sealed partial class CameraConnectionViewModel2
     {
         LastMessage = DateTime.Now.TimeOfDay;
 
-        if (sender is SoldeNiaObservableSerial serial && !RayfinComPorts.Any(p => p.Item1.Equals(serial.Address)))
+        if (sender is SoldeNiaSerial serial && serial.Address is SerialAddress address)
         {
-            RayfinComPorts.Add(new Tuple<SerialAddress, string>(serial.Address, e));
+            AppDispatcher.Instance.Invoke(() =>
+            {
+                if (!RayfinComPorts.Any(p => p.Item1.Equals(address)))
+                    RayfinComPorts.Add(new Tuple<SerialAddress, string>(address, e));
+            });
         }
     }
 }

@@ -80,6 +80,7 @@ public sealed partial class CameraConnectionViewModel2 : ObservableObject
 
     private async void UpdateComPortList(object? sender, bool isConnected)
     {
+        IsConnected = mCommunicator.IsConnected;
         await UpdateComPortList();
     }
 
