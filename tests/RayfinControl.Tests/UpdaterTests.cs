@@ -11,7 +11,8 @@ namespace RayfinControl.Tests
             string rom = Path.Combine(Directory.CreateTempSubdirectory().FullName, "rayfin-R7.rayfin");
             CameraStandIn.MakeZip(rom,
                 ("META-INF/com/android/otacert", certificate),
-                ("firmware/firmware.txt", "{\n\"description\": \"R7\",\n\"deviceType\": \"rayfin-android-4.1.2\"\n}\n[post_script_commands]\nsed -i s/ISTA/R7_NO_ANATOMY/ /usr/www/bin/ewbms\n"));
+                ("firmware/firmware.txt", "{\n\"description\": \"R7\",\n\"deviceType\": \"rayfin-android-4.1.2\"\n}\n[post_script_commands]\nsed -i s/ISTA/R7_NO_ANATOMY/ /usr/www/bin/ewbms\n"),
+                ("firmware/mediad.yaffs", "media data partition image"));
             return rom;
         }
 
@@ -50,6 +51,23 @@ namespace RayfinControl.Tests
                 Assert.Contains("Formatting media", run.Output);
                 Assert.Equal("public", File.ReadAllText(camera.Path("/.camera/disk")).Trim());
                 Assert.Single(Directory.GetFiles(camera.Path("/mnt/media_rw"), "update.zip", SearchOption.AllDirectories));
+                Assert.Equal("reboot recovery\n", camera.Reboots);
+                Assert.Equal(0, run.ExitCode);
+            }
+        }
+
+        [Fact]
+        public void RomWithAMediaDataPartitionFlashesItOnACameraWithOtherIstaIds()
+        {
+            using (CameraStandIn camera = new CameraStandIn("IvoryR7"))
+            {
+                camera.Write("/usr/www/bin/ewbms", new string('\n', 23) + "ISTA\n");
+
+                UpdaterProcess run = UpdaterProcess.Run(string.Empty, Rom(CameraStandIn.Certificate), camera.Address);
+
+                Assert.Equal("media data partition image", File.ReadAllText(camera.Path("/.camera/mediad")));
+                Assert.Contains("Your camera is updating its firmware now.", run.Output);
+                Assert.Contains("Commands sent successfully", run.Output);
                 Assert.Equal("reboot recovery\n", camera.Reboots);
                 Assert.Equal(0, run.ExitCode);
             }
