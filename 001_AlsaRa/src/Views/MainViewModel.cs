@@ -137,6 +137,7 @@ namespace Views
 			{
 				this.diContainer.Register<IDialogService, SubCDialogService>();
 			}
+			this.diContainer.Register<IDialogService, SubCDialogService>();
 
 			this.InputDetector = this.diContainer.CreateInstance<InputDetectionService>();
 			this.diContainer.Register(() => this.InputDetector);
@@ -576,7 +577,7 @@ namespace Views
 			{
 				if (this.mainWindowVM is null)
 				{
-					this.mainWindowVM = new CommunicatorViewModel(this.diContainer.GetInstance<ISettingsService>(), this.diContainer.GetInstance<IDialogService>(), this.diContainer.GetInstance<IHelpService>(), (handler) => { }, this.diContainer.GetInstance<ICommunicator>(), 720, 1280, "Rayfin Control");
+					this.mainWindowVM = new CommunicatorViewModel(this.diContainer.GetInstance<ISettingsService>(), this.diContainer.GetInstance<IDialogService>(), this.diContainer.GetInstance<IHelpService>(), (handler) => { }, this.diContainer.GetInstance<ICommunicator>(), 1280, 720, "Rayfin Control");
 				}
 				return this.mainWindowVM;
 			}

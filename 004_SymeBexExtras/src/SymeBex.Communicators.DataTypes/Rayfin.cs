@@ -7,15 +7,15 @@ namespace SymeBex.Communicators.DataTypes
     {
         public const string EXECUTE_ON_START = "ExecuteOnStart";
 
-        public const string RES_VGA = "VGA";
+        public const string RES_VGA = "RES_VGA";
 
-        public const string RES_480P = "480p";
+        public const string RES_480P = "RES_480P";
 
-        public const string RES_720P = "720p";
+        public const string RES_720P = "RES_720P";
 
-        public const string RES_1080P = "1080p";
+        public const string RES_1080P = "RES_1080P";
 
-        public const string RES_2160P = "2160p";
+        public const string RES_2160P = "RES_2160P";
 
         public const string LOCK_CAPTURE_AR = "Video:LockCaptureAspectRatio";
 

@@ -7,7 +7,7 @@ public sealed partial class NasSettingsViewModel : ObservableObject
 {
     #region Fields
 
-    private bool buttonEnabled = true;
+    private bool buttonEnabled;
     private ICommunicator communicator;
     private bool nasEnabled;
     private string nasIP;

@@ -35,11 +35,11 @@ public sealed class RtspSettingsViewModel : GalaSoft.MvvmLight.ObservableObject
 		ResSizes.Add(nameof(Rayfin.RES_2160P) , new Size(3840 , 2160));
 	}
 
-	public RelayCommand HighCmd => _setHighQualityCmd ??= new RelayCommand(() => SetResolution(nameof(Rayfin.RES_2160P)));
+	public RelayCommand HighCmd => _setHighQualityCmd ??= new RelayCommand(() => SetResolution(Rayfin.RES_2160P));
 
-	public RelayCommand LowCmd => _setLowQualityCmd ??= new RelayCommand(() => SetResolution(nameof(Rayfin.RES_VGA)));
+	public RelayCommand LowCmd => _setLowQualityCmd ??= new RelayCommand(() => SetResolution(Rayfin.RES_VGA));
 
-	public RelayCommand MediumCmd => _setMedium ??= new RelayCommand(() => SetResolution(nameof(Rayfin.RES_1080P)));
+	public RelayCommand MediumCmd => _setMedium ??= new RelayCommand(() => SetResolution(Rayfin.RES_1080P));
 
 	public Dictionary<string , Size> ResSizes { get; } = new();
 
@@ -65,7 +65,7 @@ public sealed class RtspSettingsViewModel : GalaSoft.MvvmLight.ObservableObject
 		set => Set(nameof(SelectedResolution) , ref _resolutionValue , value);
 	}
 
-	public RelayCommand SetQualityCmd => _setQualityCmd ??= new RelayCommand(SetBitrate);
+	public RelayCommand SetQualityCmd => _setQualityCmd ?? new RelayCommand(SetBitrate);
 
 	private async void SetBitrate()
 	{
