@@ -27,11 +27,11 @@ public sealed partial class CommunicatorViewModel2 : ObservableObject, INotifier
     public int SelectedIndex
     {
         get { return _SelectedIndex; }
-        set { Set(nameof(SelectedIndex), ref _SelectedIndex, value); }
+        set { Set(nameof(SelectedIndex), ref _SelectedIndex, value); SelectionChangedCmd.Execute(null); }
     }
 
     RelayCommand _SelectionChangedCmd;
-    public RelayCommand SelectionChangedCmd => _SelectionChangedCmd ?? (_SelectionChangedCmd = new RelayCommand(() => { }));
+    public RelayCommand SelectionChangedCmd => _SelectionChangedCmd ?? (_SelectionChangedCmd = new RelayCommand(() => Communicator.Select(SelectedIndex)));
 
     public event EventHandler<NotifyEventArgs> Notify;
 
