@@ -13,8 +13,6 @@ public sealed partial class CameraConnectionViewModel
     void Communicator_IsConnectedChanged(object sender, bool e)
     {
         IsConnected = e;
-        ConnectCmd.RaiseCanExecuteChanged();
-        DisconnectCmd.RaiseCanExecuteChanged();
         StreamToggle?.Invoke(this, e);
     }
 
