@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 
 namespace RayfinControl.Tests
@@ -17,9 +18,14 @@ namespace RayfinControl.Tests
 
         private readonly Process process;
 
-        public CameraStandIn(string model)
+        public CameraStandIn(string model) : this(model, "127.0.0." + nextHost++)
         {
-            Address = "127.0.0." + nextHost++;
+        }
+
+        /// <param name="launcher">The words that run it elsewhere, such as ip netns exec NAME.</param>
+        public CameraStandIn(string model, string address, params string[] launcher)
+        {
+            Address = address;
             Root = Directory.CreateTempSubdirectory("camera").FullName;
             Write("/usr/www/bin/ewbms", string.Concat(System.Linq.Enumerable.Repeat("#\n", 23)) + "R7\n");
             Write("/system/build.prop", $"ro.product.model={model}\nro.serialno=0042\nro.build.display.id=R7-4.1.2\n");
@@ -30,8 +36,9 @@ namespace RayfinControl.Tests
             Directory.CreateDirectory(Path("/cache/recovery"));
             Directory.CreateDirectory(Path("/data/local/tmp"));
 
-            ProcessStartInfo info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-            foreach (string arg in new[] { System.IO.Path.Combine(AppContext.BaseDirectory, "RayfinCamera.dll"), Root, Address })
+            string[] words = launcher.Concat(new[] { "dotnet", System.IO.Path.Combine(AppContext.BaseDirectory, "RayfinCamera.dll"), Root, Address }).ToArray();
+            ProcessStartInfo info = new ProcessStartInfo(words[0]) { RedirectStandardOutput = true, UseShellExecute = false };
+            foreach (string arg in words.Skip(1))
                 info.ArgumentList.Add(arg);
             process = Process.Start(info);
             process.StandardOutput.ReadLine();

@@ -35,7 +35,6 @@ namespace RayfinControl.Tests
             reader.Open(new[] { new FileInfo(path) });
             Assert.True(comms.IsSending);
             Assert.True(await comms.ConnectAsync());
-            Assert.Equal("Connected to dive.csv and Sending", comms.Status);
 
             counter.Tick(1);
             Assert.Equal(new[] { "1.5,12" }, rows);

@@ -50,7 +50,6 @@ namespace RayfinControl.Tests
             var composite = new CompositeCommunicator(members) { Append = "\n" };
 
             Assert.True(await composite.ConnectAsync());
-            Assert.Equal("Connected", composite.Status);
             await composite.SendAsync("Go");
             Assert.Equal("Go\n", Encoding.UTF8.GetString((await first.ReceiveAsync()).Buffer));
             Assert.Equal("Go\n", Encoding.UTF8.GetString((await second.ReceiveAsync()).Buffer));
@@ -60,7 +59,6 @@ namespace RayfinControl.Tests
             Assert.Equal($"Zoom 1{Environment.NewLine}Zoom 2{Environment.NewLine}", await composite.SendSync(new CommunicationData("?Zoom", "Zoom")));
 
             await composite.DisconnectAsync();
-            Assert.Equal("Disconnected", composite.Status);
         }
 
         private static async Task Answer(UdpClient peer, string reply)

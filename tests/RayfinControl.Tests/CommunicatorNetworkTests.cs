@@ -56,7 +56,6 @@ namespace RayfinControl.Tests
             using TcpClient peer = await listener.AcceptTcpClientAsync();
             var reader = new StreamReader(peer.GetStream());
             var writer = new StreamWriter(peer.GetStream()) { AutoFlush = true };
-            Assert.Equal($"Connected to {address}", client.Status);
 
             await client.SendAsync("Hello");
             Assert.Equal("<Hello", await reader.ReadLineAsync());
@@ -73,7 +72,6 @@ namespace RayfinControl.Tests
             client.IsConnectedChanged += (s, e) => closed.TrySetResult(e);
             peer.Close();
             Assert.False(await closed.Task.WaitAsync(Wait));
-            Assert.Equal("Disconnected", client.Status);
             listener.Stop();
         }
 

@@ -1,15 +1,13 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
 
 namespace RayfinControl.Tests
 {
     /// <summary>
-    /// Two network namespaces joined by a veth pair: the camera stand-in in one, on a seeded folder and behind the camera maker's
-    /// MAC prefix, and in the other the programs that look for it, each on a terminal (script) that is typed into as its prompts appear.
+    /// Two network namespaces joined by a veth pair: the camera stand-in in one, behind the camera maker's MAC prefix,
+    /// and in the other the programs that look for it.
     /// </summary>
     public sealed class DiscoveryNetwork : IDisposable
     {
@@ -19,7 +17,6 @@ namespace RayfinControl.Tests
 
         private readonly string host;
         private readonly string camera;
-        private readonly Process standIn;
 
         public DiscoveryNetwork()
         {
@@ -39,49 +36,16 @@ namespace RayfinControl.Tests
                 Ip("-n", ns, "route", "add", "224.0.0.0/4", "dev", "lo");
             }
 
-            Root = Directory.CreateTempSubdirectory("camera").FullName;
-            Write("/system/build.prop", "ro.product.model=IvoryR7\nro.serialno=0042\nro.build.display.id=4.1.2\n");
-            Write("/usr/www/bin/ewbms", string.Concat(Enumerable.Repeat("#\n", 23)) + "R7\n");
-            Write("/system/priv-app/Rayfin/old.apk", "old");
-            Directory.CreateDirectory(Path("/data/local/tmp"));
-
-            standIn = Start("netns", "exec", camera, "dotnet", System.IO.Path.Combine(AppContext.BaseDirectory, "RayfinCamera.dll"), Root, CameraAddress);
-            standIn.StandardOutput.ReadLine();
+            Camera = new CameraStandIn("IvoryR7", CameraAddress, "ip", "netns", "exec", camera);
         }
 
-        public string Root { get; }
-
-        public string Path(string devicePath) => System.IO.Path.Combine(Root, devicePath.TrimStart('/'));
+        public CameraStandIn Camera { get; }
 
         /// <summary>
-        /// Runs a program of the tests' folder (its .dll, then its arguments) in the searching namespace; each answer is typed once its prompt is printed.
+        /// Runs a program of the tests' folder (its .dll, then its arguments) on a terminal in the searching namespace; each answer is typed once its prompt is printed.
         /// </summary>
-        public (string Output, int ExitCode) Run(string[] command, params (string Prompt, string Answer)[] answers)
-        {
-            string line = "dotnet " + string.Join(" ", command.Select((a, i) => "'" + (i == 0 ? System.IO.Path.Combine(AppContext.BaseDirectory, a) : a) + "'"));
-            using (Process process = Start("netns", "exec", host, "script", "-qec", line, "/dev/null"))
-            using (CancellationTokenSource timeout = new CancellationTokenSource(TimeSpan.FromMinutes(2)))
-            using (timeout.Token.Register(() => process.Kill(true)))
-            {
-                StringBuilder output = new StringBuilder();
-                char[] buffer = new char[4096];
-                int read, answered = 0, from = 0;
-                while ((read = process.StandardOutput.Read(buffer, 0, buffer.Length)) > 0)
-                {
-                    output.Append(buffer, 0, read);
-                    int at = answered < answers.Length ? output.ToString().IndexOf(answers[answered].Prompt, from, StringComparison.Ordinal) : -1;
-                    if (at >= 0)
-                    {
-                        from = at + answers[answered].Prompt.Length;
-                        process.StandardInput.Write(answers[answered++].Answer);
-                        process.StandardInput.Flush();
-                    }
-                }
-
-                process.WaitForExit();
-                return (UpdaterProcess.WithoutTerminalEscapes(output.ToString()), process.ExitCode);
-            }
-        }
+        public UpdaterProcess Run(string[] command, params (string Prompt, string Answer)[] answers)
+            => UpdaterProcess.Run(new[] { "ip", "netns", "exec", host }, command, answers);
 
         /// <summary>
         /// Runs a program of the tests' folder in the searching namespace with its input redirected, as a windowed program has it.
@@ -92,13 +56,14 @@ namespace RayfinControl.Tests
             {
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
-                return output + process.StandardError.ReadToEnd();
+                return output;
             }
         }
 
         public void Dispose()
         {
             // The stand-in, and the adb server that the updater started, run inside the namespaces
+            Camera.Dispose();
             foreach (string ns in new[] { host, camera })
             {
                 using (Process pids = Start("netns", "pids", ns))
@@ -109,15 +74,6 @@ namespace RayfinControl.Tests
 
                 Ip("netns", "delete", ns);
             }
-
-            standIn.WaitForExit();
-            standIn.Dispose();
-        }
-
-        private void Write(string devicePath, string text)
-        {
-            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(Path(devicePath)));
-            File.WriteAllText(Path(devicePath), text);
         }
 
         private static void Ip(params string[] args)

@@ -31,11 +31,11 @@ namespace RayfinControl.Tests
 
                 Assert.Contains("Done searching for cameras", run.Output);
                 // Found over mDNS and over WS-Discovery; the subnet scan's find is the same address
-                Assert.Matches(@"\|\s+1\s+\|\s+0042\s+\|\s+IvoryR7 HD\s+\|\s+4\.1\.2\s+\|\s+10\.47\.0\.2\s+\|", run.Output);
-                Assert.Matches(@"\|\s+2\s+\|\s+SoldeNiaIvoryR7\s+\|\s+IvoryR7 HD\s+\|\s+4\.1\.2\s+\|\s+10\.47\.0\.2\s+\|", run.Output);
+                Assert.Matches(@"\|\s+1\s+\|\s+0042\s+\|\s+IvoryR7 HD\s+\|\s+R7-4\.1\.2\s+\|\s+10\.47\.0\.2\s+\|", run.Output);
+                Assert.Matches(@"\|\s+2\s+\|\s+SoldeNiaIvoryR7\s+\|\s+IvoryR7 HD\s+\|\s+R7-4\.1\.2\s+\|\s+10\.47\.0\.2\s+\|", run.Output);
                 Assert.Contains("[1-2, or 3 for manual IP entry]", run.Output);
                 Assert.Contains("The update has been installed.", run.Output);
-                Assert.Equal(File.ReadAllBytes(apk), File.ReadAllBytes(network.Path("/system/priv-app/Rayfin/SoldeNia.Rayfin.apk")));
+                Assert.Equal(File.ReadAllBytes(apk), File.ReadAllBytes(network.Camera.Path("/system/priv-app/Rayfin/SoldeNia.Rayfin.apk")));
                 Assert.Equal(0, run.ExitCode);
             }
         }
@@ -51,7 +51,7 @@ namespace RayfinControl.Tests
                     (Selection, "3\n"), ("Please enter the IP address of the camera to update", DiscoveryNetwork.CameraAddress + "\n"), ("Press any key to quit", "\n"));
 
                 Assert.Contains("The update has been installed.", run.Output);
-                Assert.Equal(File.ReadAllBytes(apk), File.ReadAllBytes(network.Path("/system/priv-app/Rayfin/SoldeNia.Rayfin.apk")));
+                Assert.Equal(File.ReadAllBytes(apk), File.ReadAllBytes(network.Camera.Path("/system/priv-app/Rayfin/SoldeNia.Rayfin.apk")));
                 Assert.Equal(0, run.ExitCode);
             }
         }
@@ -64,7 +64,7 @@ namespace RayfinControl.Tests
                 var run = network.Run(new[] { "RayfinUpdater.dll", App() }, (Selection, "4\n"), ("Press any key to quit", "\n"));
 
                 Assert.Contains("Invalid selection. Expected 1-3", run.Output);
-                Assert.False(File.Exists(network.Path("/system/priv-app/Rayfin/SoldeNia.Rayfin.apk")));
+                Assert.False(File.Exists(network.Camera.Path("/system/priv-app/Rayfin/SoldeNia.Rayfin.apk")));
                 Assert.Equal(1, run.ExitCode);
             }
         }
@@ -82,7 +82,7 @@ namespace RayfinControl.Tests
                 CameraInfo camera = Assert.Single(JsonConvert.DeserializeObject<List<CameraInfo>>(Regex.Match(output, @"\[.*\]").Value));
                 Assert.Equal("Rayfin_0042", camera.Name);
                 Assert.Equal(CameraType.IvoryR7, camera.CameraType);
-                Assert.Equal("4.1.2", camera.RomVersion);
+                Assert.Equal("R7-4.1.2", camera.RomVersion);
                 // OnoBrowser gives the control port's address, Browser the address the service resolved to
                 Assert.Equal(DiscoveryNetwork.CameraAddress + ":8888", (camera.TCPAddress ?? camera.IP).ToString());
             }

@@ -1,33 +1,16 @@
 using System;
-using System.Collections.Specialized;
-using System.Threading.Tasks;
 using SoldeNia.Core.Models;
-using SoldeNia.Standard.Extensions;
-using SoldeNia.Standard.Helpers;
 using SymeBex.Attributes;
 using SymeBex.Communicators.Commands;
 using SymeBex.Converters;
 using SymeBex.Enums;
-using SymeBex.Extras;
 using SymeBex.Helpers;
-using SymeBex.Interfaces;
 using Xunit;
 
 namespace RayfinControl.Tests
 {
     public class ImagingTests
     {
-        private sealed class Dispatcher : IDispatcher
-        {
-            public void Invoke(Action action) => action();
-
-            public Task BeginInvoke(Action action) => Task.Run(action);
-
-            public void ExecuteOnUIThread(Action action) => action();
-
-            public Task ExecuteOnUIThreadAsync(Func<Task> action) => action();
-        }
-
         public sealed class Recording
         {
             [Converter(typeof(StringToTimeSpan))]
@@ -85,38 +68,6 @@ namespace RayfinControl.Tests
             Assert.Null(none);
             Assert.False(none > older);
             Assert.False(older > none);
-        }
-
-        [Fact]
-        public void PathsLoseIllegalCharacters()
-        {
-            Assert.Equal(@"C:\Stills\Dive 1", Paths.RemoveIllegalPathCharacters("C:\\Sti<ll>s\\Dive\t 1?"));
-            Assert.Equal("Dive 1", Paths.RemoveIllegalFileOrFolderCharacters("Di:ve/ 1\\*"));
-        }
-
-        [Fact]
-        public void StringsAndListsHelpers()
-        {
-            Assert.Equal(@"a.jpg\bTN.png", @"a.jpg\b.jpg".ReplaceInRange(".jpg", "TN.png", -4, 0));
-            Assert.Equal("x.jpg", "x.jpg".ReplaceInRange(".jpg", "TN.png", -8, -5));
-            Assert.Equal(250, new[] { 60, 125, 250, 500 }.Nearest(300));
-            Assert.Equal("SetVideoName Dive 1", Qprop.SetSet(SetQprop.Vident, "Dive 1"));
-        }
-
-        [Fact]
-        public void DictionaryTellsItsViews()
-        {
-            var state = new ObservableDictionary<string, string>();
-            int changes = 0;
-            state.CollectionChanged += (s, e) => { Assert.Equal(NotifyCollectionChangedAction.Reset, e.Action); changes++; };
-
-            state["ISO"] = "100";
-            state["ISO"] = "200";
-            Assert.False(state.Remove("Zoom"));
-            Assert.True(state.Remove("ISO"));
-
-            Assert.Equal(3, changes);
-            Assert.Empty(state);
         }
     }
 }

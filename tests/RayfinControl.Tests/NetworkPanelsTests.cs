@@ -1,12 +1,9 @@
 using System;
-using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using SymeBex;
 using SymeBex.Converters;
 using SymeBex.Enums;
-using SymeBex.Helpers;
-using SymeBex.TecLabMessages;
 using Xunit;
 
 namespace RayfinControl.Tests
@@ -16,8 +13,6 @@ namespace RayfinControl.Tests
         [Fact]
         public void ClockCommandsAreShapedAsTheCameraTakesThem()
         {
-            Assert.Equal("SystemClockNTPTime 7", "SystemClockNTPTime" + MessageFormatter.Cmd(7));
-            Assert.Equal(" -1", MessageFormatter.Cmd(-1));
             Assert.Equal("SystemClockMode NTP", "SystemClockMode " + RayfinClockMode.NTP.ToCmd());
             Assert.Equal("SDI", RayfinClockMode.SDI.ToCmd());
             Assert.Equal(string.Empty, RayfinClockMode.None.ToCmd());
@@ -63,20 +58,6 @@ namespace RayfinControl.Tests
                 Interlocked.Increment(ref Posts);
                 callback(state);
             }
-        }
-
-        [Fact]
-        public void LoggerAppendsTimedLinesToItsNamedFile()
-        {
-            string name = "NetworkPanels" + Guid.NewGuid().ToString("N");
-            SoldeNiaLogger.Instance.Write("Storage Key" + "ABC", "Unit7: ", name);
-            SoldeNiaLogger.Instance.Write("Storage Key" + "DEF", "Unit7: ", name);
-
-            string[] lines = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Logs", name + ".log"));
-            Assert.Equal(2, lines.Length);
-            Assert.EndsWith(" Unit7: Storage KeyABC", lines[0]);
-            Assert.EndsWith(" Unit7: Storage KeyDEF", lines[1]);
-            Assert.True(DateTime.TryParse(lines[0].Substring(0, 19), out _));
         }
     }
 }

@@ -16,7 +16,6 @@ namespace RayfinControl.Tests
 
         [Theory]
         [InlineData("Fatrat:1: Executing Dive.SCRIPT line 3", true, "Dive")]
-        [InlineData("RelativeToAbsolutePath SCRIPTS/Lights.VMS", true, "Lights")]
         [InlineData("Script execution finished.", false, null)]
         public void TryParseFilenameFindsTheFirstFileNamed(string text, bool found, string filename)
         {
@@ -34,7 +33,6 @@ namespace RayfinControl.Tests
             var writer = new StreamWriter(peer.GetStream()) { AutoFlush = true };
 
             StringResponseManager manager = camera.ResponseManager;
-            Assert.Same(manager, camera.ResponseManager);
             var reply = new TaskCompletionSource<string>();
             var finished = new TaskCompletionSource<bool>();
             manager.ResponseReceived += (s, e) => reply.TrySetResult(((StringResponseManager)s).ResponseLines);

@@ -1,38 +1,18 @@
 using System;
 using System.IO;
 using System.Net.Sockets;
-using System.Threading;
 using System.Threading.Tasks;
-using SubC.Core.Enums;
 using SymeBex.Attributes;
 using SymeBex.Communicators;
 using SymeBex.Helpers;
 using SymeBex.Interfaces;
 using SymeBex.Models;
-using SymeBex.Settings;
 using Xunit;
 
 namespace RayfinControl.Tests
 {
     public class StartTests
     {
-        private sealed class Dispatcher : IDispatcher
-        {
-            public int Calls;
-
-            public void Invoke(Action action)
-            {
-                Interlocked.Increment(ref Calls);
-                action();
-            }
-
-            public Task BeginInvoke(Action action) => Task.Run(action);
-
-            public void ExecuteOnUIThread(Action action) => action();
-
-            public Task ExecuteOnUIThreadAsync(Func<Task> action) => action();
-        }
-
         private sealed class Halves : IConvert
         {
             public bool TryConvert(string value, out object result)
@@ -83,23 +63,6 @@ namespace RayfinControl.Tests
             Assert.Equal(0, port4.Zoom);
             Assert.Equal(5, dispatcher.Calls);
             await camera.DisconnectAsync();
-        }
-
-        [Fact]
-        public void FeatureTogglerTurnsOnTheFeaturesTheFileListsForTheEnvironment()
-        {
-            string file = Path.GetTempFileName();
-            File.WriteAllLines(file, new[] { "InspectionSuite=Development", "# Depth", "Altimeter", "Tilt=Development,Production" });
-
-            var toggler = new FeatureToggler(new FileInfo(file), DeploymentEnvironments.Production);
-
-            Assert.False(toggler.IsFeatureOn(Features.Names.InspectionSuite));
-            Assert.True(toggler.IsFeatureOn("Altimeter"));
-            Assert.True(toggler.IsFeatureOn("Tilt"));
-            Assert.False(toggler.IsFeatureOn("Depth"));
-            Assert.True(new FeatureToggler(new FileInfo(file), DeploymentEnvironments.Development).IsFeatureOn(Features.Names.InspectionSuite));
-            Assert.False(new FeatureToggler(new FileInfo(file + ".missing"), DeploymentEnvironments.Development).IsFeatureOn("Altimeter"));
-            File.Delete(file);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.IO;
-using System.IO.Compression;
 using Xunit;
 
 namespace RayfinControl.Tests
@@ -29,11 +28,8 @@ namespace RayfinControl.Tests
         [Fact]
         public void RomForAnUnreachableCameraIsReadThenRefused()
         {
-            string dir = Directory.CreateTempSubdirectory().FullName;
-            string rom = Path.Combine(dir, "rom.rayfin");
-            using (ZipArchive zip = ZipFile.Open(rom, ZipArchiveMode.Create))
-            using (StreamWriter writer = new StreamWriter(zip.CreateEntry("META-INF/firmware.txt").Open()))
-                writer.Write("{\n\"description\": \"R7\",\n\"deviceType\": \"rayfin-android-4.1.2\"\n}\n");
+            string rom = Path.Combine(Directory.CreateTempSubdirectory().FullName, "rom.rayfin");
+            CameraStandIn.MakeZip(rom, ("META-INF/firmware.txt", "{\n\"description\": \"R7\",\n\"deviceType\": \"rayfin-android-4.1.2\"\n}\n"));
 
             UpdaterProcess run = UpdaterProcess.Run("Y\n", rom, "127.0.0.3");
 

@@ -8,7 +8,7 @@ namespace SymeBex.Extras
     /// <summary>
     /// A dictionary that tells its views when it changes.
     /// </summary>
-    public class ObservableDictionary<TKey, TValue> : IDictionary<TKey, TValue>, INotifyCollectionChanged, INotifyPropertyChanged
+    public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>, INotifyCollectionChanged, INotifyPropertyChanged
     {
         private readonly Dictionary<TKey, TValue> items = new Dictionary<TKey, TValue>();
 
@@ -26,45 +26,17 @@ namespace SymeBex.Extras
             }
         }
 
-        public ICollection<TKey> Keys => items.Keys;
-
-        public ICollection<TValue> Values => items.Values;
-
-        public int Count => items.Count;
-
-        public bool IsReadOnly => false;
-
         public void Add(TKey key, TValue value)
         {
             items.Add(key, value);
             OnChanged();
         }
 
-        public void Add(KeyValuePair<TKey, TValue> item) => Add(item.Key, item.Value);
-
-        public bool Remove(TKey key)
-        {
-            if (!items.Remove(key))
-                return false;
-            OnChanged();
-            return true;
-        }
-
-        public bool Remove(KeyValuePair<TKey, TValue> item) => ((ICollection<KeyValuePair<TKey, TValue>>)items).Contains(item) && Remove(item.Key);
-
         public void Clear()
         {
             items.Clear();
             OnChanged();
         }
-
-        public bool ContainsKey(TKey key) => items.ContainsKey(key);
-
-        public bool Contains(KeyValuePair<TKey, TValue> item) => ((ICollection<KeyValuePair<TKey, TValue>>)items).Contains(item);
-
-        public bool TryGetValue(TKey key, out TValue value) => items.TryGetValue(key, out value);
-
-        public void CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex) => ((ICollection<KeyValuePair<TKey, TValue>>)items).CopyTo(array, arrayIndex);
 
         public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator() => items.GetEnumerator();
 
@@ -73,7 +45,6 @@ namespace SymeBex.Extras
         private void OnChanged()
         {
             CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Count)));
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item[]"));
         }
     }
