@@ -11,9 +11,6 @@ using SymeBex.Models;
 #pragma warning disable 1591
 public sealed partial class SystemClockViewModel
 {
-    /// <summary>
-    /// The time zones offered, by name, each with the camera's name for it.
-    /// </summary>
     const string TimeZonesFile = "TimeZones.json";
 
     string GetRayfinString(Func<RayfinClockMode> mode)
@@ -21,9 +18,6 @@ public sealed partial class SystemClockViewModel
         return mode().ToCmd();
     }
 
-    /// <summary>
-    /// The address of this computer that the camera reaches it at, for the camera to take the time from it.
-    /// </summary>
     string geiNtpIp()
     {
         if (communicator.Address is EthernetAddress camera)
@@ -43,9 +37,6 @@ public sealed partial class SystemClockViewModel
         dialogService?.Show(message, "System Clock");
     }
 
-    /// <summary>
-    /// The camera the clock is kept with, or null when none is connected.
-    /// </summary>
     object geiContent()
     {
         return communicator.IsConnected ? communicator.Address : null;

@@ -6,9 +6,6 @@ public sealed partial class SensorMonitor
 {
     const string NtpServers = "NtpServers";
 
-    /// <summary>
-    /// Shows the camera's address and, once it has settled, logs its storage key.
-    /// </summary>
     void Communicator_IsConnectedChanged(object sender, bool e)
     {
         Address = e ? _communicator.Address?.ToString() : "---";
@@ -17,9 +14,6 @@ public sealed partial class SensorMonitor
             Task.Run(GetSSD);
     }
 
-    /// <summary>
-    /// Takes the NTP servers, which the camera reports under a name that is not the property's.
-    /// </summary>
     void Communicator_DataReceived(object sender, string e)
     {
         if (e.StartsWith(NtpServers + " "))

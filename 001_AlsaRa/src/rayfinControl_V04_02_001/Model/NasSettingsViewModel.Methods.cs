@@ -34,9 +34,6 @@ public sealed partial class NasSettingsViewModel
         await communicator?.SendAsync((CommunicationData)("SetNasUsername " + NasUsername));
     }
 
-    /// <summary>
-    /// Connects the NAS when it is disconnected, otherwise disconnects it, and shows the status the camera replies.
-    /// </summary>
     private async void ToggleConnection()
     {
         var disconnected = StringTable.Get(-126154680);

@@ -4,9 +4,6 @@ public sealed partial class StreamViewModel
 {
     #region Methods
 
-    /// <summary>
-    /// Takes the stream's state from the camera's replies ("StreamFPS 30", "VideoResolutions 1920x1080,1280x720" ...).
-    /// </summary>
     private void Communicator_DataReceived(object sender, string e)
     {
         var parts = e.Trim().Split(new[] { ' ' }, 2);

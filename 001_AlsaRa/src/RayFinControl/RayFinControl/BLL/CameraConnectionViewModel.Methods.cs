@@ -3,9 +3,6 @@ using System;
 
 public sealed partial class CameraConnectionViewModel
 {
-    /// <summary>
-    /// Raised with true when the camera connects, so that its stream starts, and with false when it disconnects.
-    /// </summary>
     public event EventHandler<bool?> StreamToggle;
 
     #region -- Funcs --
