@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using GalaSoft.MvvmLight.CommandWpf;
 using SoldeNia.Standard.Extensions;
 using SymeBex.Communicators.DataTypes;
@@ -78,6 +79,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 
 		_codeWindow = new();
 		_codeWindow.DataContext = this;
+		BindingOperations.EnableCollectionSynchronization(Scripts, Scripts);
 
 		PropertyChanged += OnPropertyChanged;
 	}
@@ -280,7 +282,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 		get => _selectedScript;
 		set
 		{
-			if (Set(nameof(SelectedScript), ref _selectedScript, value))
+			if (Set(nameof(SelectedScript), ref _selectedScript, value ?? string.Empty))
 			{
 				if (ExecuteOnStartScript.TryParseFilename(out string? script))
 				{
@@ -529,7 +531,8 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 	{
 		_scriptLoadedHandler = async (sender, _)  =>
 		{
-			LoadedScriptText = ((StringResponseManager) sender).ResponseLines;
+			((StringResponseManager) sender).ResponseReceived -= _scriptLoadedHandler;
+			Script = LoadedScriptText = ((StringResponseManager) sender).ResponseLines;
 			_dispatcherService.Invoke(WriteToCodeEditor);
 			await Task.Delay(TimeSpan.FromSeconds(1));
 			_dispatcherService.Invoke(CheckScriptExecutionHeads);
