@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+
 namespace SymeBex.SubCLive.Interfaces
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace SymeBex.SubCLive.Interfaces
     /// </summary>
     public interface ILiveSource : IPreviewInput
     {
+        Task StartAsync();
     }
 }

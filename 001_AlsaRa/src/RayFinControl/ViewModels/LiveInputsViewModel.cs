@@ -21,6 +21,13 @@ public sealed class LiveInputsViewModel : ObservableObject
         this.LiveInputs = inputs.ToDictionary(i => i.Name);
         foreach (IPreviewInput input in inputs)
             input.IsStartedChanged += this.SelectInput;
+        this._startedStopped = async (sender, started) =>
+        {
+            if (started == true && this.SelectedItem?.IsStarted == false)
+                await (this.SelectedItem is IFileClass file ? file.StartAsync(file.Source) : ((ILiveSource)this.SelectedItem).StartAsync());
+            else if (started == false && this.SelectedItem?.IsStarted == true)
+                await this.SelectedItem.StopAsync();
+        };
     }
 
     public IEnumerable<IPreviewInput> ControllableInputs { get; }
