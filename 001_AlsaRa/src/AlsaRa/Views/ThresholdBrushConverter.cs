@@ -24,8 +24,8 @@ namespace Views
         {
             if (values.Length < 2) throw new ArgumentException("Convertion from 2 Values");
 
-            double channelUsageInPercent = double.Parse(values[0].ToString());
-            double jobUsage = double.Parse(values[1].ToString());
+            double.TryParse(values[0]?.ToString(), out double channelUsageInPercent);
+            double.TryParse(values[1]?.ToString(), out double jobUsage);
             if (jobUsage > GetSecondAlarmLimit() || channelUsageInPercent > FirstAlarmLimit) return Brushes.Red;
             else if (jobUsage > GetSecondWarningLimit() || channelUsageInPercent > FirstWarningLimit) return Brushes.Yellow;
             return Application.Current.FindResource("AnalyticsSectionBackGround") as System.Windows.Media.Brush;
