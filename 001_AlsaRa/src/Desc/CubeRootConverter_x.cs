@@ -14,7 +14,7 @@ namespace Views {
             if (!double.TryParse(value.ToString(), out double numericValue))
                 throw new ArgumentException(ResourceKeyDecoder.agp(-126154392));
 
-            return Math.Pow(numericValue - pivot, 1f / 3);
+            return Math.Cbrt(numericValue - pivot);
         }
 
 
