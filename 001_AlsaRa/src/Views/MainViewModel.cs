@@ -114,6 +114,7 @@ namespace Views
 			if (!this.diContainer.IsRegistered<ISettingsService>())
 			{
 				this.diContainer.Register<SubCXDoc>(() => new SubCXDoc(MsgHelper.SettingsFile));
+				this.diContainer.Register<ISettingsService>(() => this.diContainer.GetInstance<SubCXDoc>());
 				this.NotifyStatus("Done");
 			}
 
