@@ -12,6 +12,7 @@ public sealed class VideoOutputViewModel : GalaSoft.MvvmLight.ObservableObject
 	private static readonly TimeSpan maximumDuration = TimeSpan.FromSeconds(30);
 
 	private readonly ICommunicator _communicator;
+	private readonly IDialogService _dialogService;
 	private readonly IDispatcher _dispatcherService;
 	
 	private bool _isAspectRatioLocked;
@@ -37,6 +38,7 @@ public sealed class VideoOutputViewModel : GalaSoft.MvvmLight.ObservableObject
 	public VideoOutputViewModel(ICommunicator communicator, ISettingsService settingsService, IDialogService dialogService, IDispatcher dispatcherService)
 	{
 		_communicator = communicator;
+		_dialogService = dialogService;
 		_dispatcherService = dispatcherService;
 		_timer.Tick += (sender, e) => TimeElapsed += 1;
 		
@@ -176,7 +178,14 @@ public sealed class VideoOutputViewModel : GalaSoft.MvvmLight.ObservableObject
 		TimeElapsed = 0;
 
 		_timer.Start();
-		await _communicator.SendAsync("Rayfin." + VideoConverterType + ";Rayfin.Video:SetOutputSignalType " + SelectedVideoFormat);
+		try
+		{
+			await _communicator.SendAsync("Rayfin." + VideoConverterType + ";Rayfin.Video:SetOutputSignalType " + SelectedVideoFormat);
+		}
+		catch (Exception)
+		{
+			_dialogService.Show("Unable to change the video output.", "Video Output");
+		}
 		_timer.Stop();
 
 		if (isAspectRatioLocked)
