@@ -1,4 +1,5 @@
 using SymeBex.Communicators.DataTypes;
+using System.Threading.Tasks;
 
 public sealed partial class NasSettingsViewModel
 {
@@ -6,32 +7,32 @@ public sealed partial class NasSettingsViewModel
 
     private async void SendNasIP()
     {
-        await communicator?.SendAsync((CommunicationData)("SetNasIP " + NasIP));
+        await (communicator?.SendAsync((CommunicationData)("SetNasIP " + NasIP)) ?? Task.CompletedTask);
     }
 
     private async void SendNasPath()
     {
-        await communicator?.SendAsync((CommunicationData)("SetNasPath " + NasPath));
+        await (communicator?.SendAsync((CommunicationData)("SetNasPath " + NasPath)) ?? Task.CompletedTask);
     }
 
     private async void SendNasProtocol()
     {
-        await communicator?.SendAsync((CommunicationData)("SetNasProtocol " + NasProtocol));
+        await (communicator?.SendAsync((CommunicationData)("SetNasProtocol " + NasProtocol)) ?? Task.CompletedTask);
     }
 
     private async void SendNasSecurity()
     {
-        await communicator?.SendAsync((CommunicationData)("SetNasSecurity " + (NasSecurity ? 1 : 0)));
+        await (communicator?.SendAsync((CommunicationData)("SetNasSecurity " + (NasSecurity ? 1 : 0))) ?? Task.CompletedTask);
     }
 
     private async void SendPassword()
     {
-        await communicator?.SendAsync((CommunicationData)("SetNasPassword " + NasPassword));
+        await (communicator?.SendAsync((CommunicationData)("SetNasPassword " + NasPassword)) ?? Task.CompletedTask);
     }
 
     private async void SendUsername()
     {
-        await communicator?.SendAsync((CommunicationData)("SetNasUsername " + NasUsername));
+        await (communicator?.SendAsync((CommunicationData)("SetNasUsername " + NasUsername)) ?? Task.CompletedTask);
     }
 
     private async void ToggleConnection()
