@@ -59,7 +59,7 @@ public sealed partial class CommunicatorViewModel2 : ObservableObject, INotifier
                     var match = regex.Match(c.Name);
                     if (!match.Success)
                         return;
-                    var ips = Dns.GetHostAddresses(match.Value.Trim());
+                    var ips = Dns.GetHostAddresses($"{match.Groups[1]}.{match.Groups[2]}.{match.Groups[3]}.{match.Groups[4]}");
                     if (ips.Length == 0)
                         return;
                     var ip = ips.FirstOrDefault(x => x.AddressFamily == AddressFamily.InterNetwork);
