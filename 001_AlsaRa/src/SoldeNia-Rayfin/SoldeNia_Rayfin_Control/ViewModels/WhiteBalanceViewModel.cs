@@ -68,7 +68,7 @@ public sealed partial class WhiteBalanceViewModel : ObservableObject
 
     private async void ResetWhiteBalance(bool skipReset)
     {
-        if (!skipReset) WhiteBalance = null;
+        if (!skipReset) WhiteBalance = DefaultPresetName;
     }
 
     private async Task NotifyPresetChangeAsync()
