@@ -7,7 +7,7 @@ public sealed class NumericStringConverter : IConvert
         if (!double.TryParse(input.ToString(), out double asNumber))
         {
             output = -1;
-            return true;
+            return false;
         }
 
         output = input;
