@@ -238,7 +238,8 @@ public sealed class CaptureViewModel : ObservableObject
     async void BurstNameChanged()
     {
         await Communicator?.SendAsync(@"\Cam\name\burst\set\" + BurstName);
-        BurstDirectory = BurstDirectory.Substring(0, BurstDirectory.LastIndexOf('\\')) + @"\" + BurstName;
+        if (BurstDirectory != null)
+            BurstDirectory = BurstDirectory.Substring(0, BurstDirectory.LastIndexOf('\\') + 1) + BurstName;
     }
 
     async void DecreaseBurstRate() => await Communicator?.SendAsync(@"\Cam\rate\set\-5");
@@ -283,7 +284,7 @@ public sealed class CaptureViewModel : ObservableObject
         if (p.StartsWith("RAW_"))
             p = "Raw";
 
-        Communicator.SendAsync(@"\Cam\still\format\set\" + p);
+        await Communicator.SendAsync(@"\Cam\still\format\set\" + p);
 
         ShowJpgResolutions = p != "Raw";
     }
@@ -427,7 +428,7 @@ public sealed class CaptureViewModel : ObservableObject
                 if (e.StartsWith("/Cam/dir/burst"))
                 {
                     BurstDirectory = items[4];
-                    if (e.StartsWith("/Cam/still/"))
+                    if (e.StartsWith("/Cam/dir/burst/"))
                     {
                         await Communicator.SendAsync(@"\Cam\name\burst");
                     }
@@ -436,7 +437,7 @@ public sealed class CaptureViewModel : ObservableObject
                 {
                     StillsDirectory = items[4];
 
-                    if (e.StartsWith("/Cam/still"))
+                    if (e.StartsWith("/Cam/dir/still/"))
                     {
                         await Communicator.SendAsync(@"\Cam\name\still");
                     }
