@@ -26,6 +26,7 @@ namespace Views {
             {
                 this.Close();
             });
+            this.Closed += (sender, e) => processingTimer.Stop();
             processingTimer.Start();
         }
         
