@@ -36,6 +36,7 @@ namespace Views
 		public CloseGuardWindow()
 		{
 			Application.Current.MainWindow.Closed += OnMainWindowClosed;
+			Closed += (sender, e) => Application.Current.MainWindow.Closed -= OnMainWindowClosed;
 			InitializeComponent();
 		}
 
