@@ -60,7 +60,7 @@ public sealed class NetworkSettingsViewModel : ObservableObject
                 IsStatic = bool.Parse(response["isStatic"]);
                 SubnetMask = response["netmask"];
             }
-            catch { System.Console.WriteLine(e); }
+            catch (System.Exception ex) { System.Console.WriteLine(ex); }
         }
     }
     private async void EnableDHCP()
@@ -72,9 +72,9 @@ public sealed class NetworkSettingsViewModel : ObservableObject
         try
         {
             var response = await client.GetAsync("EnableDHCP").ConfigureAwait(false);
-            if (response.StatusCode != System.Net.HttpStatusCode.OK) return;
+            if (response.StatusCode != System.Net.HttpStatusCode.OK) { _dialog.Show("Unable to enable DHCP.", "IP Address"); return; }
         }
-        catch (System.Exception) { return; }
+        catch (System.Exception) { _dialog.Show("Unable to enable DHCP.", "IP Address"); return; }
         IsStatic = false;
         _dialog.Show("DHCP has been enabled, \nthe client will need to reconnect. \nPlease restart the application.", "IP Address");
     }
