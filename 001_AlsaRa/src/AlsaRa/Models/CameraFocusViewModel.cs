@@ -34,7 +34,7 @@ public sealed class CameraFocusViewModel : ObservableObject
     public bool IsManualFocus
     {
         get { return _IsManualFocus; }
-        set { if (Set(nameof(IsManualFocus), ref _IsManualFocus, value)) IsFocused = AutoFocusState?.Contains("off") ?? false; }
+        set { if (Set(nameof(IsManualFocus), ref _IsManualFocus, value)) IsFocused = IsManualFocus || (AutoFocusState?.Contains("off") ?? false); }
     }
 
     RelayCommand<string> _AutoFocusCmd;
