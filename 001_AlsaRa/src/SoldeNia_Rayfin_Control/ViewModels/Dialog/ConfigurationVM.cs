@@ -70,15 +70,29 @@ public sealed class RtspSettingsViewModel : GalaSoft.MvvmLight.ObservableObject
 	private async void SetBitrate()
 	{
 		string cmd = $"HiResRTSPServer width={SelectedResolution.Value.Width} height={SelectedResolution.Value.Height} bitrate={RtspBitrate}";
-		_ = _communicator.SendAsync(cmd);
+		try
+		{
+			await _communicator.SendAsync(cmd);
+		}
+		catch (Exception)
+		{
+			_dialogService.Show("Unable to set the RTSP bitrate.", "RTSP");
+		}
 	}
 
 	private async Task SetResolution(string? res)
 	{
-		string widthCmd = $"SecondAppRes width {ResSizes[res].Width}";
-		string heightCmd = $"SecondAppRes height {ResSizes[res].Height}";
+		try
+		{
+			string widthCmd = $"SecondAppRes width {ResSizes[res].Width}";
+			string heightCmd = $"SecondAppRes height {ResSizes[res].Height}";
 
-		await _communicator.SendAsync(widthCmd).ConfigureAwait(false);
-		await _communicator.SendAsync(heightCmd).ConfigureAwait(false);
+			await _communicator.SendAsync(widthCmd).ConfigureAwait(false);
+			await _communicator.SendAsync(heightCmd).ConfigureAwait(false);
+		}
+		catch (Exception)
+		{
+			_dialogService.Show("Unable to set the RTSP resolution.", "RTSP");
+		}
 	}
 }
