@@ -380,38 +380,38 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 					IsScriptRunning = true;
 				}
 			}
+		}
 
-			if (!IsScriptRunning)
-			{
-				continue;
-			}
+		if (!IsScriptRunning)
+		{
+			return;
+		}
 
-			if (Regex.Match(row, @":\d+:\sWhen\s\(").Success)
+		if (Regex.Match(row, @":\d+:\sWhen\s\(").Success)
+		{
+			IsConcurrent = row.EndsWith("]");
+			WhenConditionCount = 2;
+		}
+		else if (Regex.Match(row, @"When\s\(\d+\sseconds\)|When\s\(\d+\stimes\)|When\s\(\d+\smsec\)").Success)
+		{
+			IsConcurrent = row.EndsWith("]");
+			WhenConditionCount = 1;
+		}
+		else if (Regex.Match(row, @"Goto\s\(\d+\)|@\d+").Success)
+		{
+			if (row.Contains("Goto (SKIP)" , StringComparison.OrdinalIgnoreCase))
 			{
-				IsConcurrent = row.EndsWith("]");
-				WhenConditionCount = 2;
-			}
-			else if (Regex.Match(row, @"When\s\(\d+\sseconds\)|When\s\(\d+\stimes\)|When\s\(\d+\smsec\)").Success)
-			{
-				IsConcurrent = row.EndsWith("]");
-				WhenConditionCount = 1;
-			}
-			else if (Regex.Match(row, @"Goto\s\(\d+\)|@\d+").Success)
-			{
-				if (row.Contains("Goto (SKIP)" , StringComparison.OrdinalIgnoreCase))
+				WhenConditionCount = WhenConditionCount == int.MinValue ? -1 : WhenConditionCount - 1;
+				if (WhenConditionCount > 0)
 				{
-					WhenConditionCount = WhenConditionCount == int.MinValue ? -1 : WhenConditionCount - 1;
-					if (WhenConditionCount > 0)
-					{
-						return;
-					}
+					return;
 				}
-				else
-				{
-					WhenConditionCount = 0;
-				}
-				IsConcurrent = false;
 			}
+			else
+			{
+				WhenConditionCount = 0;
+			}
+			IsConcurrent = false;
 		}
 	}
 	#endregion
@@ -438,7 +438,10 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 
 		string cmd = "DeleteScript " + script + ";ListUserScripts";
 		await _communicator.SendAsync(cmd);
-		Scripts.Remove(script);
+		lock (Scripts)
+		{
+			Scripts.Remove(script);
+		}
 		Script = string.Empty;
 		SelectedScript = string.Empty;
 		LoadedScriptText = string.Empty;
@@ -458,29 +461,39 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 
 	private async Task LoadTaskAsync(params string[] commands)
 	{
-		Scripts.Clear();
+		lock (Scripts)
+		{
+			Scripts.Clear();
+		}
 
-		_scriptLoadedHandler = (sender, _) =>
+		EventHandler? loadedHandler = null;
+		_scriptLoadedHandler = loadedHandler = (sender, _) =>
 		{
 			StringResponseManager rsp = (StringResponseManager) sender;
+			rsp.ResponseReceived -= loadedHandler;
 			if (commands[0].Contains("ListUserScripts"))
 			{
 				foreach (string line in rsp.ResponseLines.Split(new string[] {"*****"} , StringSplitOptions.RemoveEmptyEntries))
 				{
 					string[] filename = line.Split(new string[] { "." } , StringSplitOptions.RemoveEmptyEntries);
-					Scripts.Add(filename[0]);
+					lock (Scripts)
+					{
+						Scripts.Add(filename[0]);
+					}
 				}
 			}
-			else if (commands[0].Contains("ReadScript KSS.SCRIPT"))
+			else if (commands[0].Contains("ReadScript ksQuickInit.SCRIPT"))
 			{
 				ExecuteOnStartScript = rsp.ResponseLines;
-				rsp.ResponseReceived -= _scriptLoadedHandler;
 			}
 			else
 			{
 				foreach (string str in rsp.ResponseLines.Split(new string[] {"*****"} , StringSplitOptions.RemoveEmptyEntries))
 				{
-					Scripts.Add(str.Replace(" " , string.Empty , StringComparison.CurrentCultureIgnoreCase));
+					lock (Scripts)
+					{
+						Scripts.Add(str.Replace(" " , string.Empty , StringComparison.CurrentCultureIgnoreCase));
+					}
 				}
 			}
 		};
@@ -514,7 +527,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 		else
 		{
 			string[] lines = ExecuteOnStartScript.Split(new[] { '\n' , '\r' } , StringSplitOptions.RemoveEmptyEntries);
-			script = lines[0];
+			script = lines.Length > 0 ? lines[0] : string.Empty;
 		}
 
 		await _communicator.SendAsync("RelativeToAbsolutePath /etc/init/ksQuickInit.SCRIPT");
@@ -551,7 +564,8 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 
 	private async void WriteScript()
 	{
-		string[] lines = Script.Split(new[] { '\r', '\n' } , StringSplitOptions.RemoveEmptyEntries);
+		string[] lines = Script.Split(new[] { "\r\n", "\r", "\n" } , StringSplitOptions.None);
+		await _communicator.SendAsync("DeleteScript " + SelectedScript + ".SCRIPT");
 		await _communicator.SendAsync("RelativeToAbsolutePath SCRIPTS/" + SelectedScript + ".SCRIPT");
 		for (int index = 0; index < lines.Length; index++)
 		{
@@ -693,6 +707,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 			return;
 		}
 
+		ClearCodeEditor();
 		string[] lines = LoadedScriptText.Split(new[] { '\r', '\n' } , StringSplitOptions.RemoveEmptyEntries);
 		foreach (string line in lines)
 		{
@@ -753,7 +768,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 			if ((index == 0 && !line.Contains("Stopped executing" , StringComparison.OrdinalIgnoreCase)) ||
 				line.Contains("Executing" , StringComparison.OrdinalIgnoreCase))
 			{
-				if (index == 0)
+				if (index == 0 && line.Length >= "Fatrat:1: ".Length)
 				{
 					rsp.ResponseLines = line.Substring("Fatrat:1: ".Length);
 				}
@@ -776,7 +791,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 			}
 			else
 			{
-				status = line.Substring(line.LastIndexOf(' '));
+				status = line.Substring(Math.Max(0, line.LastIndexOf(' ')));
 			}
 
 			if (status.Length < 8)

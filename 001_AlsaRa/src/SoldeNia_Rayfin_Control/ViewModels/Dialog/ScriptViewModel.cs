@@ -22,7 +22,7 @@ public sealed partial class ScriptViewModel
         TaskCompletionSource<string> reply = new();
         EventHandler readHandler = (sender, _) => reply.TrySetResult(((StringResponseManager) sender).ResponseLines);
 
-        await _communicator.SendAsync("RelativeToAbsolutePath SCRIPTS/" + script + ".SCRIPT");
+        await _communicator.SendSync("RelativeToAbsolutePath SCRIPTS/" + script + ".SCRIPT");
         _communicator.ResponseManager.ResponseReceived += readHandler;
         await _communicator.SendAsync("ReadScript " + script + ".SCRIPT");
         LoadedScriptText = await reply.Task;
