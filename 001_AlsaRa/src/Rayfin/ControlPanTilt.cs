@@ -576,31 +576,36 @@ public sealed partial class PanTiltViewModel : ObservableObject, INotifier
             this._DisplayInterface = true;
         }
 
-        foreach (char c in text)
+        try
         {
-            string send = $"{c}";
-            int t = 0;
-            string response;
-            while ((response = await this.PanTilt.Communicator.SendSync(new CommunicationData(send, "OK:" + c))) != "OK:" + c && t < 5)
+            foreach (char c in text)
             {
-                Console.WriteLine("Sending...");
-                Thread.Sleep(100);
-                t++;
-            }
+                string send = $"{c}";
+                int t = 0;
+                string response;
+                while ((response = await this.PanTilt.Communicator.SendSync(new CommunicationData(send, "OK:" + c))) != "OK:" + c && t < 5)
+                {
+                    Console.WriteLine("Sending...");
+                    await Task.Delay(100);
+                    t++;
+                }
 
-            if (t == 5)
-            {
-                this.SendNotification("Could not send " + text + " to the pan tilt.", MessageTypes.Alert);
-                break;
-            }
+                if (response != "OK:" + c)
+                {
+                    this.SendNotification("Could not send " + text + " to the pan tilt.", MessageTypes.Alert);
+                    break;
+                }
 
-            Console.WriteLine("Got: " + response);
-            Thread.Sleep(100);
+                Console.WriteLine("Got: " + response);
+                await Task.Delay(100);
+            }
         }
-
-        lock (typingLock)
+        finally
         {
-            this._DisplayInterface = false;
+            lock (typingLock)
+            {
+                this._DisplayInterface = false;
+            }
         }
 
         Console.WriteLine("Done sending.");
