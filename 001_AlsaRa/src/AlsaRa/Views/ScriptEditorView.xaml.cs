@@ -54,6 +54,13 @@ namespace Views
 
         private void DeviceCustomControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            ScriptViewModel old = e.OldValue as ScriptViewModel;
+            if (old != null)
+            {
+                old.DeviceChanged -= OnDeviceUpdated;
+                old.DeviceUpdated -= OnDeviceUpdated;
+                old.ModifiedJsonChanged -= OnDeviceUpdated;
+            }
             ScriptViewModel device = this.DataContext as ScriptViewModel;
             if (device != null)
             {

@@ -19,6 +19,8 @@ namespace Views
 
         private void ButtonInsertParam_Click(object sender, RoutedEventArgs e)
         {
+            if (snippetSelector.SelectedValue == null)
+                return;
             int nPos = focusedTextId.Clamp<int>(0, focusedTextBox.Text.Length);
             focusedTextBox.Text = focusedTextBox.Text.Insert(nPos, snippetSelector.SelectedValue.ToString());
             nPos += snippetSelector.SelectedValue.ToString().Length;
