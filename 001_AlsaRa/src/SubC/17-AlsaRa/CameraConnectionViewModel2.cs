@@ -21,6 +21,7 @@ public sealed partial class CameraConnectionViewModel2 : ObservableObject
     bool? mIsConnected = false;
 
     TimeSpan mLastMessage;
+    bool mIsProbing;
     RelayCommand? mSearchForCameraCommand;
 
     EventHandler<IEnumerable<Tuple<SerialAddress, string>>>? RayfinComPortUpdate;
@@ -98,8 +99,9 @@ public sealed partial class CameraConnectionViewModel2 : ObservableObject
 
     private async Task UpdateComPortList()
     {
-        if (!mCommunicator.IsConnected)
+        if (!mCommunicator.IsConnected && !mIsProbing)
         {
+            mIsProbing = true;
             RayfinComPorts.Clear();
             foreach (ICommunicator comm in SerialLibrary.Instance.AvailableSerial.ToList())
             {
@@ -108,14 +110,21 @@ public sealed partial class CameraConnectionViewModel2 : ObservableObject
                     foreach (int rate in SerialLibrary.BaudRates)
                     {
                         subC.BaudRate = rate;
-                        await ConnectCommunicatorAsync(subC);
-                        await subC.SendAsync("exec /bin/clear");
-                        await Task.Delay(100);
-                        await DisconnectCommunicatorAsync(subC);
+                        try
+                        {
+                            await ConnectCommunicatorAsync(subC);
+                            await subC.SendAsync("exec /bin/clear");
+                            await Task.Delay(100);
+                        }
+                        finally
+                        {
+                            await DisconnectCommunicatorAsync(subC);
+                        }
                     }
                 }
             }
 
+            mIsProbing = false;
             RayfinComPortUpdate?.Invoke(this, RayfinComPorts);
         }
     }
