@@ -542,6 +542,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 
 	private async void LoadScriptText()
 	{
+		await _communicator.SendSync("RelativeToAbsolutePath SCRIPTS/" + SelectedScript + ".SCRIPT");
 		_scriptLoadedHandler = async (sender, _)  =>
 		{
 			((StringResponseManager) sender).ResponseReceived -= _scriptLoadedHandler;
@@ -553,10 +554,10 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 
 		_communicator.ResponseManager.ResponseReceived += _scriptLoadedHandler;
 
-		string cmd = "RelativeToAbsolutePath SCRIPTS/" + SelectedScript + ".SCRIPT;" + "ReadScript " + SelectedScript + ".SCRIPT";
+		string cmd = "ReadScript " + SelectedScript + ".SCRIPT";
 		if (!SelectedScript.Contains("SCRIPT", StringComparison.CurrentCultureIgnoreCase))
 		{
-			cmd = $"RelativeToAbsolutePath SCRIPTS/{SelectedScript}.SCRIPT;ReadScript {SelectedScript}.SCRIPT";
+			cmd = $"ReadScript {SelectedScript}.SCRIPT";
 		}
 
 		await _communicator.SendAsync(cmd);
