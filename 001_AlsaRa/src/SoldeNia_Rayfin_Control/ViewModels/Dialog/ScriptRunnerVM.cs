@@ -380,38 +380,38 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 					IsScriptRunning = true;
 				}
 			}
-		}
 
-		if (!IsScriptRunning)
-		{
-			return;
-		}
-
-		if (Regex.Match(row, @":\d+:\sWhen\s\(").Success)
-		{
-			IsConcurrent = row.EndsWith("]");
-			WhenConditionCount = 2;
-		}
-		else if (Regex.Match(row, @"When\s\(\d+\sseconds\)|When\s\(\d+\stimes\)|When\s\(\d+\smsec\)").Success)
-		{
-			IsConcurrent = row.EndsWith("]");
-			WhenConditionCount = 1;
-		}
-		else if (Regex.Match(row, @"Goto\s\(\d+\)|@\d+").Success)
-		{
-			if (row.Contains("Goto (SKIP)" , StringComparison.OrdinalIgnoreCase))
+			if (!IsScriptRunning || delimiter != scriptDelimiters[^1])
 			{
-				WhenConditionCount = WhenConditionCount == int.MinValue ? -1 : WhenConditionCount - 1;
-				if (WhenConditionCount > 0)
+				continue;
+			}
+
+			if (Regex.Match(row, @":\d+:\sWhen\s\(").Success)
+			{
+				IsConcurrent = row.EndsWith("]");
+				WhenConditionCount = 2;
+			}
+			else if (Regex.Match(row, @"When\s\(\d+\sseconds\)|When\s\(\d+\stimes\)|When\s\(\d+\smsec\)").Success)
+			{
+				IsConcurrent = row.EndsWith("]");
+				WhenConditionCount = 1;
+			}
+			else if (Regex.Match(row, @"Goto\s\(\d+\)|@\d+").Success)
+			{
+				if (row.Contains("Goto (SKIP)" , StringComparison.OrdinalIgnoreCase))
 				{
-					return;
+					WhenConditionCount = WhenConditionCount == int.MinValue ? -1 : WhenConditionCount - 1;
+					if (WhenConditionCount > 0)
+					{
+						return;
+					}
 				}
+				else
+				{
+					WhenConditionCount = 0;
+				}
+				IsConcurrent = false;
 			}
-			else
-			{
-				WhenConditionCount = 0;
-			}
-			IsConcurrent = false;
 		}
 	}
 	#endregion
