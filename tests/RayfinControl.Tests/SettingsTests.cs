@@ -41,9 +41,11 @@ namespace RayfinControl.Tests
             Gen2 mk6 = new Gen2(new SubCXDoc(file, false), "1CamMk6");
 
             Assert.Equal(new[] { Tuple.Create("S", 10), Tuple.Create("G", 20), Tuple.Create("H", 50) }, mk6.RetrieveCommand("Start"));
+            Assert.Equal(new[] { Tuple.Create("S1", 10), Tuple.Create("G", 20), Tuple.Create("H", 50) }, mk6.RetrieveCommand("Start", "1"));
             Assert.Equal(Tuple.Create("ZM", 5), mk6.RetrieveCommand("Zoom").Single());
             mk6.DeviceName = "Chimaera";
             Assert.Equal(Tuple.Create("Z", 50), mk6.RetrieveCommand("Zoom").Single());
+            Assert.Equal(new[] { Tuple.Create("S2", 10), Tuple.Create("G", 20), Tuple.Create("H", 50) }, mk6.RetrieveCommand("Start", "2"));
         }
 
         [Fact]

@@ -114,7 +114,7 @@ namespace SymeBex.Extras.Underwater
 
                 if (args != "")
                 {
-                    command = new Tuple<string, int>[] { new Tuple<string, int>(command[0].Item1 + args, command[0].Item2) };
+                    command = new Tuple<string, int>[] { new Tuple<string, int>(command[0].Item1 + args, command[0].Item2) }.Concat(command.Skip(1)).ToList();
                 }
 
                 return command;
@@ -141,7 +141,7 @@ namespace SymeBex.Extras.Underwater
                 {
                     // if my alternative isn't null we know we've succeeded
                     commandDictionary.Add(commandName, myAlternative.ToList());
-                    return myAlternative;
+                    return RetrieveCommand(commandName, args);
                 }
             }
 
@@ -149,7 +149,7 @@ namespace SymeBex.Extras.Underwater
             {
                 var sequence = ParseSequence(cmd.Attributes["seq"], defaultWaitTime);
                 commandDictionary.Add(commandName, sequence.ToList());
-                return sequence;
+                return RetrieveCommand(commandName, args);
             }
             else if (cmd.Attributes.ContainsKey("cmd"))
             {
