@@ -55,6 +55,13 @@ namespace RayfinControl.Tests
         }
 
         [Fact]
+        public void SerialKeepsABaudRateChosenBeforeItsPort()
+        {
+            var serial = new SoldeNiaObservableSerial { BaudRate = 115200 };
+            Assert.Equal(115200, serial.BaudRate);
+        }
+
+        [Fact]
         public async Task TeensySerialPingsEachSendAndFramesTheChunksOfLongLines()
         {
             using var pty = new PtyPair();

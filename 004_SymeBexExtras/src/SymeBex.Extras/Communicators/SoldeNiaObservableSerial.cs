@@ -103,9 +103,9 @@ namespace SymeBex.Extras.Communicators
 
             set
             {
-                if (this.Address.BaudRate != value)
+                if (this.BaudRate != value)
                 {
-                    this.Address = new SerialAddress(this.Address.PortDescription, value);
+                    this.Address = new SerialAddress(this.Address?.PortDescription, value);
                     if (this.isConnected)
                     {
                         this.ConnectAsync();
