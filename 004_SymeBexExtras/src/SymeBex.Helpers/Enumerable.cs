@@ -22,9 +22,14 @@ namespace SymeBex.Helpers
                 if (i < list.Count && EqualityComparer<T>.Default.Equals(list[i], items[i]))
                     continue;
 
-                list.Remove(items[i]);
+                int at = list.Skip(i).ToList().IndexOf(items[i]);
+                if (at >= 0)
+                    list.RemoveAt(i + at);
                 list.Insert(i, items[i]);
             }
+
+            while (list.Count > items.Count)
+                list.RemoveAt(list.Count - 1);
         }
     }
 }
