@@ -20,7 +20,7 @@ namespace SymeBex.Helpers
             {
                 using (var ping = new Ping())
                 {
-                    return (await ping.SendPingAsync(address, timeout)).Status == IPStatus.Success;
+                    return (await ping.SendPingAsync(address, timeout).ConfigureAwait(false)).Status == IPStatus.Success;
                 }
             }
             catch (PingException)
