@@ -92,14 +92,14 @@ namespace SymeBex.Extras.ViewModels
 
 		private void CsvData_Insert(object sender, System.EventArgs e)
 		{
-			string toAdd = string.Empty;
 			string index = (sender as SubCXData).Index.ToString();
+			string toAdd = index;
 
 			if (this.CellsToMatch.Length == 0)
 			{
 				toAdd = index;
 			}
-			else if (this.CellsToMatch.Length > this.FileCaretPosition - 1)
+			else if (this.FileCaretPosition > 0)
 			{
 				if (this.CellsToMatch[this.FileCaretPosition - 1] != ',')
 				{
