@@ -84,7 +84,7 @@ namespace SymeBex.Extras.Helpers
             
             for (var y = 0; y < image.Height; y++)
             {
-                for (var x = 0; x < image.Width; x++)
+                for (var x = 0; x < widthDivided * divider; x++)
                 {                    
                     scope.SetPixel((x / divider), image.GetPixel(x, y).R, AddColor(scope.GetPixel((x / divider), image.GetPixel(x, y).R), 'R', divider));
                     scope.SetPixel((x / divider) + widthDivided, image.GetPixel(x, y).G, AddColor(scope.GetPixel((x / divider) + widthDivided, image.GetPixel(x, y).G), 'G', divider));
