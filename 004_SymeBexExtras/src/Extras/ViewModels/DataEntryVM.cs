@@ -45,6 +45,7 @@ namespace SymeBex.Extras.ViewModels
 		#region Entry
 
 		private DataEntry entry;
+		private readonly object updating = new object();
 		public DataEntry Entry
 		{
 			get => this.entry;
@@ -52,7 +53,7 @@ namespace SymeBex.Extras.ViewModels
 			{
 				if (this.Set(nameof(this.Entry), ref this.entry, value))
 				{
-					Task.Run(() => EntryUpdated());
+					Task.Run(() => { lock (this.updating) { EntryUpdated(); } });
 				}
 			}
 		}
@@ -72,7 +73,7 @@ namespace SymeBex.Extras.ViewModels
 				.Skip(1)
 				.ToArray();
 
-			bool modified = false;
+			bool modified = this.Definition == null;
 
 			if (this.Definition != null)
 			{
@@ -119,7 +120,9 @@ namespace SymeBex.Extras.ViewModels
 					this.Fields.Clear();
 					for (int i = 0; i < data.Length; i++)
 					{
-						this.Fields.Add(new NmeaField($"d{i}", data[i]));
+						NmeaField n = new NmeaField($"d{i}", data[i]);
+						this.Fields.Add(n);
+						n.PropertyChanged += NewField_PropertyChanged;
 					}
 				});
 			}
