@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using Microsoft.Win32;
 using SymeBex.Extras.Messaging.Interfaces;
@@ -189,8 +190,8 @@ namespace SymeBex.Extras.Helpers
 
             foreach (var entry in dives)
             {
-                csv += entry["Title"] + "," + entry["Description"] + "," + entry["RecordingTime"] + "," +
-                    entry["DateTime"] + "," + entry["EventType"] + "," + entry["IsAnomaly"] + "," +
+                csv += string.Join(",", new[] { entry["Title"], entry["Description"], entry["RecordingTime"],
+                    entry["DateTime"], entry["EventType"], entry["IsAnomaly"] }.Select(field => "\"" + field?.Replace("\"", "\"\"") + "\"")) +
                     Environment.NewLine;
             }
             return csv;
