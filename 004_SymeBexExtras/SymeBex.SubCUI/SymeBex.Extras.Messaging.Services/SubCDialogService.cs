@@ -1,13 +1,17 @@
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using SymeBex.Extras.IOC;
 using SymeBex.Extras.Messaging.Interfaces;
 using SymeBex.Helpers;
 using SymeBex.Messaging.Models;
+using SymeBex.SubCUI.Controls;
 
 namespace SymeBex.Extras.Messaging.Services
 {
     /// <summary>
-    /// Shows messages in message boxes, and the Dialog messages MessageIOC hands it.
+    /// Shows messages in message boxes, and the Dialog messages MessageIOC hands it;
+    /// a view model named to it, made by the container, in a window that shows it through the data template for its type.
     /// </summary>
     public class SubCDialogService : IDialogService
     {
@@ -24,7 +28,11 @@ namespace SymeBex.Extras.Messaging.Services
             => ShowDialog(message, title, (MessageBoxButton)buttons);
 
         public Task ShowDialogAsync(string viewModelName)
-            => Application.Current.Dispatcher.InvokeAsync(() => ShowDialog(viewModelName)).Task;
+            => Application.Current.Dispatcher.InvokeAsync(() => new SoldeNiaWindow
+            {
+                SizeToContent = SizeToContent.WidthAndHeight,
+                Content = SimpleIoc.Default.CreateInstance(Application.Current.GetType().Assembly.GetTypes().First(t => t.Name == viewModelName))
+            }.ShowDialog()).Task;
 
         public void Receive(object sender, NotifyEventArgs e)
             => Application.Current?.Dispatcher.InvokeAsync(() => ShowDialog(e.Message));
