@@ -17,6 +17,8 @@ namespace SymeBex.Extras.Communicators
     {
         private Socket tcpServer;
 
+        private Socket tcpClient;
+
         private bool isConnected = false;
 
         public const string IsConnectedPropertyName = nameof(IsConnected);
@@ -53,6 +55,7 @@ namespace SymeBex.Extras.Communicators
             catch (System.Net.Sockets.SocketException ex)
             {
                 Console.WriteLine($"{"-----------------------------------------------------------------------------"}{ex}");
+                OnNotify($"Could not listen on port {port}: {ex.Message}", MessageTypes.Alert);
             }
         }
 
@@ -67,9 +70,9 @@ namespace SymeBex.Extras.Communicators
 
             Console.WriteLine("-------------- TCP Connection accepted");
             Socket listener = (Socket)ar.AsyncState;
-            Socket client = listener.EndAccept(ar);
+            this.tcpClient = listener.EndAccept(ar);
 
-            OnNotify("TCP Connected to " + client.RemoteEndPoint.ToString());
+            OnNotify("TCP Connected to " + this.tcpClient.RemoteEndPoint.ToString());
 
             IsConnected = true;
 
