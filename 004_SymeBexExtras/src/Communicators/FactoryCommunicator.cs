@@ -44,7 +44,7 @@ namespace SymeBex.Extras.Communicators
         where T : ICommunicator
     {
         private T communicator;
-        private readonly Timer autoConnector = new Timer { Interval = TimeSpan.FromSeconds(5).TotalMilliseconds };
+        private readonly Timer autoConnector = new Timer { Interval = TimeSpan.FromSeconds(5).TotalMilliseconds, AutoReset = false };
         private bool? isConnected = false;
         private RelayCommand disconnectCmd;
 
@@ -110,6 +110,7 @@ namespace SymeBex.Extras.Communicators
         }
         public async Task DisconnectAsync()
         {
+            autoConnector.Stop();
             await CommunicatorFactory.Instance.Disconnect(Address);
             IsConnected = false;
             Communicator.DataReceived -= Communicator_DataReceived;
