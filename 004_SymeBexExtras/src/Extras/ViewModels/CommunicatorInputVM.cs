@@ -289,6 +289,7 @@ namespace SymeBex.Extras.ViewModels
 
 		private void Save(Extras.Communicators.FilteredCommunicator input)
 		{
+			if (!this.Inputs.Contains(input)) { return; }
 			this.settings.Update(
 				$@"DataInputs\Input{input.Id}",
 				JsonConvert.SerializeObject(input, this.jsonSettings),
