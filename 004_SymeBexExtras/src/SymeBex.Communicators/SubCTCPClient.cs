@@ -20,7 +20,15 @@ namespace SymeBex.Communicators
         {
             var address = (EthernetAddress)Address;
             var client = new TcpClient(address.Address.AddressFamily);
-            await client.ConnectAsync(address.Address, address.Port);
+            try
+            {
+                await client.ConnectAsync(address.Address, address.Port);
+            }
+            catch
+            {
+                client.Dispose();
+                throw;
+            }
             this.client = client;
             _ = ReadAsync(client);
         }
