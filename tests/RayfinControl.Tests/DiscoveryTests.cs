@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using SymeBex.Droid;
 using SymeBex.Enums;
@@ -85,6 +87,33 @@ namespace RayfinControl.Tests
                 Assert.Equal("R7-4.1.2", camera.RomVersion);
                 // OnoBrowser gives the control port's address, Browser the address the service resolved to
                 Assert.Equal(DiscoveryNetwork.CameraAddress + ":8888", (camera.TCPAddress ?? camera.IP).ToString());
+            }
+        }
+
+        [Fact]
+        public async Task BrowserWithNoCameraReturnsAnEmptyList()
+        {
+            using (DiscoveryNetwork network = new DiscoveryNetwork())
+            {
+                network.Camera.Dispose();
+
+                // Bounded: a browse that never ends fails with a TimeoutException
+                string output = await Task.Run(() => network.Exec("DiscoveryProbe.dll", "Browser")).WaitAsync(TimeSpan.FromSeconds(30));
+
+                Assert.Equal("[]", output.Trim());
+            }
+        }
+
+        [Fact]
+        public async Task SearchReportsTheFoundCamera()
+        {
+            using (DiscoveryNetwork network = new DiscoveryNetwork())
+            {
+                string output = await Task.Run(() => network.Exec("DiscoveryProbe.dll", "Search")).WaitAsync(TimeSpan.FromSeconds(30));
+
+                CameraInfo camera = JsonConvert.DeserializeObject<CameraInfo>(output);
+                Assert.Equal("Rayfin_0042", camera.Name);
+                Assert.Equal("R7-4.1.2", camera.RomVersion);
             }
         }
     }

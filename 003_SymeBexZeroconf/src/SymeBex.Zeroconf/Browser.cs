@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using Newtonsoft.Json;
@@ -56,11 +57,18 @@ namespace SymeBex.Zeroconf
 
             ConcurrentBag<Dictionary<string, string>> devices = new ConcurrentBag<Dictionary<string, string>>();
             bool isFinal = false;
+            int pending = 0;
 
             TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
+            System.Timers.Timer timer = new System.Timers.Timer(3000) { AutoReset = false };
+            timer.Elapsed += (sender, e) => tcs.TrySetResult(true);
 
             NetServiceBrowser.ServiceFound serviceFoundHandler = (browser, service, moreComing) =>
             {
+                Interlocked.Increment(ref pending);
+                Volatile.Write(ref isFinal, !moreComing);
+                timer.Stop();
+                timer.Start();
                 service.DidResolveService += s =>
                 {
                     s.StartMonitoring();
@@ -71,16 +79,13 @@ namespace SymeBex.Zeroconf
                         camera.Update("IP", address);
                     }
                     devices.Add(camera);
-                    if (isFinal)
+                    if (Interlocked.Decrement(ref pending) == 0 && Volatile.Read(ref isFinal))
                     {
                         tcs.TrySetResult(true);
                     }
                 };
 
                 service.ResolveWithTimeout(2);
-
-                isFinal = !moreComing;
-                
             };
 
             nsBrowser.DidFindService += serviceFoundHandler;
@@ -91,8 +96,11 @@ namespace SymeBex.Zeroconf
             }
             catch 
             {
-                tcs.TrySetCanceled();
+                nsBrowser.DidFindService -= serviceFoundHandler;
+                throw;
             }
+
+            timer.Start();
 
             try
             {
@@ -106,6 +114,7 @@ namespace SymeBex.Zeroconf
             nsBrowser.foundServices.ForEach(s => s.StopMonitoring());
             nsBrowser.DidFindService -= serviceFoundHandler;
             nsBrowser.foundServices.Clear();
+            timer.Dispose();
 
             return devices;
         }
@@ -135,6 +144,8 @@ namespace SymeBex.Zeroconf
         private void NsBrowserDidFindService(NetServiceBrowser browser, NetService service, bool moreComing)
         {
             service.StartMonitoring();
+            service.DidResolveService += s => DeviceFound?.Invoke(this, ParseTXT(s.TXTRecordData));
+            service.ResolveWithTimeout(2);
         }
 
         public void Search()
