@@ -37,11 +37,17 @@ namespace SymeBex.Zeroconf
                         alreadyCancelled = true;
                         Task.Run(async () =>
                         {
-                            IReadOnlyList<IZeroconfHost> results = await ZeroconfResolver.ResolveAsync(
-                                (await ZeroconfResolver.BrowseDomainsAsync()).Select(g => g.Key));
+                            try
+                            {
+                                IReadOnlyList<IZeroconfHost> results = await ZeroconfResolver.ResolveAsync(
+                                    (await ZeroconfResolver.BrowseDomainsAsync()).Select(g => g.Key));
 
-                            cameras = results.Where(s => s.DisplayName.Contains("SoldeNia"));
-                            finished = true;
+                                cameras = results.Where(s => s.DisplayName.Contains("SoldeNia"));
+                            }
+                            finally
+                            {
+                                finished = true;
+                            }
                         });
 
                     }
@@ -128,7 +134,7 @@ namespace SymeBex.Zeroconf
         private Dictionary<string, string> GetAllMacAddressesAndIppairs()
         {
             var ret = new Dictionary<string, string>();
-            var pProcess = new System.Diagnostics.Process
+            using var pProcess = new System.Diagnostics.Process
             {
                 StartInfo =
                     {
@@ -142,6 +148,7 @@ namespace SymeBex.Zeroconf
 
             pProcess.Start();
             string cmdOutput = pProcess.StandardOutput.ReadToEnd();
+            pProcess.WaitForExit();
             string pattern = @"(?<ip>([0-9]{1,3}\.?){4})\)?\s*(at\s+)?(?<mac>([a-f0-9]{2}[-:]?){6})";
 
             foreach (Match m in Regex.Matches(cmdOutput, pattern, RegexOptions.IgnoreCase))
