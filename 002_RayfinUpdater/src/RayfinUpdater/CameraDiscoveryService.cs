@@ -123,6 +123,7 @@ public sealed partial class CameraDiscoveryService
         catch (Exception ex)
         {
             Console.WriteLine(p.dg(545707656) + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace);
+            discoveryCompleted?.Invoke(this, EventArgs.Empty);
         }
     }
 

@@ -597,7 +597,8 @@ internal sealed partial class CameraFirmwareTool
 			if (Console.KeyAvailable)
 			{
 				EscapePressed |= Console.ReadKey(true).Key == ConsoleKey.Escape;
-				break;
+				if (EscapePressed)
+					break;
 			}
 			AddCamDetails(cam);
 		}
@@ -623,7 +624,7 @@ internal sealed partial class CameraFirmwareTool
 		string deldir = Path.Combine(updateBundle.DirectoryName, "mediad.yaffs");
 		File.Delete(deldir);
 
-		ZipArchive archive = ZipFile.OpenRead(updateBundle.FullName);
+		using ZipArchive archive = ZipFile.OpenRead(updateBundle.FullName);
 		ZipArchiveEntry? pfe = archive.Entries.FirstOrDefault(e => e.Name == "mediad.yaffs");
 
 		pfe?.ExtractToFile(deldir);
