@@ -1,4 +1,9 @@
+using System;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
+using SymeBex.Extras.Communicators;
 using Xunit;
 
 namespace RayfinControl.Tests
@@ -163,6 +168,33 @@ namespace RayfinControl.Tests
                 run = UpdaterProcess.Run(string.Empty, firmware, camera.Address);
 
                 Assert.Contains("Teensy failed to start in bootloader mode.  Update aborted.", run.Output);
+            }
+        }
+
+        [Fact]
+        public void AdbShellReturnsALongOutputWhole()
+        {
+            using (CameraStandIn camera = new CameraStandIn("IvoryR7"))
+            {
+                camera.Write("/data/local/tmp/log.txt", string.Concat(Enumerable.Range(0, 20000).Select(i => "line " + i + "\n")));
+
+                var shell = Task.Run(() => ADB.Shell("cat /data/local/tmp/log.txt", IPAddress.Parse(camera.Address)));
+                Assert.True(shell.Wait(TimeSpan.FromMinutes(1)));
+                Assert.Equal(20000, shell.Result.Count);
+                Assert.Equal("line 19999", shell.Result.Last());
+            }
+        }
+
+        [Fact]
+        public void AdbShellRawReturnsTheBytes()
+        {
+            using (CameraStandIn camera = new CameraStandIn("IvoryR7"))
+            {
+                IPAddress ip = IPAddress.Parse(camera.Address);
+                File.WriteAllBytes(camera.Path("/data/local/tmp/image.raw"), new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x00, 0xFF });
+
+                Assert.True(ADB.EstablishConnection(ip));
+                Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x00, 0xFF }, ADB.ShellRaw(ip, "cat /data/local/tmp/image.raw"));
             }
         }
     }

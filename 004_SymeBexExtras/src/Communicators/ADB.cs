@@ -119,7 +119,7 @@ namespace SymeBex.Extras.Communicators
 
             var diskRegex = new Regex(@"disk\:(\d+)\,\d+");
             var disks = Shell(address, "sm list-disks").FirstOrDefault();
-            var diskMatch = diskRegex.Match(disks);
+            var diskMatch = diskRegex.Match(disks ?? string.Empty);
 
             if (!diskMatch.Success)
                 throw new InvalidOperationException("No SD card was detected in camera!");
@@ -261,7 +261,7 @@ namespace SymeBex.Extras.Communicators
         {
             lock (ProcessLock)
             {
-                Process adbProcess = new Process();
+                using Process adbProcess = new Process();
                 adbProcess.StartInfo.FileName = binaryDirectory;
                 adbProcess.StartInfo.Arguments = $"{command}";
                 adbProcess.StartInfo.CreateNoWindow = true;
@@ -279,7 +279,7 @@ namespace SymeBex.Extras.Communicators
         {
             lock (ProcessLock)
             {
-                Process adbProcess = new Process();
+                using Process adbProcess = new Process();
 
                 adbProcess.StartInfo.FileName = binaryDirectory;
                 adbProcess.StartInfo.Arguments = $"{command}";
@@ -335,7 +335,7 @@ namespace SymeBex.Extras.Communicators
             
             lock (ProcessLock)
             {
-                Process adbProcess = new Process();
+                using Process adbProcess = new Process();
                 List<string> result = new List<string>();
 
                 adbProcess.StartInfo.FileName = binaryDirectory;
@@ -343,21 +343,19 @@ namespace SymeBex.Extras.Communicators
                 adbProcess.StartInfo.CreateNoWindow = true;
                 adbProcess.StartInfo.RedirectStandardOutput = true;
                 adbProcess.StartInfo.UseShellExecute = false;
-
+                adbProcess.OutputDataReceived += (sender, e) =>
+                {
+                    if (e.Data != null)
+                        result.Add(e.Data);
+                };
 
                 adbProcess.Start();
+                adbProcess.BeginOutputReadLine();
 
                 if (timeout > 0)
                     adbProcess.WaitForExit(timeout);
                 else
                     adbProcess.WaitForExit();
-
-
-                while (!adbProcess.StandardOutput.EndOfStream)
-                {
-                    string res = adbProcess.StandardOutput.ReadLine();
-                    result.Add(res);
-                }
 
                 return result;
             }
@@ -368,8 +366,8 @@ namespace SymeBex.Extras.Communicators
 
             lock (ProcessLock)
             {
-                Process adbProcess = new Process();
-                List<byte> result = new List<byte>();
+                using Process adbProcess = new Process();
+                MemoryStream result = new MemoryStream();
 
                 adbProcess.StartInfo.FileName = binaryDirectory;
                 adbProcess.StartInfo.Arguments = $"{command}";
@@ -379,20 +377,13 @@ namespace SymeBex.Extras.Communicators
 
 
                 adbProcess.Start();
+                adbProcess.StandardOutput.BaseStream.CopyTo(result);
 
                 if (timeout > 0)
                     adbProcess.WaitForExit(timeout);
                 else
                     adbProcess.WaitForExit();
 
-
-                while (!adbProcess.StandardOutput.EndOfStream)
-                {
-                    string res = adbProcess.StandardOutput.ReadLine();
-                    var newBytes = new byte[res.Length * sizeof(char)];
-                    Buffer.BlockCopy(res.ToCharArray(), 0, newBytes, 0, newBytes.Length);
-                    result.AddRange(newBytes);
-                }
 
                 return result.ToArray();
             }
@@ -619,6 +610,8 @@ namespace SymeBex.Extras.Communicators
                 Console.WriteLine("\tAverage Transfer Rate:  " + ((averageTransferSpeed / 1024.0).ToString("0.0")) + "KB/s");
             }
             Console.WriteLine(transferPass ? "Transfer success!" : "Transfer Failed!");
+            if (!transferPass)
+                throw new InvalidDataException("ADB file transfer failed, checksums did not match");
         }
     }
 }
