@@ -37,5 +37,18 @@ namespace RayfinControl.Tests
             Assert.Contains("Unable to connect to Rayfin camera at 127.0.0.3", run.Output);
             Assert.Equal(1, run.ExitCode);
         }
+
+        [Fact]
+        public void AppFirmwareAndFolderForAnUnreachableCameraEachFail()
+        {
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            string apk = Path.Combine(folder, "Rayfin.apk");
+            CameraStandIn.MakeZip(apk, ("lib/arm64-v8a/libcamera.so", "native"));
+            File.WriteAllText(Path.Combine(folder, "teensy.deb"), ":00000001FF\n");
+
+            UpdaterProcess run = UpdaterProcess.Run(string.Empty, apk, Path.Combine(folder, "teensy.deb"), Directory.CreateDirectory(Path.Combine(folder, "RayfinTools")).FullName, "127.0.0.3");
+
+            Assert.Equal(3, run.Output.Split("Failed to update: Can't connect to the R7 at the following address -> 127.0.0.3").Length - 1);
+        }
     }
 }

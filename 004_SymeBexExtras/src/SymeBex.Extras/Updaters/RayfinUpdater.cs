@@ -33,7 +33,7 @@ namespace SymeBex.Extras.Updaters
 			{
 				if (e is WebException)
 				{
-					return;
+					throw;
 				}
 
 				Console.WriteLine("Could not connect to camera, is " + model + " Control Software installed?");
@@ -94,7 +94,7 @@ namespace SymeBex.Extras.Updaters
 			{
 				if (e is WebException)
 				{
-					return;
+					throw;
 				}
 
 				Console.WriteLine("Could not connect to camera, is " + model + " Control Software installed?");
@@ -162,7 +162,7 @@ namespace SymeBex.Extras.Updaters
 			{
 				if (e is WebException)
 				{
-					return;
+					throw;
 				}
 
 				Console.WriteLine("Could not connect to camera, is " + model + " Control Software installed?");
@@ -212,7 +212,7 @@ namespace SymeBex.Extras.Updaters
 			{
 				if (e is WebException)
 				{
-					return;
+					throw;
 				}
 
 				Console.WriteLine("Could not connect to camera, is " + model + " Control Software installed?");
@@ -268,7 +268,7 @@ namespace SymeBex.Extras.Updaters
 			{
 				if (e is WebException)
 				{
-					return;
+					throw;
 				}
 
 				Console.WriteLine("Could not connect to camera, is " + model + " Control Software installed?");
