@@ -7,6 +7,7 @@ using CommonServiceLocator;
 using SymeBex.Communicators;
 using SymeBex.Communicators.DataTypes;
 using SymeBex.Communicators.Interfaces;
+using SymeBex.Communicators.Serial;
 using SymeBex.Extras.Communicators;
 using SymeBex.Extras.IOC;
 using SymeBex.Models;
@@ -37,6 +38,15 @@ namespace RayfinControl.Tests
             var refused = new EthernetAddress(IPAddress.Loopback, CommunicatorNetworkTests.FreePort());
             Assert.False(await factory.Connect<SubCTCPClient>(refused));
             Assert.False(factory.GetCommunicator(refused).IsConnected);
+
+            // A serial port that comes and goes leaves the other communicators in place
+            var port = new SoldeNiaObservableSerial { Address = new SerialAddress("/dev/ttyRF0", 9600) };
+            SerialLibrary.Instance.AvailableSerial.Add(port);
+            SerialLibrary.Instance.AvailableSerial.Remove(port);
+            Assert.Same(tcp, factory.GetCommunicator(address));
+            Assert.DoesNotContain(port, factory.GetCommunicators());
+
+            Assert.False(await factory.Connect(new EthernetAddress(IPAddress.Loopback, CommunicatorNetworkTests.FreePort()), null));
         }
 
         [Fact]

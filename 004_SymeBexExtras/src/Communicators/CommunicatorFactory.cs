@@ -84,7 +84,7 @@ namespace SymeBex.Extras.Communicators
 
             foreach (var c in communicatorConnections.Keys.ToArray())
             {
-                if (!SerialLibrary.Instance.AvailableSerial.Contains(c))
+                if (c is SoldeNiaObservableSerial && !SerialLibrary.Instance.AvailableSerial.Contains(c))
                 {
                     communicatorConnections.Remove(c);
                 }
@@ -98,6 +98,9 @@ namespace SymeBex.Extras.Communicators
         public async Task<bool> Connect(CommunicatorAddress address, Type t)
         {
             var comms = GetCommunicator(address, t);
+            if (comms == null)
+                return false;
+
             if (await comms.ConnectAsync())
             {
                 if (!communicatorConnections.ContainsKey(comms))
