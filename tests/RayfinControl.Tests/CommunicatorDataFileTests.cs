@@ -35,6 +35,7 @@ namespace RayfinControl.Tests
             reader.Open(new[] { new FileInfo(path) });
             Assert.True(comms.IsSending);
             Assert.True(await comms.ConnectAsync());
+            Assert.True(await comms.ConnectAsync());
 
             counter.Tick(1);
             Assert.Equal(new[] { "1.5,12" }, rows);

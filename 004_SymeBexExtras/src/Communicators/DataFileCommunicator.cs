@@ -179,6 +179,7 @@ namespace SymeBex.Extras.Communicators
                 return false;
             }
             previousTime = Data.Keys.FirstOrDefault();
+            Data.Clear();
             try
             {
                 var collection = await Task.Run(() => Reader.Read(new System.IO.FileInfo(address["FilePath"])));
