@@ -27,9 +27,15 @@ namespace SymeBex.Extras.Helpers
             File.Copy(file.FullName,uniqueFile,overwrite: true);
             start.Arguments = "-T -w -h -o 0 " + unique.ToString()+".dng";
             start.FileName = "./dcraw.exe";
-            var convert = System.Diagnostics.Process.Start(start);
-            convert.WaitForExit();
-            File.Delete(unique.ToString() + ".dng");
+            try
+            {
+                using var convert = System.Diagnostics.Process.Start(start);
+                convert.WaitForExit();
+            }
+            finally
+            {
+                File.Delete(unique.ToString() + ".dng");
+            }
             BitmapSource renderedImage;
             using (var stream = new FileStream(unique.ToString() + ".tiff", FileMode.Open, FileAccess.Read, FileShare.Read))
             {
@@ -57,7 +63,8 @@ namespace SymeBex.Extras.Helpers
                 BitmapEncoder enc = new BmpBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(bitmapsource));
                 enc.Save(outStream);
-                bitmap = new System.Drawing.Bitmap(outStream);
+                using (var image = new System.Drawing.Bitmap(outStream))
+                    bitmap = new System.Drawing.Bitmap(image);
                 
                 
             }
