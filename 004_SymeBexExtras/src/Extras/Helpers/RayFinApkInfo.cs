@@ -51,18 +51,19 @@ namespace SymeBex.Extras.Helpers
         private static List<string> ShellOut(string command, int? timeout = null)
         {
             List<string> output = new List<string>();
-            Process process = new Process();
             ProcessStartInfo info = new ProcessStartInfo();
 
             // Setup how the processes shell will handle the command.
             ConfigureProcessInfo(ref info, command);
 
-            process = Process.Start(info);
+            using Process process = Process.Start(info);
 
-            while (!process.StandardOutput.EndOfStream)
+            process.OutputDataReceived += (sender, e) =>
             {
-                output.Add(process.StandardOutput.ReadLine());
-            }
+                if (e.Data != null)
+                    output.Add(e.Data);
+            };
+            process.BeginOutputReadLine();
 
 
             if (timeout != null)
@@ -78,7 +79,6 @@ namespace SymeBex.Extras.Helpers
 
         private static void Shell(string command, string workingDirectory = "ADB", int? timeout = null)
         {
-            Process process = new Process();
             ProcessStartInfo info = new ProcessStartInfo();
 
             ConfigureProcessInfo(ref info, command);
@@ -88,7 +88,7 @@ namespace SymeBex.Extras.Helpers
                 info.WorkingDirectory = workingDirectory;
             }            
 
-            process = Process.Start(info);
+            using Process process = Process.Start(info);
             if (timeout != null)
                 process.WaitForExit((int)timeout);
             else
@@ -98,7 +98,6 @@ namespace SymeBex.Extras.Helpers
 
         private static void Shell(string command, int  timeout, string workingDirectory = "ADB")
         {
-            Process process = new Process();
             ProcessStartInfo info = new ProcessStartInfo();
 
             ConfigureProcessInfo(ref info, command);
@@ -107,7 +106,7 @@ namespace SymeBex.Extras.Helpers
                 info.WorkingDirectory = workingDirectory;
             }
 
-            process = Process.Start(info);
+            using Process process = Process.Start(info);
             process.WaitForExit(timeout);                      
 
         }
@@ -399,6 +398,9 @@ namespace SymeBex.Extras.Helpers
 
         }
         
+        // Password the samba setup gives the camera's file share
+        public static string SambaPassword { get; set; } = "password";
+
         public static void UpdateSamba(string serial, string filename, string deviceName, bool bypassInstall = false)
         {
             serial = SanitizeArgument(serial);
@@ -429,7 +431,7 @@ namespace SymeBex.Extras.Helpers
             Shell("adb -s " + serial + " shell input tap 200 200");
             System.Threading.Thread.Sleep(750);
             // type password
-            Shell("adb -s " + serial + " shell input text password");
+            Shell("adb -s " + serial + " shell input text " + SanitizeArgument(SambaPassword));
             System.Threading.Thread.Sleep(750);
             Shell("adb -s " + serial + " shell input keyevent 66");
             System.Threading.Thread.Sleep(750);
