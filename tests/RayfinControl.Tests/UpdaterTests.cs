@@ -172,16 +172,16 @@ namespace RayfinControl.Tests
         }
 
         [Fact]
-        public void AdbShellReturnsALongOutputWhole()
+        public async Task AdbShellReturnsALongOutputWhole()
         {
             using (CameraStandIn camera = new CameraStandIn("IvoryR7"))
             {
                 camera.Write("/data/local/tmp/log.txt", string.Concat(Enumerable.Range(0, 20000).Select(i => "line " + i + "\n")));
 
                 var shell = Task.Run(() => ADB.Shell("cat /data/local/tmp/log.txt", IPAddress.Parse(camera.Address)));
-                Assert.True(shell.Wait(TimeSpan.FromMinutes(1)));
-                Assert.Equal(20000, shell.Result.Count);
-                Assert.Equal("line 19999", shell.Result.Last());
+                Assert.Same(shell, await Task.WhenAny(shell, Task.Delay(TimeSpan.FromMinutes(1))));
+                Assert.Equal(20000, (await shell).Count);
+                Assert.Equal("line 19999", (await shell).Last());
             }
         }
 
