@@ -172,26 +172,18 @@ namespace RayfinControl.Tests
         }
 
         [Fact]
-        public async Task AdbShellReturnsALongOutputWhole()
-        {
-            using (CameraStandIn camera = new CameraStandIn("IvoryR7"))
-            {
-                camera.Write("/data/local/tmp/log.txt", string.Concat(Enumerable.Range(0, 20000).Select(i => "line " + i + "\n")));
-
-                var shell = Task.Run(() => ADB.Shell("cat /data/local/tmp/log.txt", IPAddress.Parse(camera.Address)));
-                Assert.Same(shell, await Task.WhenAny(shell, Task.Delay(TimeSpan.FromMinutes(1))));
-                Assert.Equal(20000, (await shell).Count);
-                Assert.Equal("line 19999", (await shell).Last());
-            }
-        }
-
-        [Fact]
-        public void AdbShellRawReturnsTheBytes()
+        public async Task AdbShellReturnsALongOutputWholeAndRawOutputAsItsBytes()
         {
             using (CameraStandIn camera = new CameraStandIn("IvoryR7"))
             {
                 IPAddress ip = IPAddress.Parse(camera.Address);
+                camera.Write("/data/local/tmp/log.txt", string.Concat(Enumerable.Range(0, 20000).Select(i => "line " + i + "\n")));
                 File.WriteAllBytes(camera.Path("/data/local/tmp/image.raw"), new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x00, 0xFF });
+
+                var shell = Task.Run(() => ADB.Shell("cat /data/local/tmp/log.txt", ip));
+                Assert.Same(shell, await Task.WhenAny(shell, Task.Delay(TimeSpan.FromMinutes(1))));
+                Assert.Equal(20000, (await shell).Count);
+                Assert.Equal("line 19999", (await shell).Last());
 
                 Assert.True(ADB.EstablishConnection(ip));
                 Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x00, 0xFF }, ADB.ShellRaw(ip, "cat /data/local/tmp/image.raw"));
