@@ -53,14 +53,15 @@ public sealed class NetworkSettingsViewModel : ObservableObject
             {
                 var response = await client.GetFromJsonAsync<Dictionary<string, string>>("", System.Threading.CancellationToken.None).ConfigureAwait(false);
                 if (!response.ContainsKey("address") || !response.ContainsKey("gateway") || !response.ContainsKey("dns1") || !response.ContainsKey("dns2") || !response.ContainsKey("isStatic") || !response.ContainsKey("netmask")) return;
+                bool isStatic = bool.Parse(response["isStatic"]);
                 IPAddress = response["address"];
                 Gateway = response["gateway"];
                 DNS1 = response["dns1"];
                 DNS2 = response["dns2"];
-                IsStatic = bool.Parse(response["isStatic"]);
+                IsStatic = isStatic;
                 SubnetMask = response["netmask"];
             }
-            catch (System.Exception ex) { System.Console.WriteLine(ex); }
+            catch (System.Exception ex) { System.Console.WriteLine(ex); _dialog.Show("Unable to read the network settings.", "IP Address"); }
         }
     }
     private async void EnableDHCP()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -55,6 +56,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 	private RelayCommand? _cancelConcurrentCmd;
 	private EventHandler? _scriptFinishedHandler;
 	private EventHandler? _scriptLoadedHandler;
+	private readonly SemaphoreSlim _loadGate = new(1, 1);
 	private EventHandler<bool>? _runScriptHandler;
 	private int _conditionCount;
 
@@ -466,11 +468,14 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 			Scripts.Clear();
 		}
 
+		// One load listens at a time, so each reply reaches the load that asked for it.
+		await _loadGate.WaitAsync();
 		EventHandler? loadedHandler = null;
 		_scriptLoadedHandler = loadedHandler = (sender, _) =>
 		{
 			StringResponseManager rsp = (StringResponseManager) sender;
 			rsp.ResponseReceived -= loadedHandler;
+			_loadGate.Release();
 			if (commands[0].Contains("ListUserScripts"))
 			{
 				foreach (string line in rsp.ResponseLines.Split(new string[] {"*****"} , StringSplitOptions.RemoveEmptyEntries))
