@@ -22,7 +22,17 @@ public sealed partial class CameraDiscoveryService
 	/// </summary>
 	private async Task<IEnumerable<CameraInfo>> DetectCamerasAsync()
 	{
-		var found = await detector.GetCamerasAsync();
+		IEnumerable<CameraInfo> found;
+		try
+		{
+			found = await detector.GetCamerasAsync();
+		}
+		catch (Exception e)
+		{
+			// The next scan tries again
+			Console.WriteLine(e.Message);
+			return Enumerable.Empty<CameraInfo>();
+		}
 		return found.Select(camera => cameras.FirstOrDefault(listed => Equals(listed.TCPAddress, camera.TCPAddress)) ?? camera).ToList();
 	}
 

@@ -524,7 +524,14 @@ internal sealed partial class CameraFirmwareTool
 		//P2P
 		Task.Run(async () =>
 		{
-			p2pcam = await GetCamerasAsync();
+			try
+			{
+				p2pcam = await GetCamerasAsync();
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine(Environment.NewLine + e.Message);
+			}
 			p2pSuccess = true;
 		});
 		//Zeroconf

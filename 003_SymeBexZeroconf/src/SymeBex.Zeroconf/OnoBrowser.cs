@@ -28,6 +28,7 @@ namespace SymeBex.Zeroconf
             
             List<CameraInfo> newCameras = new List<CameraInfo>();
             IEnumerable<IZeroconfHost> cameras = Enumerable.Empty<IZeroconfHost>();
+            Task browse = Task.CompletedTask;
             do
             {
                 while (!finished && !(keys && Console.KeyAvailable))
@@ -35,7 +36,7 @@ namespace SymeBex.Zeroconf
                     if (!alreadyCancelled)
                     {
                         alreadyCancelled = true;
-                        Task.Run(async () =>
+                        browse = Task.Run(async () =>
                         {
                             try
                             {
@@ -76,6 +77,9 @@ namespace SymeBex.Zeroconf
             {
                 return new List<CameraInfo>();
             }
+
+            // A browse that failed throws here, instead of reading as no camera found
+            await browse;
 
             foreach (var camera in cameras)
             {
