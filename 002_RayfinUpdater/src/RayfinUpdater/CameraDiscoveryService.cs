@@ -95,12 +95,12 @@ public sealed partial class CameraDiscoveryService
                 ModelMatchState matchState = new ModelMatchState();
                 if (discoveryDevice != null && discoveryDevice.Mfr == p.dg(545707742))
                 {
-                    string model = discoveryDevice.Model.Replace(p.dg(545707733), p.dg(545707715));
+                    string model = (discoveryDevice.Model ?? string.Empty).Replace(p.dg(545707733), p.dg(545707715));
                     matchState.ModelMatch = Regex.Match(model, p.dg(545707771));
-                    if (matchState.ModelMatch.Success)
+                    if (matchState.ModelMatch.Success && System.Net.IPAddress.TryParse(discoveryDevice.Address, out System.Net.IPAddress address))
                     {
                         IEnumerable<CameraType> source = Enum.GetValues(typeof (CameraType)).Cast<CameraType>();
-                        var ethernetAddress = new EthernetAddress(System.Net.IPAddress.Parse(discoveryDevice.Address), 8888, string.Empty);
+                        var ethernetAddress = new EthernetAddress(address, 8888, string.Empty);
                         CameraInfo cameraInfo = new CameraInfo
                         {
                             CameraType = source.FirstOrDefault(matchState.MatchesCameraType),
