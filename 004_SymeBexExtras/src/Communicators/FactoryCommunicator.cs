@@ -87,8 +87,10 @@ namespace SymeBex.Extras.Communicators
         public virtual Task<bool> ConnectAsync() => ConnectAsync(Address);
         public virtual async Task<bool> ConnectAsync(CommunicatorAddress address)
         {
-            if (address != null)
+            // One attempt at a time: a connect while one is pending, or while the timer is due, runs no second one
+            if (address != null && IsConnected != null)
             {
+                autoConnector.Stop();
                 IsConnected = null;
                 IsConnected = await CommunicatorFactory.Instance.Connect(address, typeof(T));
                 if (IsConnected.GetValueOrDefault())

@@ -6,5 +6,10 @@ namespace SymeBex.Messaging.Interfaces
         /// Routes every notification of the notifier from now on.
         /// </summary>
         void Add(INotifier notifier);
+
+        /// <summary>
+        /// Stops routing the notifications of a notifier added before.
+        /// </summary>
+        void Remove(INotifier notifier);
     }
 }

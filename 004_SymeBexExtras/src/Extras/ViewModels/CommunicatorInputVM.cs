@@ -227,6 +227,7 @@ namespace SymeBex.Extras.ViewModels
 			if (this.Inputs.Contains(input))
 			{
 				input.Communicator.Notify -= Input_Notify;
+				this.messageRouter.Remove(input.Communicator);
 				this.Inputs.Remove(input);
 			}
 
