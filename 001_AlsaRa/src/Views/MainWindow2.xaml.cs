@@ -50,16 +50,16 @@ namespace Views
 
 		protected override void OpenHelp()
 		{
-			FileInfo b = new FileInfo(ResourceKeyDecoder.agp(-126150928));
-			if (b.Exists)
+			FileInfo manual = new FileInfo(ResourceKeyDecoder.agp(-126150928));
+			if (manual.Exists)
 			{
 				try
 				{
-					SystemCommandHelper.OpenWithDefaultProgram(b.FullName);
+					SystemCommandHelper.OpenWithDefaultProgram(manual.FullName);
 				}
 				catch
 				{
-					SimpleIoc.Default.GetInstance<IDialogService>().ShowDialog(ResourceKeyDecoder.agp(-126151032) + b.FullName, ResourceKeyDecoder.agp(-126151101), MessageBoxButton.OK);
+					SimpleIoc.Default.GetInstance<IDialogService>().ShowDialog(ResourceKeyDecoder.agp(-126151032) + manual.FullName, ResourceKeyDecoder.agp(-126151101), MessageBoxButton.OK);
 				}
 			}
 			else
@@ -85,11 +85,11 @@ namespace Views
 		{
 			if (leftPanel.IsVisible)
 			{
-				leftPanel.ContentHost.boy.HidePanel();
+				leftPanel.ContentHost.slideOutPanel.HidePanel();
 			}
 			else
 			{
-				rightPanel.ContentHost.boy.HidePanel();
+				rightPanel.ContentHost.slideOutPanel.HidePanel();
 			}
 		}
 

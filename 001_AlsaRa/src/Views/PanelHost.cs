@@ -7,11 +7,11 @@ namespace Views
 	/// </summary>
 	public sealed class PanelHost : Grid
 	{
-		internal readonly SlideOutPanelView boy = new SlideOutPanelView();
+		internal readonly SlideOutPanelView slideOutPanel = new SlideOutPanelView();
 
 		public PanelHost()
 		{
-			this.Children.Add(this.boy);
+			this.Children.Add(this.slideOutPanel);
 		}
 	}
 }
