@@ -73,7 +73,7 @@ namespace Views
 		private readonly CommunicatorViewModel2 communicatorVM;
 		private readonly PtzControlViewModel digitalPTZVM;
 		private readonly EventLogViewModel diveInterfaceVM;
-		private readonly CameraConnectionViewModel serialEthernetVM;
+		private readonly CameraConnectionViewModel ethernetVM;
 		private readonly ChannelViewModel[] expansionOutputs;
 		private readonly ExpansionPortViewModel expansionVM;
 		private readonly CameraFocusViewModel focusVM;
@@ -144,7 +144,7 @@ namespace Views
 			this.diContainer.Register(() => this.InputDetector);
 			this.diContainer.Register<IInputDetector>(() => this.InputDetector);
 
-			MessageIOC.Instance.Add(MessageTypes.Dialog, (INotifiable)this.diContainer.GetInstance<IDialogService>(), null);
+			MessageIOC.Instance.Add(MessageTypes.Dialog, this.diContainer.GetInstance<IDialogService>(), null);
 
 			this.diContainer.Register(() => Dns.GetHostName());
 			// Trigger initial initialization of settings, help and dialog services
@@ -196,7 +196,7 @@ namespace Views
 			this.serialVM = new CameraConnectionViewModel2(null, this.teensySerial, this.diContainer.GetInstance<ISettingsService>(), this.diContainer.GetInstance<IDialogService>(), this.diContainer.GetInstance<IHelpService>(), MsgHelper.SerialHelpMenu);
 
 			this.NotifyStatus("Creating EthernetVM");
-			this.serialEthernetVM = this.diContainer.CreateInstance<CameraConnectionViewModel>(this.tcpAdapter);
+			this.ethernetVM = this.diContainer.CreateInstance<CameraConnectionViewModel>(this.tcpAdapter);
 			this.EthernetVM.StreamToggle += this.ToggleTheStream;
 			this.diContainer.Register<IPAddress>(() => IPAddress.Parse(this.EthernetVM.IPAddress));
 			this.diContainer.Register<IEnumerable<Tuple<Type, string, ICommunicator>>>(() => new Tuple<Type, string, ICommunicator>[] { new Tuple<Type, string, ICommunicator>(typeof(ICommunicator), "_serial", this.communicator) });
@@ -275,7 +275,7 @@ namespace Views
 			this.ReviewVM = new StillsViewModel(this.AddFrameInfoHandler, this.AddFrameInfoHandler, this.communicator, this.diContainer.GetInstance<ISettingsService>(), this.diContainer.GetInstance<IDialogService>(), this.diContainer.GetInstance<IDispatcher>());
 
 			this.NotifyStatus("Registering VMs");
-			PropertySetter propertySetter = new PropertySetter((INotifier)this.diContainer.GetInstance<ICommunicator>(), this.diContainer.GetInstance<IDispatcher>())
+			PropertySetter propertySetter = new PropertySetter(this.diContainer.GetInstance<ICommunicator>(), this.diContainer.GetInstance<IDispatcher>())
 			{
 				UseBoundary = true,
 				MatchBeginning = true
@@ -479,7 +479,7 @@ namespace Views
 		{
 			get
 			{
-				return this.serialEthernetVM;
+				return this.ethernetVM;
 			}
 		}
 
@@ -710,9 +710,9 @@ namespace Views
 
 		private void OnCameraTypeMessage(object? sender, string message) { }
 
-		private void NotifyStatus(string a)
+		private void NotifyStatus(string status)
 		{
-			this.Notify?.Invoke(this, new NotifyEventArgs(a, MessageTypes.Verbose));
+			this.Notify?.Invoke(this, new NotifyEventArgs(status, MessageTypes.Verbose));
 		}
 
 		private void TeensySerial_DataReceived(object? sender, string e)
@@ -727,14 +727,14 @@ namespace Views
 		{
 			if (enabled.GetValueOrDefault())
 			{
-				IPAddress? temp;
-				IPAddress.TryParse(this.EthernetVM.IPAddress, out temp);
+				IPAddress? address;
+				IPAddress.TryParse(this.EthernetVM.IPAddress, out address);
 				if (this.diContainer.IsRegistered<IPAddress>())
 				{
 					this.diContainer.Unregister<IPAddress>();
 				}
 
-				this.diContainer.Register<IPAddress>(() => temp);
+				this.diContainer.Register<IPAddress>(() => address);
 
 				if (this.IPStreamVM.IsStarted != false)
 				{
