@@ -19,7 +19,7 @@ namespace Views
 	{
 		public static readonly System.Windows.DependencyProperty PackageProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126153649), typeof(SoftwarePackage), typeof(PackageItemView), new PropertyMetadata());
 
-		public static readonly System.Windows.DependencyProperty PackageNameProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126153603), typeof(string), typeof(PackageItemView), new PropertyMetadata((object)string.Empty));
+		public static readonly System.Windows.DependencyProperty PackageNameProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126153603), typeof(string), typeof(PackageItemView), new PropertyMetadata(string.Empty));
 
 		private bool contentLoaded;
 

@@ -16,9 +16,9 @@ namespace Views
 {
 	public sealed class ProgressOverlay : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
 	{
-		public static readonly System.Windows.DependencyProperty CenterMessageProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126156338), typeof(string), typeof(ProgressOverlay), new PropertyMetadata((object)string.Empty));
+		public static readonly System.Windows.DependencyProperty CenterMessageProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126156338), typeof(string), typeof(ProgressOverlay), new PropertyMetadata(string.Empty));
 
-		public static readonly System.Windows.DependencyProperty PositionProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126156302), typeof(double), typeof(ProgressOverlay), new PropertyMetadata((object)0.0));
+		public static readonly System.Windows.DependencyProperty PositionProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126156302), typeof(double), typeof(ProgressOverlay), new PropertyMetadata(0.0));
 
 		private bool contentLoaded;
 

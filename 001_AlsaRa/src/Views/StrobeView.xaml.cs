@@ -14,7 +14,7 @@ using System.Windows.Media.Animation;
 namespace Views {
     public sealed class StrobeView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         
-        public static readonly DependencyProperty ShowStrobeProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126155056), typeof(bool), typeof(StrobeView), new PropertyMetadata((object)true));
+        public static readonly DependencyProperty ShowStrobeProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126155056), typeof(bool), typeof(StrobeView), new PropertyMetadata(true));
         
         private bool _contentLoaded;
         
