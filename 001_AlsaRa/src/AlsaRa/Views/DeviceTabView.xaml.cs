@@ -72,26 +72,26 @@ namespace Views
         #region PropertyChanged Event Handler
         private void CurrentContext_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            DragDropTab dragedElement1 = null;
+            DragDropTab deviceTab = null;
             try
             {
                 foreach (DictionaryEntry item in Resources.MergedDictionaries[0])
                 {
                     if (item.Value.GetType() == typeof(DragDropTab) && (item.Value as DragDropTab).Tag.ToString() == currentContext.Device)
                     {
-                        dragedElement1 = item.Value as DragDropTab;
+                        deviceTab = item.Value as DragDropTab;
                     }
                 }
             }
             catch { }
-            AddElement(dragedElement1);
+            AddElement(deviceTab);
         }
         #endregion
         #region Drag Drop Handling
         private void Grid_DragEnter(object sender, DragEventArgs e)
         {
 
-            if ((sender as Grid) is Grid dropTarget && e.Data != null)
+            if (sender is Grid dropTarget && e.Data != null)
             {
                 dropTarget.Background = Application.Current.Resources["DropTargetActive"] as Brush;
             }
@@ -99,7 +99,7 @@ namespace Views
 
         private void Grid_DragLeave(object sender, DragEventArgs e)
         {
-            if ((sender as Grid) is Grid dropTarget)
+            if (sender is Grid dropTarget)
             {
                 dropTarget.Background = defaultBackground;
             }
@@ -111,7 +111,7 @@ namespace Views
             {
                 try
                 {
-                    DragDropTab UserControl1elem = (DragDropTab)e.Data.GetData(typeof(DragDropTab));
+                    DragDropTab draggedTab = (DragDropTab)e.Data.GetData(typeof(DragDropTab));
 
                     e.Effects = DragDropEffects.Copy;
                 }
@@ -121,15 +121,15 @@ namespace Views
 
         private void Grid_Drop(object sender, DragEventArgs e)
         {
-            if ((sender as Grid) is Grid dropTarget)
+            if (sender is Grid dropTarget)
             {
                 dropTarget.Background = defaultBackground;
                 if (e.Data.GetDataPresent(typeof(DragDropTab)))
                 {
                     try
                     {
-                        DragDropTab UserControl1elem = (DragDropTab)e.Data.GetData(typeof(DragDropTab));
-                        currentContext.Device = (string)UserControl1elem.Tag;
+                        DragDropTab draggedTab = (DragDropTab)e.Data.GetData(typeof(DragDropTab));
+                        currentContext.Device = (string)draggedTab.Tag;
                         currentContext.DeviceChangedCmd.Execute(currentContext);
 
                     }
@@ -139,7 +139,7 @@ namespace Views
             }
         }
 
-        private void dropTabcontrol_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
+        private void tabHost_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
             if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
             {
@@ -148,22 +148,22 @@ namespace Views
                 AddElement();
             }
         }
-        private void AddElement(DragDropTab dragedElement = null)
+        private void AddElement(DragDropTab draggedElement = null)
         {
             tabHost.Children.Clear();
-            if (dragedElement != null)
+            if (draggedElement != null)
             {
                 DragDropTab newElement = new DragDropTab();
-                newElement.Title = dragedElement.Title;
-                newElement.Icon = dragedElement.Icon;
-                newElement.Foreground = dragedElement.Foreground;
-                newElement.Tag = dragedElement.Tag;
+                newElement.Title = draggedElement.Title;
+                newElement.Icon = draggedElement.Icon;
+                newElement.Foreground = draggedElement.Foreground;
+                newElement.Tag = draggedElement.Tag;
                 newElement.DragDropEffect = DragDropEffects.Move;
-                ((Grid)tabHost).Children.Add(newElement);
+                tabHost.Children.Add(newElement);
             }
             else
             {
-                ((Grid)tabHost).Children.Add(tabSelector);
+                tabHost.Children.Add(tabSelector);
             }
         }
         #endregion
