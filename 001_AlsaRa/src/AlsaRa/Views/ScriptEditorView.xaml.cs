@@ -33,26 +33,26 @@ namespace Views
 
         public ScriptEditorView()
         {
-            DataContextChanged += DeviceCustomControl_DataContextChanged;
+            DataContextChanged += ScriptEditorView_DataContextChanged;
             InitializeComponent();
         }
 
-        private void DeviceCustomControl_DataContextChanged(object sender, RoutedEventArgs e)
+        private void RevertButton_Click(object sender, RoutedEventArgs e)
         {
             scriptTextBox.Text = _modifiedText;
         }
 
-        private void appConfig_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void executingScriptLines_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             (sender as ListBox).ScrollIntoView((sender as ListBox).SelectedItem);
         }
-        private void contentBox_TextChanged(object sender, TextChangedEventArgs e)
+        private void scriptTextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (!_isDownLoadMode)
                 IsScriptModified = scriptTextBox.Text != _modifiedText;
         }
 
-        private void DeviceCustomControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void ScriptEditorView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             ScriptViewModel old = e.OldValue as ScriptViewModel;
             if (old != null)
@@ -61,12 +61,12 @@ namespace Views
                 old.DeviceUpdated -= OnDeviceUpdated;
                 old.ModifiedJsonChanged -= OnDeviceUpdated;
             }
-            ScriptViewModel device = this.DataContext as ScriptViewModel;
-            if (device != null)
+            ScriptViewModel current = this.DataContext as ScriptViewModel;
+            if (current != null)
             {
-                device.DeviceChanged += OnDeviceUpdated;
-                device.DeviceUpdated += OnDeviceUpdated;
-                device.ModifiedJsonChanged += OnDeviceUpdated;
+                current.DeviceChanged += OnDeviceUpdated;
+                current.DeviceUpdated += OnDeviceUpdated;
+                current.ModifiedJsonChanged += OnDeviceUpdated;
             }
         }
 
