@@ -77,10 +77,9 @@ namespace Views
         }
         private void ChangeZoom()
         {
-            ScaleTransform st = zoomTransform;
             if (_zoomFactor < 1.0) _zoomFactor = 1.0;
-            st.ScaleX = _zoomFactor;
-            st.ScaleY = _zoomFactor;
+            zoomTransform.ScaleX = _zoomFactor;
+            zoomTransform.ScaleY = _zoomFactor;
         }
         private void onIsMouseCapturedChanged(object sender, DependencyPropertyChangedEventArgs e)
         {

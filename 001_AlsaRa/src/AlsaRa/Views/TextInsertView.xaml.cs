@@ -9,7 +9,7 @@ namespace Views
     /// </summary>
     public sealed partial class TextInsertView : UserControl
     {
-        int focusedTextId = 0;
+        int focusedCaretIndex = 0;
         TextBox focusedTextBox;
         public TextInsertView()
         {
@@ -21,7 +21,7 @@ namespace Views
         {
             if (snippetSelector.SelectedValue == null)
                 return;
-            int nPos = focusedTextId.Clamp<int>(0, focusedTextBox.Text.Length);
+            int nPos = focusedCaretIndex.Clamp<int>(0, focusedTextBox.Text.Length);
             focusedTextBox.Text = focusedTextBox.Text.Insert(nPos, snippetSelector.SelectedValue.ToString());
             nPos += snippetSelector.SelectedValue.ToString().Length;
             focusedTextBox.CaretIndex = nPos;
@@ -30,9 +30,9 @@ namespace Views
 
         private void EditBoxModifyIndex(object sender, RoutedEventArgs e)
         {
-            TextBox text = sender as TextBox;
-            focusedTextBox = text;
-            focusedTextId = text.CaretIndex;
+            TextBox textBox = sender as TextBox;
+            focusedTextBox = textBox;
+            focusedCaretIndex = textBox.CaretIndex;
         }
     }
 }
