@@ -66,8 +66,8 @@ namespace Views
 
 		private void OnImageMouseDown(object sender, MouseButtonEventArgs e)
 		{
-			string text = ((System.Windows.Controls.Image)sender).Tag.ToString();
-			RevealInExplorer(new FileInfo(text.Replace(ResourceKeyDecoder.agp(-126154123), string.Empty).Replace('/', '\\')).FullName);
+			string source = ((System.Windows.Controls.Image)sender).Tag.ToString();
+			RevealInExplorer(new FileInfo(source.Replace(ResourceKeyDecoder.agp(-126154123), string.Empty).Replace('/', '\\')).FullName);
 		}
 
 		[DebuggerNonUserCode]

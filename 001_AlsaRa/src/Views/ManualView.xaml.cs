@@ -21,7 +21,7 @@ namespace Views {
             this.InitializeComponent();
         }
         
-        private void CamQueryBtn_Click(object sender, RoutedEventArgs e) {
+        private void ManualButton_Click(object sender, RoutedEventArgs e) {
             if (System.IO.File.Exists(ResourceKeyDecoder.agp(-126154032)))
             {
                 Process.Start(ResourceKeyDecoder.agp(-126154032));

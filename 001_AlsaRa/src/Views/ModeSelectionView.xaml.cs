@@ -30,25 +30,25 @@ namespace Views {
         }
         
         public void AddChangedHandler(System.EventHandler value) {
-            System.EventHandler handler = this.changedHandler;
-            System.EventHandler handler2;
+            System.EventHandler current = this.changedHandler;
+            System.EventHandler expected;
             do {
-                handler2 = handler;
-                System.EventHandler handler3 = ((System.EventHandler)(System.Delegate.Combine(handler2, value)));
-                handler = System.Threading.Interlocked.CompareExchange(ref this.changedHandler, handler3, handler2);
+                expected = current;
+                System.EventHandler updated = ((System.EventHandler)(System.Delegate.Combine(expected, value)));
+                current = System.Threading.Interlocked.CompareExchange(ref this.changedHandler, updated, expected);
             }
-            while (!ReferenceEquals(handler, handler2));
+            while (!ReferenceEquals(current, expected));
         }
         
         public void RemoveChangedHandler(System.EventHandler value) {
-            System.EventHandler handler = this.changedHandler;
-            System.EventHandler handler2;
+            System.EventHandler current = this.changedHandler;
+            System.EventHandler expected;
             do {
-                handler2 = handler;
-                System.EventHandler handler3 = ((System.EventHandler)(System.Delegate.Remove(handler2, value)));
-                handler = System.Threading.Interlocked.CompareExchange(ref this.changedHandler, handler3, handler2);
+                expected = current;
+                System.EventHandler updated = ((System.EventHandler)(System.Delegate.Remove(expected, value)));
+                current = System.Threading.Interlocked.CompareExchange(ref this.changedHandler, updated, expected);
             }
-            while (!ReferenceEquals(handler, handler2));
+            while (!ReferenceEquals(current, expected));
         }
         
         /// <summary>
