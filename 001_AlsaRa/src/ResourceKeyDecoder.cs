@@ -1,5 +1,5 @@
 /// <summary>
-/// The views' obfuscated resource locations and strings, looked up by id.
+/// The views' resource locations and strings, looked up by id.
 /// </summary>
 internal static class ResourceKeyDecoder
 {

@@ -1,5 +1,5 @@
 /// <summary>
-/// The program's obfuscated strings, looked up by id.
+/// The program's strings, looked up by id.
 /// </summary>
 internal static class StringTable
 {
