@@ -12,7 +12,7 @@ public sealed partial class CameraViewModel
 
     public event EventHandler<string>? RayfinFrameInfoReceived;
 
-    private void Send(object sender, string e)
+    private void Communicator_DataReceived(object sender, string e)
     {
         Match match = Regex.Match(e?.Trim() ?? string.Empty, @"^(\w+)[\s=:]+(.*)$");
         if (!match.Success)
@@ -38,18 +38,18 @@ public sealed partial class CameraViewModel
                         ISOValues.Add(number);
                     }
                 }
-                SendDataToButtons(this, IsSending);
+                UpdateCommandStates(this, IsSending);
             }
             State[name] = value;
         });
     }
 
-    private void Send(object sender, bool e)
+    private void Communicator_IsConnectedChanged(object sender, bool e)
     {
         ResetCamera(e);
     }
 
-    private void SendDataToButtons(object sender, bool e)
+    private void UpdateCommandStates(object sender, bool e)
     {
         IsSending = e;
         ExposureDownCmd.RaiseCanExecuteChanged();
@@ -61,9 +61,9 @@ public sealed partial class CameraViewModel
         UpdateIsoCmd.RaiseCanExecuteChanged();
     }
 
-    private void SendDataToButtons(object sender, string e)
+    private void CameraInfo_CameraGenerationChanged(object sender, string e)
     {
-        SendDataToButtons(sender, IsSending);
+        UpdateCommandStates(sender, IsSending);
     }
 
     private void SetSDState()
@@ -71,34 +71,34 @@ public sealed partial class CameraViewModel
         SDIsEnabled = DiskSpaceRemainingGB > 0;
     }
 
-    private void ExposureDown() => Send(ExposureValue - 1);
+    private void ExposureDown() => SetExposureValue(ExposureValue - 1);
 
     private bool CanExposureDown() => !IsSending && IsAutoExposure == true && ExposureValue > MinExposureValue;
 
-    private void ExposureUp() => Send(ExposureValue + 1);
+    private void ExposureUp() => SetExposureValue(ExposureValue + 1);
 
     private bool CanExposureUp() => !IsSending && IsAutoExposure == true && ExposureValue < MaxExposureValue;
 
     private async void GetData()
     {
-        await mppCommunicator.SendAsync(nameof(AmbientTemp));
-        await mppCommunicator.SendAsync(nameof(CPUTemp));
-        await mppCommunicator.SendAsync(nameof(DiskSpaceRemainingGB));
+        await communicator.SendAsync(nameof(AmbientTemp));
+        await communicator.SendAsync(nameof(CPUTemp));
+        await communicator.SendAsync(nameof(DiskSpaceRemainingGB));
         if (HasDepthSensor)
         {
-            await mppCommunicator.SendAsync(nameof(Depth));
+            await communicator.SendAsync(nameof(Depth));
         }
         if (HasAltitudeSensor)
         {
-            await mppCommunicator.SendAsync(nameof(Altitude));
+            await communicator.SendAsync(nameof(Altitude));
         }
         if (HasTilt)
         {
-            await mppCommunicator.SendAsync(nameof(Tilt));
+            await communicator.SendAsync(nameof(Tilt));
         }
         if (HasRoll)
         {
-            await mppCommunicator.SendAsync(nameof(Roll));
+            await communicator.SendAsync(nameof(Roll));
         }
     }
 
@@ -114,20 +114,20 @@ public sealed partial class CameraViewModel
     {
         bool? wasRecording = IsRecording;
         IsRecording = null;
-        await mppCommunicator.SendAsync(wasRecording == true ? "StopRecording" : "StartRecording");
+        await communicator.SendAsync(wasRecording == true ? "StopRecording" : "StartRecording");
     }
 
     private async void Send(string command)
     {
         if (!string.IsNullOrEmpty(command))
         {
-            await mppCommunicator.SendAsync(command);
+            await communicator.SendAsync(command);
         }
     }
 
-    private void Send(bool isAutoExposure) => Send("Set" + nameof(IsAutoExposure) + " " + (isAutoExposure ? 1 : 0));
+    private void SetAutoExposure(bool isAutoExposure) => Send("Set" + nameof(IsAutoExposure) + " " + (isAutoExposure ? 1 : 0));
 
-    private void Send(int exposureValue) => Send("Set" + nameof(ExposureValue) + " " + exposureValue);
+    private void SetExposureValue(int exposureValue) => Send("Set" + nameof(ExposureValue) + " " + exposureValue);
 
     private void ShutterDown() => SetShutterSpeed(ShutterSpeeds.Where(speed => speed.Denominator < ShutterSpeed.Denominator).Max(speed => speed.Denominator));
 
@@ -158,21 +158,21 @@ public sealed partial class CameraViewModel
 
     private async Task RefreshState()
     {
-        await Send();
+        await RequestState();
         await SendSettings();
-        await mppCommunicator.SendAsync(nameof(ISOValues));
+        await communicator.SendAsync(nameof(ISOValues));
     }
 
     private async Task RequestCameraInfo()
     {
-        foreach (string name in new[] { nameof(AppVersion), nameof(RomVersion), nameof(LensType), nameof(cameraGeneration.CameraGeneration) })
+        foreach (string name in new[] { nameof(AppVersion), nameof(RomVersion), nameof(LensType), nameof(cameraInfo.CameraGeneration) })
         {
-            _ = await mppCommunicator.SendSync(new CommunicationData(name, 2000, name));
+            _ = await communicator.SendSync(new CommunicationData(name, 2000, name));
         }
         await CheckFirmware();
     }
 
-    private void ShowOldWinePopupPanel(SoldeNiaVersion? appVersion, SoldeNiaVersion? romVersion, SoldeNiaVersion? latestAppVersion, SoldeNiaVersion? latestRomVersion)
+    private void ShowGen1FirmwareNotice(SoldeNiaVersion? appVersion, SoldeNiaVersion? romVersion, SoldeNiaVersion? latestAppVersion, SoldeNiaVersion? latestRomVersion)
     {
         if (latestAppVersion > appVersion || latestRomVersion > romVersion)
         {

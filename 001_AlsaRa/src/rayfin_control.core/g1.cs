@@ -29,10 +29,10 @@ using Views;
 
 public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObject, INotifier
 {
-    private readonly ICommunicator mppCommunicator;
+    private readonly ICommunicator communicator;
     private readonly IDialogService dialogService;
     private readonly IDispatcher dispatcher;
-    private readonly CameraInfoViewModel cameraGeneration;
+    private readonly CameraInfoViewModel cameraInfo;
     private bool isShowingMessage;
     private RelayCommand? spareCmd;
     private string pendingText = string.Empty;
@@ -42,16 +42,16 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     private EventHandler<string>? secondStringHandler;
     private EventHandler<string>? thirdStringHandler;
 
-    public CameraViewModel(ICommunicator mppCommunicator, ISettingsService settingsService, string appVersion, IDialogService dialogService, IHelpService helpService, IDispatcher dispatcher, CameraInfoViewModel cameraGeneration, FeatureToggler featureToggler)
+    public CameraViewModel(ICommunicator communicator, ISettingsService settingsService, string appVersion, IDialogService dialogService, IHelpService helpService, IDispatcher dispatcher, CameraInfoViewModel cameraInfo, FeatureToggler featureToggler)
     {
-        this.mppCommunicator = mppCommunicator;
+        this.communicator = communicator;
         this.dispatcher = dispatcher;
-        this.cameraGeneration = cameraGeneration;
+        this.cameraInfo = cameraInfo;
         this.dialogService = dialogService;
-        mppCommunicator.DataReceived += Send;
-        mppCommunicator.IsConnectedChanged += Send;
-        mppCommunicator.IsSendingChanged += SendDataToButtons;
-        cameraGeneration.anu(SendDataToButtons);
+        communicator.DataReceived += Communicator_DataReceived;
+        communicator.IsConnectedChanged += Communicator_IsConnectedChanged;
+        communicator.IsSendingChanged += UpdateCommandStates;
+        cameraInfo.AddCameraGenerationChangedHandler(CameraInfo_CameraGenerationChanged);
         depthFeatureToggle = featureToggler.IsFeatureOn(StringTable.agp(-126126268));
         dataManagementFeatureToggle = featureToggler.IsFeatureOn(StringTable.agp(-126126324));
         altimeterFeatureToggle = featureToggler.IsFeatureOn(StringTable.agp(-126126218));
@@ -61,11 +61,11 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
 
     public event EventHandler<NotifyEventArgs>? Notify;
 
-    private string _eeState;
+    private string _aeState;
     public string AEState
     {
-        get => _eeState;
-        set => Set(StringTable.agp(-126126285), ref _eeState, value);
+        get => _aeState;
+        set => Set(StringTable.agp(-126126285), ref _aeState, value);
     }
 
     private readonly bool altimeterFeatureToggle;
@@ -78,16 +78,16 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         set => Set(StringTable.agp(-126126303), ref _altitude, value);
     }
 
-    private float _amibientTemp;
+    private float _ambientTemp;
     public float AmbientTemp
     {
-        get => _amibientTemp;
+        get => _ambientTemp;
         set
         {
-            if (Set(StringTable.agp(-126126882), ref _amibientTemp, (float)Convert.ToInt32(value)) && _amibientTemp >= new ThresholdBrushConverter().GetSecondAlarmLimit() && !isShowingMessage)
+            if (Set(StringTable.agp(-126126882), ref _ambientTemp, Convert.ToInt32(value)) && _ambientTemp >= new ThresholdBrushConverter().GetSecondAlarmLimit() && !isShowingMessage)
             {
                 isShowingMessage = true;
-                _ = dialogService.ShowDialog(string.Format(StringTable.agp(-126126912), _amibientTemp), StringTable.agp(-126127019), System.Windows.MessageBoxButton.OK);
+                _ = dialogService.ShowDialog(string.Format(StringTable.agp(-126126912), _ambientTemp), StringTable.agp(-126127019), System.Windows.MessageBoxButton.OK);
                 isShowingMessage = false;
             }
         }
@@ -136,7 +136,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
                 isShowingMessage = true;
                 if (dialogService.ShowDialog(string.Format(StringTable.agp(-126127049), CPUTemp), StringTable.agp(-126127019), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
                 {
-                    _ = mppCommunicator.SendAsync(StringTable.agp(-126126683));
+                    _ = communicator.SendAsync(StringTable.agp(-126126683));
                 }
                 isShowingMessage = false;
             }
@@ -480,10 +480,10 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     }
 
     private RelayCommand<bool>? setExposureCmd;
-    public RelayCommand<bool> SetExposureCmd => setExposureCmd ?? (setExposureCmd = new RelayCommand<bool>(Send, false));
+    public RelayCommand<bool> SetExposureCmd => setExposureCmd ?? (setExposureCmd = new RelayCommand<bool>(SetAutoExposure, false));
 
     private RelayCommand<int>? setExposureValueCmd;
-    public RelayCommand<int> SetExposureValueCmd => setExposureValueCmd ?? (setExposureValueCmd = new RelayCommand<int>(Send, false));
+    public RelayCommand<int> SetExposureValueCmd => setExposureValueCmd ?? (setExposureValueCmd = new RelayCommand<int>(SetExposureValue, false));
 
     private TimeSpan _shutdownTimeRemaining = default(TimeSpan);
     [Converter(typeof(StringToTimeSpan))]
@@ -582,7 +582,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
             IsRebooting = false;
             AppVersion = string.Empty;
             RomVersion = string.Empty;
-            cameraGeneration.CameraGeneration = string.Empty;
+            cameraInfo.CameraGeneration = string.Empty;
             return;
         }
 
@@ -593,11 +593,11 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
 
     private async Task SendSettings()
     {
-        await mppCommunicator.SendAsync(StringTable.agp(-126126091));
-        await mppCommunicator.SendAsync(StringTable.agp(-126126108));
-        await mppCommunicator.SendAsync(StringTable.agp(-126126185));
-        await mppCommunicator.SendAsync(StringTable.agp(-126126201));
-        await mppCommunicator.SendAsync(StringTable.agp(-126126164));
+        await communicator.SendAsync(StringTable.agp(-126126091));
+        await communicator.SendAsync(StringTable.agp(-126126108));
+        await communicator.SendAsync(StringTable.agp(-126126185));
+        await communicator.SendAsync(StringTable.agp(-126126201));
+        await communicator.SendAsync(StringTable.agp(-126126164));
     }
 
     private async Task CheckFirmware()
@@ -610,7 +610,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         {
             return;
         }
-        if (string.IsNullOrEmpty(AppVersion) || string.IsNullOrEmpty(RomVersion) || string.IsNullOrEmpty(cameraGeneration.CameraGeneration))
+        if (string.IsNullOrEmpty(AppVersion) || string.IsNullOrEmpty(RomVersion) || string.IsNullOrEmpty(cameraInfo.CameraGeneration))
         {
             return;
         }
@@ -619,35 +619,35 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
             return;
         }
         Match match = Regex.Match(RomVersion, StringTable.agp(-126130062));
-        _ = SoldeNiaVersion.TryParse(AppVersion, out SoldeNiaVersion? soldeNiaVersion);
-        _ = SoldeNiaVersion.TryParse(match.Success ? match.Value : RomVersion, out SoldeNiaVersion? soldeNiaVersion2);
-        _ = SoldeNiaVersion.TryParse(MainApplication.GetSavedUser(), out SoldeNiaVersion? soldeNiaVersion3);
-        _ = SoldeNiaVersion.TryParse(MainApplication.RomVersion, out SoldeNiaVersion? soldeNiaVersion4);
-        _ = SoldeNiaVersion.TryParse(MainApplication.GetPrimaryEndpoint(), out SoldeNiaVersion? soldeNiaVersion5);
-        if (cameraGeneration.CameraGeneration == StringTable.agp(-126151885))
+        _ = SoldeNiaVersion.TryParse(AppVersion, out SoldeNiaVersion? appVersion);
+        _ = SoldeNiaVersion.TryParse(match.Success ? match.Value : RomVersion, out SoldeNiaVersion? romVersion);
+        _ = SoldeNiaVersion.TryParse(MainApplication.GetSavedUser(), out SoldeNiaVersion? latestAppVersion);
+        _ = SoldeNiaVersion.TryParse(MainApplication.RomVersion, out SoldeNiaVersion? latestRomVersion);
+        _ = SoldeNiaVersion.TryParse(MainApplication.GetPrimaryEndpoint(), out SoldeNiaVersion? latestGen1Version);
+        if (cameraInfo.CameraGeneration == StringTable.agp(-126151885))
         {
-            ShowOldWinePopupPanel(soldeNiaVersion, soldeNiaVersion2, soldeNiaVersion3, soldeNiaVersion5);
+            ShowGen1FirmwareNotice(appVersion, romVersion, latestAppVersion, latestGen1Version);
         }
-        else if (soldeNiaVersion == null || soldeNiaVersion2 == null || soldeNiaVersion3 > soldeNiaVersion || soldeNiaVersion4 > soldeNiaVersion2)
+        else if (appVersion == null || romVersion == null || latestAppVersion > appVersion || latestRomVersion > romVersion)
         {
-            IPAddress? iPAddress = (mppCommunicator.Address as EthernetAddress)?.Address;
-            string text = StringTable.agp(-126130152) + (LensType == StringTable.agp(-126130130) ? StringTable.agp(-126129705) : StringTable.agp(-126129704)) + StringTable.agp(-126129722);
-            if (iPAddress == null)
+            IPAddress? address = (communicator.Address as EthernetAddress)?.Address;
+            string packagePath = StringTable.agp(-126130152) + (LensType == StringTable.agp(-126130130) ? StringTable.agp(-126129705) : StringTable.agp(-126129704)) + StringTable.agp(-126129722);
+            if (address == null)
             {
                 if (dialogService.ShowDialog(StringTable.agp(-126129678), StringTable.agp(-126126392), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
                 {
-                    _ = Process.Start(StringTable.agp(-126126346), text);
+                    _ = Process.Start(StringTable.agp(-126126346), packagePath);
                 }
             }
             else if (dialogService.ShowDialog(StringTable.agp(-126126504), StringTable.agp(-126126392), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
             {
-                _ = Process.Start(StringTable.agp(-126126346), string.Format(StringTable.agp(-126126137), text, iPAddress));
+                _ = Process.Start(StringTable.agp(-126126346), string.Format(StringTable.agp(-126126137), packagePath, address));
             }
         }
     }
 
-    private async Task Send()
+    private async Task RequestState()
     {
-        await mppCommunicator.SendAsync(StringTable.agp(-126132166));
+        await communicator.SendAsync(StringTable.agp(-126132166));
     }
 }

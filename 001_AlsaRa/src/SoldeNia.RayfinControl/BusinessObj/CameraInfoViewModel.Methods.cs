@@ -2,7 +2,7 @@ using System;
 
 public sealed partial class CameraInfoViewModel
 {
-    public void anu(EventHandler<string> handler)
+    public void AddCameraGenerationChangedHandler(EventHandler<string> handler)
     {
         CameraGenerationChanged += handler;
     }
