@@ -21,12 +21,12 @@ public sealed partial class PanTiltViewModel
 
     private void MoveLeft()
     {
-        this.ClickCooldownAsync();
+        this.PanLeftAsync();
     }
 
     private void MoveRight()
     {
-        this.ClickDebounceAsync();
+        this.PanRightAsync();
     }
 
     private void Reset()
@@ -64,7 +64,7 @@ public sealed partial class PanTiltViewModel
         this.PanPosition = e;
     }
 
-    private void UpdatePan(object sender, bool e)
+    private void UpdatePTConnected(object sender, bool e)
     {
         this.PTConnected = e;
     }

@@ -25,7 +25,7 @@ public sealed partial class PanTiltViewModel : ObservableObject, INotifier
 
     private readonly IDialogService dialogService;
 
-    private bool _DisplayInterface = false;
+    private bool _IsTyping = false;
 
     private PanTiltSettings _PanTilt;
 
@@ -528,9 +528,9 @@ public sealed partial class PanTiltViewModel : ObservableObject, INotifier
     {
         this.PanTilt = pantilt;
         this.dialogService = ds;
-        this.PanTilt.PanChanged(new EventHandler<double>(this.UpdatePan));
-        this.PanTilt.TiltChanged(new EventHandler<double>(this.UpdateTilt));
-        this.PanTilt.PanChanged(new EventHandler<bool>(this.UpdatePan));
+        this.PanTilt.AddPanPositionChangedHandler(this.UpdatePan);
+        this.PanTilt.AddTiltPositionChangedHandler(this.UpdateTilt);
+        this.PanTilt.AddPTConnectedChangedHandler(this.UpdatePTConnected);
         this.PTConnected = pantilt.PTConnected;
     }
 
@@ -539,7 +539,7 @@ public sealed partial class PanTiltViewModel : ObservableObject, INotifier
     /// </summary>
     public event EventHandler<NotifyEventArgs>? Notify;
 
-    private async void ClickCooldownAsync()
+    private async void PanLeftAsync()
     {
         this.TypeTextAsync("movepanleft 20");
         CanClick = false;
@@ -547,7 +547,7 @@ public sealed partial class PanTiltViewModel : ObservableObject, INotifier
         CanClick = true;
     }
 
-    private async void ClickDebounceAsync()
+    private async void PanRightAsync()
     {
         this.TypeTextAsync("movepanright 20");
         CanClick = false;
@@ -566,14 +566,14 @@ public sealed partial class PanTiltViewModel : ObservableObject, INotifier
             return;
         }
 
-        while (this._DisplayInterface)
+        while (this._IsTyping)
         {
             await Task.Delay(100);
         }
 
         lock (typingLock)
         {
-            this._DisplayInterface = true;
+            this._IsTyping = true;
         }
 
         try
@@ -581,13 +581,13 @@ public sealed partial class PanTiltViewModel : ObservableObject, INotifier
             foreach (char c in text)
             {
                 string send = $"{c}";
-                int t = 0;
+                int attempts = 0;
                 string response;
-                while ((response = await this.PanTilt.Communicator.SendSync(new CommunicationData(send, "OK:" + c))) != "OK:" + c && t < 5)
+                while ((response = await this.PanTilt.Communicator.SendSync(new CommunicationData(send, "OK:" + c))) != "OK:" + c && attempts < 5)
                 {
                     Console.WriteLine("Sending...");
                     await Task.Delay(100);
-                    t++;
+                    attempts++;
                 }
 
                 if (response != "OK:" + c)
@@ -604,7 +604,7 @@ public sealed partial class PanTiltViewModel : ObservableObject, INotifier
         {
             lock (typingLock)
             {
-                this._DisplayInterface = false;
+                this._IsTyping = false;
             }
         }
 

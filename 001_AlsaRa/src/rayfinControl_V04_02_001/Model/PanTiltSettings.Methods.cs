@@ -19,17 +19,17 @@ public sealed partial class PanTiltSettings
 
     #region Methods
 
-    public void PanChanged(EventHandler<double> handler)
+    public void AddPanPositionChangedHandler(EventHandler<double> handler)
     {
         PanPositionChanged += handler;
     }
 
-    public void PanChanged(EventHandler<bool> handler)
+    public void AddPTConnectedChangedHandler(EventHandler<bool> handler)
     {
         PTConnectedChanged += handler;
     }
 
-    public void TiltChanged(EventHandler<double> handler)
+    public void AddTiltPositionChangedHandler(EventHandler<double> handler)
     {
         TiltPositionChanged += handler;
     }
@@ -58,11 +58,11 @@ public sealed partial class PanTiltSettings
     {
         if (!PTConnected)
         {
-            QueueUpdate();
+            ConnectCommunicator();
         }
     }
 
-    private void QueueUpdate()
+    private void ConnectCommunicator()
     {
         _ = Communicator.ConnectAsync();
     }

@@ -27,7 +27,7 @@ public sealed partial class PanTiltSettings : SavableObject
     private int panMaxROT = 32;
     private int panMinSub = 8;
     private int panROT = 30;
-    private PanTiltMode rayState = PanTiltMode.Stopped;
+    private PanTiltMode state = PanTiltMode.Stopped;
     private int stopInterval = 500;
     private int tiltMaxROT = 32;
     private int tiltMaxSub = 954;
@@ -38,7 +38,7 @@ public sealed partial class PanTiltSettings : SavableObject
 
     #region Constructors
 
-    public PanTiltSettings(ICommunicator Communicator, ISettingsService settas, IDispatcher dispatcher, string settingsFile) : base(settas, dispatcher, false)
+    public PanTiltSettings(ICommunicator Communicator, ISettingsService settingsService, IDispatcher dispatcher, string settingsFile) : base(settingsService, dispatcher, false)
     {
         this.dispatcher = dispatcher;
         this.Communicator = Communicator;
@@ -200,7 +200,7 @@ public sealed partial class PanTiltSettings : SavableObject
             {
                 if (value && !PTConnected)
                 {
-                    QueueUpdate();
+                    ConnectCommunicator();
 
                     ForceTimer.Start();
                 }
@@ -218,13 +218,13 @@ public sealed partial class PanTiltSettings : SavableObject
     {
         get
         {
-            return rayState;
+            return state;
         }
         set
         {
-            if (value != rayState)
+            if (value != state)
             {
-                rayState = value;
+                state = value;
             }
         }
     }
