@@ -23,7 +23,7 @@ public sealed partial class EventLogViewModel : ObservableObject
 
     #region Constructors
 
-    public EventLogViewModel(ICommunicator communicator, ISettingsService settas, IDialogService dialogService, IHelpService helpService)
+    public EventLogViewModel(ICommunicator communicator, ISettingsService settingsService, IDialogService dialogService, IHelpService helpService)
     {
         this.communicator = communicator;
         communicator.IsConnectedChanged += Communicator_IsConnectedChanged;

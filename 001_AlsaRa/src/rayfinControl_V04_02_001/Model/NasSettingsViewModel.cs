@@ -29,7 +29,7 @@ public sealed partial class NasSettingsViewModel : ObservableObject
 
     #region Constructors
 
-    public NasSettingsViewModel(ICommunicator communicator, ISettingsService settas)
+    public NasSettingsViewModel(ICommunicator communicator, ISettingsService settingsService)
     {
         this.communicator = communicator;
     }

@@ -6,7 +6,7 @@ public sealed partial class NetworkAddressViewModel
 
     private void RefreshAddresses()
     {
-        var saved = settas.LoadAll(nameof(Addresses)).Select(info => info.Value).ToList();
+        var saved = settingsService.LoadAll(nameof(Addresses)).Select(info => info.Value).ToList();
         dispatcher.Invoke(() =>
         {
             addresses.Clear();
@@ -29,13 +29,13 @@ public sealed partial class NetworkAddressViewModel
             return;
         }
 
-        settas.Update(nameof(Addresses) + "\\" + address, address);
+        settingsService.Update(nameof(Addresses) + "\\" + address, address);
         RefreshAddresses();
     }
 
     private void RemoveAddress(string address)
     {
-        settas.Remove(nameof(Addresses) + "\\" + address);
+        settingsService.Remove(nameof(Addresses) + "\\" + address);
         if (ActiveAddress == address)
         {
             ActiveAddress = string.Empty;

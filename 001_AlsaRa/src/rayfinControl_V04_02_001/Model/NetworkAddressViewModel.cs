@@ -9,9 +9,9 @@ public sealed partial class NetworkAddressViewModel : ObservableObject
 {
     #region Fields
 
-    private readonly SoldeNiaObservableSerial sCom;
+    private readonly SoldeNiaObservableSerial serial;
     private readonly IDispatcher dispatcher;
-    private readonly ISettingsService settas;
+    private readonly ISettingsService settingsService;
     private RelayCommand<string> activateAddressCmd;
     private RelayCommand<string> addAddressCommand;
     private RelayCommand<string> removeAddressCmd;
@@ -22,10 +22,10 @@ public sealed partial class NetworkAddressViewModel : ObservableObject
 
     #region Constructors
 
-    public NetworkAddressViewModel(ISettingsService settas, SoldeNiaObservableSerial s_Com, IDispatcher dispatcher)
+    public NetworkAddressViewModel(ISettingsService settingsService, SoldeNiaObservableSerial serial, IDispatcher dispatcher)
     {
-        this.settas = settas;
-        this.sCom = s_Com;
+        this.settingsService = settingsService;
+        this.serial = serial;
         this.dispatcher = dispatcher;
 
         RefreshAddresses();
@@ -53,7 +53,7 @@ public sealed partial class NetworkAddressViewModel : ObservableObject
         {
             if (Set(ref activeAddress, value))
             {
-                sCom.Append = string.IsNullOrEmpty(value) ? string.Empty : "\r" + ActiveAddress;
+                serial.Append = string.IsNullOrEmpty(value) ? string.Empty : "\r" + ActiveAddress;
             }
         }
     }

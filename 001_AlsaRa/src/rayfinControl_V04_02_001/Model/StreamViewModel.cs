@@ -27,7 +27,7 @@ public sealed partial class StreamViewModel : ObservableObject
 
     #region Constructors
 
-    public StreamViewModel(ISettingsService settas, ICommunicator communicator, IPreviewInput previewInput, IDispatcher dispatcher)
+    public StreamViewModel(ISettingsService settingsService, ICommunicator communicator, IPreviewInput previewInput, IDispatcher dispatcher)
     {
         this.communicator = communicator;
         this.previewInput = previewInput;
