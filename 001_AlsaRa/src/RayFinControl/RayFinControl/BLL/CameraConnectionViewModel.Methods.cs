@@ -13,7 +13,7 @@ public sealed partial class CameraConnectionViewModel
         StreamToggle?.Invoke(this, e);
     }
 
-    bool ConnectBool()
+    bool CanConnect()
     {
         return IsConnected.IsOff();
     }

@@ -34,8 +34,8 @@ public sealed partial class CameraConnectionViewModel : ObservableObject
 
     #region -- Cmrs --
 
-    public RelayCommand ConnectCmd => connect ?? (connect = new RelayCommand(Connect, ConnectBool));
-    RelayCommand connect;
+    public RelayCommand ConnectCmd => connectCmd ?? (connectCmd = new RelayCommand(Connect, CanConnect));
+    RelayCommand connectCmd;
 
     public RelayCommand<EthernetAddress> ConnectToCameraCmd => connectToCameraCmd ?? (connectToCameraCmd = new RelayCommand<EthernetAddress>((p) => ConnectToCamera(p), p =>
     {
@@ -43,8 +43,8 @@ public sealed partial class CameraConnectionViewModel : ObservableObject
     }));
     RelayCommand<EthernetAddress> connectToCameraCmd;
 
-    public RelayCommand DisconnectCmd => disconnect ?? (disconnect = new RelayCommand(Disconnect, () => IsConnected.IsOn()));
-    RelayCommand disconnect;
+    public RelayCommand DisconnectCmd => disconnectCmd ?? (disconnectCmd = new RelayCommand(Disconnect, () => IsConnected.IsOn()));
+    RelayCommand disconnectCmd;
 
     #endregion -- Cmrs --
 

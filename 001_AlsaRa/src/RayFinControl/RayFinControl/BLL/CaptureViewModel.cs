@@ -9,36 +9,36 @@ public sealed class CaptureViewModel : ObservableObject
     readonly SymeBex.Communicators.Interfaces.ICommunicator Communicator;
     private readonly SymeBex.Interfaces.IDispatcher dispatcher;
 
-    public CaptureViewModel(SymeBex.Communicators.Interfaces.ICommunicator Communicator, SymeBex.Settings.Interfaces.ISettingsService ss, SymeBex.Extras.Messaging.Interfaces.IDialogService dialogService, SymeBex.Interfaces.IDispatcher dispatcher)
+    public CaptureViewModel(SymeBex.Communicators.Interfaces.ICommunicator Communicator, SymeBex.Settings.Interfaces.ISettingsService settingsService, SymeBex.Extras.Messaging.Interfaces.IDialogService dialogService, SymeBex.Interfaces.IDispatcher dispatcher)
     {
         this.Communicator = Communicator;
         this.dispatcher = dispatcher;
 
         Communicator.IsConnectedChanged += Communicator_IsConnectedChanged;
-        Communicator.DataReceived += Communicator_IsConnectedChanged;
+        Communicator.DataReceived += Communicator_DataReceived;
 
         ShowJpgResolutions = true;
     }
 
     #region -- Cmrs --
 
-    public RelayCommand BurstNameChangedCmd => burstNameChanged ?? (burstNameChanged = new RelayCommand(BurstNameChanged));
-    RelayCommand burstNameChanged;
+    public RelayCommand BurstNameChangedCmd => burstNameChangedCmd ?? (burstNameChangedCmd = new RelayCommand(BurstNameChanged));
+    RelayCommand burstNameChangedCmd;
 
-    public RelayCommand BurstRateDownCmd => burstUpCmd ?? (burstUpCmd = new RelayCommand(DecreaseBurstRate, BurstRateCanAdjustDown));
-    RelayCommand burstUpCmd;
+    public RelayCommand BurstRateDownCmd => burstRateDownCmd ?? (burstRateDownCmd = new RelayCommand(DecreaseBurstRate, BurstRateCanAdjustDown));
+    RelayCommand burstRateDownCmd;
 
-    public RelayCommand BurstRateUpCmd => burstDownCmd ?? (burstDownCmd = new RelayCommand(IncreaseBurstRate, BurstRateCanAdjustUp));
-    RelayCommand burstDownCmd;
+    public RelayCommand BurstRateUpCmd => burstRateUpCmd ?? (burstRateUpCmd = new RelayCommand(IncreaseBurstRate, BurstRateCanAdjustUp));
+    RelayCommand burstRateUpCmd;
 
     public RelayCommand<string> ImageFormatCmd => imageFormatCmd ?? (imageFormatCmd = new RelayCommand<string>(ChangeStillImageFormat));
     RelayCommand<string> imageFormatCmd;
 
-    public RelayCommand JPEGQualityDownCmd => jpegUpCmd ?? (jpegUpCmd = new RelayCommand(DecreaseJPEGQuality, JPEGQualityCanAdjustDown));
-    RelayCommand jpegUpCmd;
+    public RelayCommand JPEGQualityDownCmd => jpegQualityDownCmd ?? (jpegQualityDownCmd = new RelayCommand(DecreaseJPEGQuality, JPEGQualityCanAdjustDown));
+    RelayCommand jpegQualityDownCmd;
 
-    public RelayCommand JPEGQualityUpCmd => jpegQualityDown ?? (jpegQualityDown = new RelayCommand(IncreaseJPEGQuality, JPEGQualityCanAdjustUp));
-    RelayCommand jpegQualityDown;
+    public RelayCommand JPEGQualityUpCmd => jpegQualityUpCmd ?? (jpegQualityUpCmd = new RelayCommand(IncreaseJPEGQuality, JPEGQualityCanAdjustUp));
+    RelayCommand jpegQualityUpCmd;
 
     public RelayCommand JpegResolutionCmd => jpegResolutionCmd ?? (jpegResolutionCmd = new RelayCommand(JpegResolutionChanged));
     RelayCommand jpegResolutionCmd;
@@ -315,7 +315,7 @@ public sealed class CaptureViewModel : ObservableObject
 
     async void Communicator_IsConnectedChanged(object sender, bool e)
     {
-        if (true == e)
+        if (e)
         {
             await Task.Delay(100);
             await Communicator.SendAsync(@"\Cam");
@@ -332,7 +332,7 @@ public sealed class CaptureViewModel : ObservableObject
         }
     }
 
-    async void Communicator_IsConnectedChanged(object sender, string e)
+    async void Communicator_DataReceived(object sender, string e)
     {
         if (e == null)
             return;
@@ -372,7 +372,7 @@ public sealed class CaptureViewModel : ObservableObject
             }
             else if (e.StartsWith("/Cam/record/isrecording"))
             {
-                IsRecording = items[4] == "yes" ? true : false;
+                IsRecording = items[4] == "yes";
             }
             else if (e.StartsWith("/Cam/burst/isran"))
             {
