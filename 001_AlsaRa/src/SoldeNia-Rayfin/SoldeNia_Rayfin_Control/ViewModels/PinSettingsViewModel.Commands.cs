@@ -8,7 +8,7 @@ public sealed partial class PinSettingsViewModel
     private async void Save()
     {
         var setCmd = $"#OUTPUT{SelectedPin}:MODE:";
-        await _cm.SendAsync(setCmd + 1 + " " + HighCommand);
-        await _cm.SendAsync(setCmd + 2 + " " + LowCommand);
+        await _communicator.SendAsync(setCmd + 1 + " " + HighCommand);
+        await _communicator.SendAsync(setCmd + 2 + " " + LowCommand);
     }
 }

@@ -7,7 +7,7 @@ using SymeBex.Communicators.Interfaces;
 
 public sealed partial class PinSettingsViewModel : ObservableObject
 {
-    private readonly ICommunicator _cm;
+    private readonly ICommunicator _communicator;
     private string _highCommand;
     private string _lowCommand;
     private RelayCommand _saveCmd;
@@ -17,10 +17,10 @@ public sealed partial class PinSettingsViewModel : ObservableObject
     public PinSettingsViewModel(ICommunicator communicator, SymeBex.Settings.Interfaces.ISettingsService settingsService,
         SymeBex.Extras.Messaging.Interfaces.IDialogService dialogService, SymeBex.Extras.Messaging.Interfaces.IHelpService helpService, byte pin)
     {
-        _cm = communicator;
-        _cm.IsConnectedChanged += Connected;
+        _communicator = communicator;
+        _communicator.IsConnectedChanged += Connected;
         SelectedPin = pin;
-        if (_cm.IsConnected) Connected();
+        if (_communicator.IsConnected) Connected();
     }
 
     public string HighCommand
@@ -49,8 +49,8 @@ public sealed partial class PinSettingsViewModel : ObservableObject
     private async void Connected()
     {
         var queryCmd = $"#OUTPUT{SelectedPin}:MODE:";
-        await _cm.SendAsync(queryCmd + 1);
-        await _cm.SendAsync(queryCmd + 2);
+        await _communicator.SendAsync(queryCmd + 1);
+        await _communicator.SendAsync(queryCmd + 2);
     }
 
     private async void SelectionChanged()

@@ -22,7 +22,7 @@ public sealed partial class WhiteBalanceViewModel
         Connected();
     }
 
-    private void Connected(object sender, string e)
+    private void OnDataReceived(object sender, string e)
     {
         var reply = e.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
         if (reply.Length < 2) return;
@@ -57,7 +57,7 @@ public sealed partial class WhiteBalanceViewModel
         SelectedWhiteBalanceValue = WhiteBalances.FirstOrDefault(i => i.Item1.Equals(value)) ?? nullTuple;
     }
 
-    private void ReceivedHander()
+    private void RequestPresetRange()
     {
         _ = _communicator.SendAsync("?" + nameof(WhiteBalancePresetRange));
     }
@@ -83,12 +83,12 @@ public sealed partial class WhiteBalanceViewModel
         _ = ModifyPresetAsync();
     }
 
-    private void ConnectWb()
+    private void ApplyWhiteBalance()
     {
         _ = NotifyPresetChangeAsync();
     }
 
-    private bool ConnectWb_CanExecute()
+    private bool ApplyWhiteBalance_CanExecute()
     {
         return _communicator.IsConnected;
     }

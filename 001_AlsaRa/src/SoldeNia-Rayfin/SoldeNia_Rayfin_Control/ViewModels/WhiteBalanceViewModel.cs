@@ -62,7 +62,7 @@ public sealed partial class WhiteBalanceViewModel : ObservableObject
         _communicator = communicator;
         _dispatcher = dispatcher;
         _communicator.IsConnectedChanged += Connected;
-        _communicator.DataReceived += Connected;
+        _communicator.DataReceived += OnDataReceived;
         Connected();
     }
 
@@ -94,24 +94,24 @@ public sealed partial class WhiteBalanceViewModel : ObservableObject
     {
         if (HasChanged)
         {
-            var tempWhite = WhiteBalancePresetName;
-            await _communicator.SendAsync($"{_wbModCmd}{tempWhite}");
-            SelectedWhiteBalanceValue = WhiteBalances.FirstOrDefault(i => i.Item1.Equals(tempWhite));
+            var presetName = WhiteBalancePresetName;
+            await _communicator.SendAsync($"{_wbModCmd}{presetName}");
+            SelectedWhiteBalanceValue = WhiteBalances.FirstOrDefault(i => i.Item1.Equals(presetName));
             HasChanged = false;
         }
         else
         {
-            var tempWhite = SelectedWhiteBalanceValue;
+            var deletedPreset = SelectedWhiteBalanceValue;
             if (SelectedWhiteBalanceValue.Item1.Equals(WhiteBalancePresetName))
             {
                 SelectedWhiteBalanceValue = nullTuple;
                 UpdateWhiteBalance();
             }
 
-            _ = _communicator.SendAsync($"{_wbDltCmd}{tempWhite.Item1}");
+            _ = _communicator.SendAsync($"{_wbDltCmd}{deletedPreset.Item1}");
         }
 
-        ReceivedHander();
+        RequestPresetRange();
     }
 
     #region Properties and their commands
@@ -263,7 +263,7 @@ public sealed partial class WhiteBalanceViewModel : ObservableObject
 
     public RelayCommand<string> WhiteBalanceAutoCmd => _wbAutoCmd ?? (_wbAutoCmd = new RelayCommand<string>(WhiteBalanceAuto));
 
-    public RelayCommand WhiteBalanceCmd => _wbCmd ?? (_wbCmd = new RelayCommand(ConnectWb, ConnectWb_CanExecute));
+    public RelayCommand WhiteBalanceCmd => _wbCmd ?? (_wbCmd = new RelayCommand(ApplyWhiteBalance, ApplyWhiteBalance_CanExecute));
 
     public string WhiteBalancePresetName
     {
