@@ -18,8 +18,8 @@ public sealed partial class LaserViewModel : GalaSoft.MvvmLight.ObservableObject
     private bool _isLaserOn;
     private bool _invertTtl;
     private int _brightness;
-    private RelayCommand? _ledOnCmd;
-    private RelayCommand? _ledOffCmd;
+    private RelayCommand? _laserOnCmd;
+    private RelayCommand? _laserOffCmd;
     private RelayCommand? _ttlCmd;
     private RelayCommand? _brightnessCmd;
     private RelayCommand<string>? _sendCmd;
@@ -42,10 +42,10 @@ public sealed partial class LaserViewModel : GalaSoft.MvvmLight.ObservableObject
     public bool IsLaserOn { get => _isLaserOn; set => Set(nameof(IsLaserOn), ref _isLaserOn, value); }
     public bool InvertTtl { get => _invertTtl; set => Set(nameof(InvertTtl), ref _invertTtl, value); }
     public int LaserBrightness { get => _brightness; set => Set(nameof(LaserBrightness), ref _brightness, value); }
-    public RelayCommand LaserOffCmd => _ledOffCmd ?? (_ledOffCmd = new RelayCommand(OffCmd, false));
-    public RelayCommand LaserOnCmd => _ledOnCmd ?? (_ledOnCmd = new RelayCommand(OnCmd, false));
-    public RelayCommand InvertTtlCmd => _ttlCmd ?? (_ttlCmd = new RelayCommand(TtlCmd, false));
-    public RelayCommand LaserBrightnessCmd => _brightnessCmd ?? (_brightnessCmd = new RelayCommand(BrightnessCmd, false));
+    public RelayCommand LaserOffCmd => _laserOffCmd ?? (_laserOffCmd = new RelayCommand(LaserOff, false));
+    public RelayCommand LaserOnCmd => _laserOnCmd ?? (_laserOnCmd = new RelayCommand(LaserOn, false));
+    public RelayCommand InvertTtlCmd => _ttlCmd ?? (_ttlCmd = new RelayCommand(SendInvertTtl, false));
+    public RelayCommand LaserBrightnessCmd => _brightnessCmd ?? (_brightnessCmd = new RelayCommand(SendLaserBrightness, false));
     public RelayCommand<string> SendCmd => _sendCmd ??= new RelayCommand<string>(Send, false);
     #endregion
 }

@@ -18,15 +18,15 @@ public sealed partial class PtzControlViewModel
 
     private void TiltUp() => this.Send("PTZTiltUp");
 
-    private void Zin() => this.Send("PTZZoomIn");
+    private void ZoomIn() => this.Send("PTZZoomIn");
 
-    private void ZinStep() => this.Send("PTZZoomInStep");
+    private void ZoomInStep() => this.Send("PTZZoomInStep");
 
     private void ZoomStop() => this.Send("PTZZoomStop");
 
-    private void Zout() => this.Send("PTZZoomOut");
+    private void ZoomOut() => this.Send("PTZZoomOut");
 
-    private void ZoutStep() => this.Send("PTZZoomOutStep");
+    private void ZoomOutStep() => this.Send("PTZZoomOutStep");
 
     private void Send(string command) => _ = this._communicator.SendAsync(command);
 }

@@ -33,7 +33,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 	private RelayCommand? _refreshListCmd;
 
 	private RelayCommand? _saveScriptCmd;
-	private RelayCommand? _executeCancelCmd;
+	private RelayCommand? _executeScriptCmd;
 	private RelayCommand? _openScriptWindowCmd;
 	private RelayCommand<string>? _createScriptCmd;
 	private RelayCommand<string>? _deleteScriptCmd;
@@ -50,7 +50,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 	private bool _isRunning;
 	private bool _selectedIsExecuteOnStart;
 	private string? _loadedScript;
-	private RelayCommand<bool>? _setRunCmd;
+	private RelayCommand<bool>? _setEditorEnabledCmd;
 	private RelayCommand? _cancelWhenCmd;
 	private int _executionIndex;
 	private RelayCommand? _cancelConcurrentCmd;
@@ -151,7 +151,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 	/// <summary>
 	/// The command that allows a <see cref="Script"/> to be executed.
 	/// </summary>
-	public RelayCommand ExecuteScriptCmd => _executeCancelCmd ??= new RelayCommand(ExecuteScript, CanExecuteScript);
+	public RelayCommand ExecuteScriptCmd => _executeScriptCmd ??= new RelayCommand(ExecuteScript, CanExecuteScript);
 
 	/// <summary>
 	/// Gets a list of the lines in the executing script.
@@ -297,7 +297,7 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 	/// <summary>
 	/// The command that allows to set whether the script editor is enabled.
 	/// </summary>
-	public RelayCommand<bool> SetEditorEnabledCmd => _setRunCmd ??= new RelayCommand<bool>(OnScriptFinished);
+	public RelayCommand<bool> SetEditorEnabledCmd => _setEditorEnabledCmd ??= new RelayCommand<bool>(OnScriptFinished);
 
 	/// <summary>
 	/// The command that allows to set whether the current script is <c>ExecuteOnStart</c>.
@@ -318,9 +318,9 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 		await _dialogService.ShowDialogAsync(nameof(ApiViewVM));
 	}
 
-	private void SetExecuteOnStart(bool obj)
+	private void SetExecuteOnStart(bool isExecuteOnStart)
 	{
-		SaveExecuteOnStart(obj);
+		SaveExecuteOnStart(isExecuteOnStart);
 	}
 
 	#region Event subscriptions
@@ -514,18 +514,18 @@ public sealed partial class ScriptViewModel : GalaSoft.MvvmLight.ObservableObjec
 		await _communicator.SendAsync("RelativeToAbsolutePath /etc/init/ksQuickInit.SCRIPT;ReadScript ksQuickInit.SCRIPT");
 	}
 
-	private async void SaveExecuteOnStart(bool obj)
+	private async void SaveExecuteOnStart(bool isExecuteOnStart)
 	{
 		if (string.IsNullOrEmpty(ExecuteOnStartScript))
 		{
 			await RefreshExecuteOnStart();
 		}
 
-		ExecuteOnStart = obj;
+		ExecuteOnStart = isExecuteOnStart;
 
 		string script;
 
-		if (obj)
+		if (isExecuteOnStart)
 		{
 			script = "ExecuteScript " + SelectedScript;
 		}
