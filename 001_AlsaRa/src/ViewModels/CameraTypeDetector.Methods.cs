@@ -6,15 +6,15 @@ public sealed partial class CameraTypeDetector
     #region Events
     public event EventHandler<string> MetaCameraLabel
     {
-        add => _onChange += value;
-        remove => _onChange -= value;
+        add => _cameraTypeChanged += value;
+        remove => _cameraTypeChanged -= value;
     }
     #endregion
 
     #region Private Functions
-    private void CommunicatorAddressChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    private void UpdateCameraType(object? sender, NotifyCollectionChangedEventArgs e)
     {
-        CommunicatorAddressChanged(sender, _communicator.IsConnected);
+        UpdateCameraType(sender, _communicator.IsConnected);
     }
     #endregion
 }

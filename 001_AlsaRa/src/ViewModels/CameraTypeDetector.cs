@@ -18,7 +18,7 @@ public sealed partial class CameraTypeDetector : GalaSoft.MvvmLight.ObservableOb
     #endregion
 
     #region Private Fields
-    private EventHandler<string>? _onChange;
+    private EventHandler<string>? _cameraTypeChanged;
     private string _type = "Unknown";
     private readonly ObservableCollection<CameraInfo> _cameras = new ObservableCollection<CameraInfo>();
     #endregion
@@ -30,18 +30,18 @@ public sealed partial class CameraTypeDetector : GalaSoft.MvvmLight.ObservableOb
         _cameraDiscovery = cameraDiscovery;
         _dispatcher = dispatcher;
 
-        _communicator.IsConnectedChanged += CommunicatorAddressChanged;
-        _cameraDiscovery.Cameras.CollectionChanged += CommunicatorAddressChanged;
+        _communicator.IsConnectedChanged += UpdateCameraType;
+        _cameraDiscovery.Cameras.CollectionChanged += UpdateCameraType;
     }
     #endregion
 
     #region Private Functions
-    private async void CommunicatorAddressChanged(object? sender, bool isConnected)
+    private async void UpdateCameraType(object? sender, bool isConnected)
     {
         if (!isConnected) return;
         var address = (_communicator.Address as SymeBex.Models.EthernetAddress)?.Address;
-        var converter = Cameras.FirstOrDefault((a) => Equals(a.TCPAddress?.Address, address))?.CameraType.ToString();
-        CameraType = converter ?? await _communicator.SendSync(new CommunicationData(KaliDatabase.CameraInfo, KaliDatabase.CameraType));
+        var discoveredType = Cameras.FirstOrDefault((a) => Equals(a.TCPAddress?.Address, address))?.CameraType.ToString();
+        CameraType = discoveredType ?? await _communicator.SendSync(new CommunicationData(KaliDatabase.CameraInfo, KaliDatabase.CameraType));
     }
     #endregion
 
@@ -53,7 +53,7 @@ public sealed partial class CameraTypeDetector : GalaSoft.MvvmLight.ObservableOb
         private set
         {
             if (Set(KaliDatabase.CameraType, ref _type, value))
-                _onChange?.Invoke(this, value);
+                _cameraTypeChanged?.Invoke(this, value);
         }
     }
     #endregion

@@ -18,7 +18,7 @@ public sealed partial class SystemClockViewModel
         return mode().ToCmd();
     }
 
-    string geiNtpIp()
+    string GetLocalAddressToCamera()
     {
         if (communicator.Address is EthernetAddress camera)
         {
@@ -37,7 +37,7 @@ public sealed partial class SystemClockViewModel
         dialogService?.Show(message, "System Clock");
     }
 
-    object geiContent()
+    object GetConnectedAddress()
     {
         return communicator.IsConnected ? communicator.Address : null;
     }

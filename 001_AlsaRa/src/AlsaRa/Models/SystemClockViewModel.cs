@@ -45,7 +45,7 @@ public sealed partial class SystemClockViewModel : GalaSoft.MvvmLight.Observable
         if (ClockModeToSet == RayfinClockMode.None)
             return;
         var modeString = ClockModeToSet == RayfinClockMode.SDI ? "SDI" : GetRayfinString(() => ClockModeToSet);
-        var ntpServer = string.IsNullOrEmpty(NtpServer) || NtpServer == "IM1000PC" ? geiNtpIp() : NtpServer ?? geiNtpIp();
+        var ntpServer = string.IsNullOrEmpty(NtpServer) || NtpServer == "IM1000PC" ? GetLocalAddressToCamera() : NtpServer ?? GetLocalAddressToCamera();
         if (!string.IsNullOrEmpty(modeString))
             await communicator.SendAsync($@"SystemClockUseNTP " + modeString + @" " + ntpServer + @" 60");
         else
@@ -95,7 +95,7 @@ public sealed partial class SystemClockViewModel : GalaSoft.MvvmLight.Observable
     {
         if (string.IsNullOrEmpty(ClockModeToSet.ToCmd()) || ClockModeToSet == RayfinClockMode.None)
             return;
-        await communicator.SendAsync($"SystemClockMode {ClockModeToSet.ToCmd()}" + (ClockModeToSet == RayfinClockMode.SDI ? "" : $" {geiNtpIp()}"));
+        await communicator.SendAsync($"SystemClockMode {ClockModeToSet.ToCmd()}" + (ClockModeToSet == RayfinClockMode.SDI ? "" : $" {GetLocalAddressToCamera()}"));
     }));
 
     string _TimeZone;
@@ -169,8 +169,8 @@ public sealed partial class SystemClockViewModel : GalaSoft.MvvmLight.Observable
 
     async Task syncTimes()
     {
-        var time = geiContent();
-        if (time == null)
+        var address = GetConnectedAddress();
+        if (address == null)
             return;
         await communicator.SendAsync(string.Format(@"SystemClock {0:yyyy-MM-dd HH:mm:ss.fff}", DateTime.Now));
     }
