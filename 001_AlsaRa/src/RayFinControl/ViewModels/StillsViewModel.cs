@@ -39,9 +39,9 @@ public sealed partial class StillsViewModel : ObservableObject
         this._dispatcher = dispatcher;
         this._dialogService = dialogService;
         this._comms.IsSendingChanged += (o, a) => this.IsSending = a;
-        PropertySetter ps = new PropertySetter(this._comms, dispatcher);
-        ps.UseBoundary = true;
-        ps.ReactiveObjects.Add(this);
+        PropertySetter propertySetter = new PropertySetter(this._comms, dispatcher);
+        propertySetter.UseBoundary = true;
+        propertySetter.ReactiveObjects.Add(this);
         this.IsSerialComms = this._comms.SelectedCommunicator is SoldeNiaObservableSerial;
         this._comms.IsConnectedChanged += (o, a) => this.IsSerialComms = this._comms.SelectedCommunicator is SoldeNiaObservableSerial;
         this._comms.SelectedCommunicatorChanged += (o, a) => this.IsSerialComms = this._comms.SelectedCommunicator is SoldeNiaObservableSerial;

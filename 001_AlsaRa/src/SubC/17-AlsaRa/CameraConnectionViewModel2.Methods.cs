@@ -11,7 +11,7 @@ public sealed partial class CameraConnectionViewModel2
         await UpdateComPortList();
     }
 
-    private async void UpdateComPortList(CommunicatorAddress address)
+    private async void ConnectToComm(CommunicatorAddress address)
     {
         await mCommunicator.ConnectAsync(address);
     }

@@ -47,7 +47,7 @@ public sealed partial class CameraConnectionViewModel2 : ObservableObject
     {
         get
         {
-            return mConnectToCommCommand ?? (mConnectToCommCommand = new RelayCommand<CommunicatorAddress>(UpdateComPortList));
+            return mConnectToCommCommand ?? (mConnectToCommCommand = new RelayCommand<CommunicatorAddress>(ConnectToComm));
         }
     }
 

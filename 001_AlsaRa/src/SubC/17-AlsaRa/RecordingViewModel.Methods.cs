@@ -3,7 +3,7 @@ using SymeBex.Enums;
 
 public sealed partial class RecordingViewModel
 {
-    async void UpdateStatus(object sender, bool e)
+    async void Communicator_IsConnectedChanged(object sender, bool e)
     {
         if (e)
         {
@@ -11,7 +11,7 @@ public sealed partial class RecordingViewModel
         }
     }
 
-    void UpdateStatus(object sender, string e)
+    void Communicator_DataReceived(object sender, string e)
     {
         if (e == null || !e.StartsWith(nameof(Encoders) + " "))
             return;

@@ -17,7 +17,7 @@ public sealed partial class RecordingViewModel : ObservableObject
     readonly IDispatcher _dispatcher;
     double mDiskSpaceRemainingGB;
     string mEncoder;
-    readonly System.Collections.ObjectModel.ObservableCollection<string> mEndocers = new System.Collections.ObjectModel.ObservableCollection<string>();
+    readonly System.Collections.ObjectModel.ObservableCollection<string> mEncoders = new System.Collections.ObjectModel.ObservableCollection<string>();
     RelayCommand? mFileDurationCmd;
     RelayCommand? mFileSizeCmd;
     TimeSpan mMaxFileDuration;
@@ -38,11 +38,11 @@ public sealed partial class RecordingViewModel : ObservableObject
         Communicator = comm;
         _dispatcher = dispatcher;
 
-        Communicator.IsConnectedChanged += UpdateStatus;
-        Communicator.DataReceived += UpdateStatus;
+        Communicator.IsConnectedChanged += Communicator_IsConnectedChanged;
+        Communicator.DataReceived += Communicator_DataReceived;
     }
 
-    public System.Collections.ObjectModel.ObservableCollection<string> Encoders => mEndocers;
+    public System.Collections.ObjectModel.ObservableCollection<string> Encoders => mEncoders;
     public ICommunicator Communicator { get; }
 
     public double DiskSpaceRemainingGB
