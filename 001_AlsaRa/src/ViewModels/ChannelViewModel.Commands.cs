@@ -7,7 +7,7 @@ public sealed partial class ChannelViewModel
 	/// </summary>
 	private async void TurnOn()
 	{
-		await communicator.SendAsync((CommunicationData)string.Format(StringTable.Get(-126149433), StringTable.Get(-126150573), id, 1));
+		await communicator.SendAsync(string.Format(StringTable.Get(-126149433), StringTable.Get(-126150573), id, 1));
 	}
 
 	private bool CanTurnOn()
@@ -20,7 +20,7 @@ public sealed partial class ChannelViewModel
 	/// </summary>
 	private async void TurnOff()
 	{
-		await communicator.SendAsync((CommunicationData)string.Format(StringTable.Get(-126149433), StringTable.Get(-126150573), id, 0));
+		await communicator.SendAsync(string.Format(StringTable.Get(-126149433), StringTable.Get(-126150573), id, 0));
 	}
 
 	private bool CanTurnOff()

@@ -18,7 +18,7 @@ public sealed partial class DeviceSettingsViewModel
 	/// </summary>
 	private async void OnBaudRateChanged()
 	{
-		await communicator.SendAsync((CommunicationData)string.Format(StringTable.Get(-126149433), StringTable.Get(-126149543), port, Baud));
+		await communicator.SendAsync(string.Format(StringTable.Get(-126149433), StringTable.Get(-126149543), port, Baud));
 	}
 
 	/// <summary>
@@ -43,6 +43,6 @@ public sealed partial class DeviceSettingsViewModel
 	/// </summary>
 	private async void OnStandardChanged()
 	{
-		await communicator.SendAsync((CommunicationData)string.Format(StringTable.Get(-126149433), StringTable.Get(-126149550), port, Standard));
+		await communicator.SendAsync(string.Format(StringTable.Get(-126149433), StringTable.Get(-126149550), port, Standard));
 	}
 }

@@ -151,14 +151,14 @@ public sealed partial class DeviceSettingsViewModel : ObservableObject
 		Console.WriteLine(StringTable.Get(-126148761) + Device);
 		if (Device == StringTable.Get(-126148862) || Device == StringTable.Get(-126148812))
 		{
-			communicator?.SendAsync((CommunicationData)StringTable.Get(-126149422));
+			communicator?.SendAsync(StringTable.Get(-126149422));
 		}
 
-		communicator?.SendAsync((CommunicationData)string.Format(StringTable.Get(-126149433), StringTable.Get(-126149399), port, Device));
+		communicator?.SendAsync(string.Format(StringTable.Get(-126149433), StringTable.Get(-126149399), port, Device));
 		if (Device == StringTable.Get(-126148862) || Device == StringTable.Get(-126148812))
 		{
 			await Task.Delay(1000);
-			communicator?.SendAsync((CommunicationData)StringTable.Get(-126149404));
+			communicator?.SendAsync(StringTable.Get(-126149404));
 		}
 	}
 
@@ -167,7 +167,7 @@ public sealed partial class DeviceSettingsViewModel : ObservableObject
 	/// </summary>
 	private async void SendInitCommands()
 	{
-		await communicator.SendAsync((CommunicationData)(StringTable.Get(-126149492) + port));
-		await communicator.SendAsync((CommunicationData)StringTable.Get(-126149441));
+		await communicator.SendAsync(StringTable.Get(-126149492) + port);
+		await communicator.SendAsync(StringTable.Get(-126149441));
 	}
 }

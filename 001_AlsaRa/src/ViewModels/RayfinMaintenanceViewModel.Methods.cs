@@ -22,7 +22,7 @@ public sealed partial class RayfinMaintenanceViewModel
 			return;
 		}
 
-		await Communicator.SendAsync((CommunicationData)"ClearSettings");
+		await Communicator.SendAsync("ClearSettings");
 	}
 
 	private void RebootRayfin()
@@ -41,12 +41,12 @@ public sealed partial class RayfinMaintenanceViewModel
 
 	private async void RestartFileshare()
 	{
-		await Communicator.SendAsync((CommunicationData)"RestartFileshare");
+		await Communicator.SendAsync("RestartFileshare");
 	}
 
 	private async void RestartStream()
 	{
-		await Communicator.SendAsync((CommunicationData)"RestartStream");
+		await Communicator.SendAsync("RestartStream");
 	}
 
 	/// <summary>

@@ -115,6 +115,6 @@ public sealed partial class StrobeViewModel
 
 	private async void Send(string command)
 	{
-		await communicator.SendAsync((CommunicationData)command);
+		await communicator.SendAsync(command);
 	}
 }

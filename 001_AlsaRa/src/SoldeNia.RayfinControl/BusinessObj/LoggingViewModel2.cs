@@ -38,16 +38,16 @@ public sealed partial class LoggingViewModel2 : ObservableObject
 
     async Task SendFrequencyAsync(int frequency)
     {
-        await _communicator.SendAsync((CommunicationData)string.Format("{0} = {1}", nameof(LoggingFrequency), frequency));
+        await _communicator.SendAsync(string.Format("{0} = {1}", nameof(LoggingFrequency), frequency));
     }
 
     async Task SendStopCommandAsync()
     {
-        await _communicator.SendAsync((CommunicationData)"DataLogDisable");
+        await _communicator.SendAsync("DataLogDisable");
     }
 
     async Task SendStartCommandAsync()
     {
-        await _communicator.SendAsync((CommunicationData)"DataLogEnable");
+        await _communicator.SendAsync("DataLogEnable");
     }
 }

@@ -125,17 +125,17 @@ public sealed partial class EventLogViewModel : ObservableObject
     {
         var separator = StringTable.Get(-126149827);
         var description = (EventDescription ?? string.Empty).Replace(separator, string.Empty);
-        await communicator?.SendAsync((CommunicationData)(StringTable.Get(-126149875) + EventTitle + separator + description));
+        await communicator?.SendAsync(StringTable.Get(-126149875) + EventTitle + separator + description);
     }
 
     private async void SendProjectDirectory()
     {
-        await communicator?.SendAsync((CommunicationData)(StringTable.Get(-126149835) + ProjectDirectory));
+        await communicator?.SendAsync(StringTable.Get(-126149835) + ProjectDirectory);
     }
 
     private async void SendProjectName()
     {
-        await communicator?.SendAsync((CommunicationData)(StringTable.Get(-126150435) + ProjectName));
+        await communicator?.SendAsync(StringTable.Get(-126150435) + ProjectName);
     }
 
     #endregion Methods

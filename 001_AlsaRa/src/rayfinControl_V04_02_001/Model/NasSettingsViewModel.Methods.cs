@@ -7,32 +7,32 @@ public sealed partial class NasSettingsViewModel
 
     private async void SendNasIP()
     {
-        await (communicator?.SendAsync((CommunicationData)("SetNasIP " + NasIP)) ?? Task.CompletedTask);
+        await (communicator?.SendAsync("SetNasIP " + NasIP) ?? Task.CompletedTask);
     }
 
     private async void SendNasPath()
     {
-        await (communicator?.SendAsync((CommunicationData)("SetNasPath " + NasPath)) ?? Task.CompletedTask);
+        await (communicator?.SendAsync("SetNasPath " + NasPath) ?? Task.CompletedTask);
     }
 
     private async void SendNasProtocol()
     {
-        await (communicator?.SendAsync((CommunicationData)("SetNasProtocol " + NasProtocol)) ?? Task.CompletedTask);
+        await (communicator?.SendAsync("SetNasProtocol " + NasProtocol) ?? Task.CompletedTask);
     }
 
     private async void SendNasSecurity()
     {
-        await (communicator?.SendAsync((CommunicationData)("SetNasSecurity " + (NasSecurity ? 1 : 0))) ?? Task.CompletedTask);
+        await (communicator?.SendAsync("SetNasSecurity " + (NasSecurity ? 1 : 0)) ?? Task.CompletedTask);
     }
 
     private async void SendPassword()
     {
-        await (communicator?.SendAsync((CommunicationData)("SetNasPassword " + NasPassword)) ?? Task.CompletedTask);
+        await (communicator?.SendAsync("SetNasPassword " + NasPassword) ?? Task.CompletedTask);
     }
 
     private async void SendUsername()
     {
-        await (communicator?.SendAsync((CommunicationData)("SetNasUsername " + NasUsername)) ?? Task.CompletedTask);
+        await (communicator?.SendAsync("SetNasUsername " + NasUsername) ?? Task.CompletedTask);
     }
 
     private async void ToggleConnection()

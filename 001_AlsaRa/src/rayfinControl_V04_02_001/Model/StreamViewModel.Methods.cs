@@ -45,12 +45,12 @@ public sealed partial class StreamViewModel
 
     private async void RestartStream()
     {
-        await communicator.SendAsync((CommunicationData)"RestartStream");
+        await communicator.SendAsync("RestartStream");
     }
 
     private async void SetVideoResolution(string resolution)
     {
-        await communicator.SendAsync((CommunicationData)("StreamResolution " + resolution));
+        await communicator.SendAsync("StreamResolution " + resolution);
     }
 
     #endregion Methods

@@ -79,21 +79,21 @@ public sealed class ImuOrientationViewModel : ObservableObject
 
     private async Task SendHorizontalAsync()
     {
-        await ((ISenderReceiver<CommunicationData>)communicator).SendAsync((CommunicationData)StringTable.agp(-126150338));
+        await communicator.SendAsync(StringTable.agp(-126150338));
     }
 
     private async Task SendVerticalAsync()
     {
-        await ((ISenderReceiver<CommunicationData>)communicator).SendAsync((CommunicationData)StringTable.agp(-126150286));
+        await communicator.SendAsync(StringTable.agp(-126150286));
     }
 
     private async Task SendResetImuAsync()
     {
-        await ((ISenderReceiver<CommunicationData>)communicator).SendAsync((CommunicationData)StringTable.agp(-126150370));
+        await communicator.SendAsync(StringTable.agp(-126150370));
     }
 
     private async Task SendImuZeroAsync()
     {
-        await ((ISenderReceiver<CommunicationData>)communicator).SendAsync((CommunicationData)StringTable.agp(-126150385));
+        await communicator.SendAsync(StringTable.agp(-126150385));
     }
 }
