@@ -39,19 +39,19 @@ namespace AlsaRa.Models
         // Properties
         public CommunicatorAddress Address
         {
-            get => ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator).Address;
-            set => ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator).Address = value;
+            get => SelectedCommunicator.Address;
+            set => SelectedCommunicator.Address = value;
         }
         public string Append
         {
-            get => ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator)?.Append ?? string.Empty;
+            get => SelectedCommunicator?.Append ?? string.Empty;
             set
             {
                 if (Append != value)
                 {
                     if (SelectedCommunicator is not null)
                     {
-                        ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator).Append = value;
+                        SelectedCommunicator.Append = value;
                     }
                 }
             }
@@ -87,25 +87,25 @@ namespace AlsaRa.Models
         }
         public Func<string, string> Output
         {
-            get => ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator)?.Output ?? ((s) => s);
+            get => SelectedCommunicator?.Output ?? ((s) => s);
             set
             {
                 if (SelectedCommunicator is not null)
                 {
-                    ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator).Output = value;
+                    SelectedCommunicator.Output = value;
                 }
             }
         }
         public string Prepend
         {
-            get => ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)selectedCommunicator)?.Prepend ?? string.Empty;
+            get => selectedCommunicator?.Prepend ?? string.Empty;
             set
             {
                 if (Prepend != value)
                 {
                     if (SelectedCommunicator is not null)
                     {
-                        ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator).Prepend = value;
+                        SelectedCommunicator.Prepend = value;
                     }
                 }
             }
@@ -121,49 +121,49 @@ namespace AlsaRa.Models
                 SelectedCommunicatorChanged?.Invoke(this, EventArgs.Empty);
             }
         }
-        public string Status => ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator).Status;
+        public string Status => SelectedCommunicator.Status;
 
         // Methods
 
         public Task<bool> ConnectAsync()
         {
-            return ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator)?.ConnectAsync();
+            return SelectedCommunicator?.ConnectAsync();
         }
         public Task<bool> ConnectAsync(CommunicatorAddress address)
         {
-            return ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator)?.ConnectAsync(address);
+            return SelectedCommunicator?.ConnectAsync(address);
         }
         public Task DisconnectAsync()
         {
-            return ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator)?.DisconnectAsync();
+            return SelectedCommunicator?.DisconnectAsync();
         }
         public void Select(int index)
         {
             if (SelectedCommunicator is not null)
             {
-                ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator).IsConnectedChanged -= ConnectedChanged;
-                ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator).IsSendingChanged -= SendingChanged;
-                ((ISenderReceiver<CommunicationData>)SelectedCommunicator).DataReceived -= SelectedCommunicator_DataReceived;
-                ((SymeBex.Messaging.Interfaces.INotifier)SelectedCommunicator).Notify -= OnNotify;
+                SelectedCommunicator.IsConnectedChanged -= ConnectedChanged;
+                SelectedCommunicator.IsSendingChanged -= SendingChanged;
+                SelectedCommunicator.DataReceived -= SelectedCommunicator_DataReceived;
+                SelectedCommunicator.Notify -= OnNotify;
             }
 
             SelectedCommunicator = Communicators[index];
 
-            ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator).IsConnectedChanged += ConnectedChanged;
-            ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator).IsSendingChanged += SendingChanged;
-            ((ISenderReceiver<CommunicationData>)SelectedCommunicator).DataReceived += SelectedCommunicator_DataReceived;
-            ((SymeBex.Messaging.Interfaces.INotifier)SelectedCommunicator).Notify += OnNotify;
+            SelectedCommunicator.IsConnectedChanged += ConnectedChanged;
+            SelectedCommunicator.IsSendingChanged += SendingChanged;
+            SelectedCommunicator.DataReceived += SelectedCommunicator_DataReceived;
+            SelectedCommunicator.Notify += OnNotify;
 
-            IsConnected = ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator).IsConnected;
+            IsConnected = SelectedCommunicator.IsConnected;
             IsSerialComms = selectedCommunicator is SymeBex.Extras.Communicators.SoldeNiaObservableSerial;
         }
         public Task SendAsync(CommunicationData data)
         {
-            return ((ISenderReceiver<CommunicationData>)SelectedCommunicator)?.SendAsync(data);
+            return SelectedCommunicator?.SendAsync(data);
         }
         public Task<string> SendSync(CommunicationData data)
         {
-            return ((IMiniCommunicator<CommunicatorAddress, CommunicationData, string>)SelectedCommunicator)?.SendSync(data);
+            return SelectedCommunicator?.SendSync(data);
         }
 
         // Events
