@@ -15,7 +15,7 @@ public sealed class RtspSettingsViewModel : GalaSoft.MvvmLight.ObservableObject
 
 	private RelayCommand? _setHighQualityCmd;
 	private RelayCommand? _setLowQualityCmd;
-	private RelayCommand? _setMedium;
+	private RelayCommand? _setMediumQualityCmd;
 	private string? _resolution;
 	private KeyValuePair<string, Size> _resolutionValue;
 	private RelayCommand? _setQualityCmd;
@@ -39,7 +39,7 @@ public sealed class RtspSettingsViewModel : GalaSoft.MvvmLight.ObservableObject
 
 	public RelayCommand LowCmd => _setLowQualityCmd ??= new RelayCommand(() => SetResolution(Rayfin.RES_VGA));
 
-	public RelayCommand MediumCmd => _setMedium ??= new RelayCommand(() => SetResolution(Rayfin.RES_1080P));
+	public RelayCommand MediumCmd => _setMediumQualityCmd ??= new RelayCommand(() => SetResolution(Rayfin.RES_1080P));
 
 	public Dictionary<string , Size> ResSizes { get; } = new();
 

@@ -79,7 +79,7 @@ public sealed class VideoOutputViewModel : GalaSoft.MvvmLight.ObservableObject
 	/// <summary>
 	/// The command that allows the video source aspect ratio to be maintained.
 	/// </summary>
-	public RelayCommand LockAspectRatioCmd => _lockAspectRatio ??= new RelayCommand(MaintainAspectRatio, CanMaintainAspectRatio);
+	public RelayCommand LockAspectRatioCmd => _lockAspectRatio ??= new RelayCommand(LockAspectRatio, CanLockAspectRatio);
 
 	/// <summary>
 	/// Gets the maximum number of timer ticks allowed for an output change.
@@ -133,7 +133,7 @@ public sealed class VideoOutputViewModel : GalaSoft.MvvmLight.ObservableObject
 	/// <summary>
 	/// The command that allows the video source aspect ratio to be locked.
 	/// </summary>
-	public RelayCommand UnlockAspectRatioCmd => _unlockAspectRatio ??= new RelayCommand(LockAspectRatio, CanLockAspectRatio);
+	public RelayCommand UnlockAspectRatioCmd => _unlockAspectRatio ??= new RelayCommand(UnlockAspectRatio, CanUnlockAspectRatio);
 	
 	/// <summary>
 	/// Gets or sets the converter  to be used when outputting the video source.
@@ -144,22 +144,22 @@ public sealed class VideoOutputViewModel : GalaSoft.MvvmLight.ObservableObject
 		set => Set(nameof(VideoConverterType), ref _videoConverterType, value);
 	}
 
-	private async void MaintainAspectRatio()
+	private async void LockAspectRatio()
 	{
 		await _communicator.SendAsync(nameof(Rayfin) + "." + Rayfin.LOCK_CAPTURE_AR);
 	}
 
-	private bool CanMaintainAspectRatio()
+	private bool CanLockAspectRatio()
 	{
 		return !IsAspectRatioLocked;
 	}
 
-	private async void LockAspectRatio()
+	private async void UnlockAspectRatio()
 	{
 		await _communicator.SendAsync(nameof(Rayfin) + "." + Rayfin.UNLOCK_CAPTURE_AR);
 	}
 
-	private bool CanLockAspectRatio()
+	private bool CanUnlockAspectRatio()
 	{
 		return IsAspectRatioLocked;
 	}
@@ -190,7 +190,7 @@ public sealed class VideoOutputViewModel : GalaSoft.MvvmLight.ObservableObject
 
 		if (isAspectRatioLocked)
 		{
-			MaintainAspectRatio();
+			LockAspectRatio();
 		}
 
 		IsChangingResolution = false;
