@@ -24,7 +24,7 @@ namespace SymeBex.Extras.Communicators
 
         private static readonly string BinaryName = OperatingSystem.IsWindows() ? "adb.exe" : "adb";
 
-        private static string binaryDirectory = OperatingSystem.IsWindows() ? @"C:\SoldeNia Rayfin Control\SoldeNiaSoftwareUpdate\adb.exe" : BinaryName;
+        private static string binaryPath = OperatingSystem.IsWindows() ? @"C:\SoldeNia Rayfin Control\SoldeNiaSoftwareUpdate\adb.exe" : BinaryName;
 
         /// <summary>
         /// Number of connection attempts made when no retry count is given
@@ -51,7 +51,7 @@ namespace SymeBex.Extras.Communicators
             { 
                 if (File.Exists(Path.Combine(location, BinaryName)))
                 {
-                    binaryDirectory =  Path.Combine(location, BinaryName);
+                    binaryPath =  Path.Combine(location, BinaryName);
                     return;
                 }
             }
@@ -262,7 +262,7 @@ namespace SymeBex.Extras.Communicators
             lock (ProcessLock)
             {
                 using Process adbProcess = new Process();
-                adbProcess.StartInfo.FileName = binaryDirectory;
+                adbProcess.StartInfo.FileName = binaryPath;
                 adbProcess.StartInfo.Arguments = $"{command}";
                 adbProcess.StartInfo.CreateNoWindow = true;
                 adbProcess.StartInfo.UseShellExecute = false;
@@ -281,7 +281,7 @@ namespace SymeBex.Extras.Communicators
             {
                 using Process adbProcess = new Process();
 
-                adbProcess.StartInfo.FileName = binaryDirectory;
+                adbProcess.StartInfo.FileName = binaryPath;
                 adbProcess.StartInfo.Arguments = $"{command}";
                 adbProcess.StartInfo.CreateNoWindow = false;
                 adbProcess.StartInfo.RedirectStandardOutput = true;
@@ -338,7 +338,7 @@ namespace SymeBex.Extras.Communicators
                 using Process adbProcess = new Process();
                 List<string> result = new List<string>();
 
-                adbProcess.StartInfo.FileName = binaryDirectory;
+                adbProcess.StartInfo.FileName = binaryPath;
                 adbProcess.StartInfo.Arguments = $"{command}";
                 adbProcess.StartInfo.CreateNoWindow = true;
                 adbProcess.StartInfo.RedirectStandardOutput = true;
@@ -369,7 +369,7 @@ namespace SymeBex.Extras.Communicators
                 using Process adbProcess = new Process();
                 MemoryStream result = new MemoryStream();
 
-                adbProcess.StartInfo.FileName = binaryDirectory;
+                adbProcess.StartInfo.FileName = binaryPath;
                 adbProcess.StartInfo.Arguments = $"{command}";
                 adbProcess.StartInfo.CreateNoWindow = true;
                 adbProcess.StartInfo.RedirectStandardOutput = true;
@@ -413,7 +413,7 @@ namespace SymeBex.Extras.Communicators
 
             var command = $"-s {target} exec-out screenrecord --size={width}x{height} --bit-rate={bitrate} --time-limit=31536000 --output-format=h264 -";
 
-            process.StartInfo.FileName = binaryDirectory;
+            process.StartInfo.FileName = binaryPath;
             process.StartInfo.Arguments = command;
             process.StartInfo.CreateNoWindow = true;
             process.StartInfo.RedirectStandardOutput = true;
@@ -560,7 +560,7 @@ namespace SymeBex.Extras.Communicators
             var stopwatch = Stopwatch.StartNew();
             using (var process = new Process())
             {
-                process.StartInfo.FileName = binaryDirectory;
+                process.StartInfo.FileName = binaryPath;
                 process.StartInfo.Arguments = $"-s {cameraIP} shell";
                 process.StartInfo.UseShellExecute = false;
                 process.StartInfo.RedirectStandardInput = true;
@@ -602,8 +602,8 @@ namespace SymeBex.Extras.Communicators
 
 
             //Checksum Output
-            var remoteShecksum = Shell($"md5sum {destination}", cameraIP).First().Split(' ').First();
-            var transferPass = remoteShecksum.Equals(originalChecksum, StringComparison.InvariantCultureIgnoreCase);
+            var remoteChecksum = Shell($"md5sum {destination}", cameraIP).First().Split(' ').First();
+            var transferPass = remoteChecksum.Equals(originalChecksum, StringComparison.InvariantCultureIgnoreCase);
             if (transferPass)
             {
                 var averageTransferSpeed = data.Length / (Math.Max(stopwatch.ElapsedMilliseconds, 1) / 1000.0);

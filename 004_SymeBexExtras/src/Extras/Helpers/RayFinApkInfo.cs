@@ -21,7 +21,7 @@ namespace SymeBex.Extras.Helpers
             for (int i = 1; i < (adb_devices.Count - 1); i++)
             {
                 // Take the serial number from the line.
-                if(!adb_devices[i].ToString().StartsWith("192"))
+                if(!adb_devices[i].StartsWith("192"))
                 {
                     IPList.Add(adb_devices[i].Split('\t')[0]);
                 }                
@@ -112,7 +112,7 @@ namespace SymeBex.Extras.Helpers
         }
         private static void ConfigureProcessInfo(ref ProcessStartInfo info, string command)
         {
-            info.WorkingDirectory = Directory.GetCurrentDirectory().ToString() + "\\ADB";
+            info.WorkingDirectory = Directory.GetCurrentDirectory() + "\\ADB";
             info.FileName = "CMD.exe";
             info.Arguments = "/C " + command;
             info.UseShellExecute = false;
@@ -183,7 +183,7 @@ namespace SymeBex.Extras.Helpers
                 }
                 
                 macAddress = ShellOut(@"adb -s " + serial + @" shell ""cat /sys/class/net/eth0/address""")[0];
-                string RFat = ShellOut(@"adb -s " + serial + " shell getprop net.bt.name")[0];
+                string bluetoothName = ShellOut(@"adb -s " + serial + " shell getprop net.bt.name")[0];
                 if (name.ToUpper().StartsWith("RAYFIN") || name.ToUpper().StartsWith("SUB"))
                 {
                     isRayfin = true;
@@ -290,11 +290,11 @@ namespace SymeBex.Extras.Helpers
             {
                 ShellOut("adb connect " + serial);
             }
-            string developerName = SanitizeArgument(version.Remove(0, 9));
+            string buildVersion = SanitizeArgument(version.Remove(0, 9));
 
             string macString = mac.Replace(':', '-');
-            System.Net.NetworkInformation.PhysicalAddress logAddress = PhysicalAddress.Parse(macString.ToUpper());
-            if (name.Length > 15 || PhysicalAddress.None == logAddress || developerName.Length > 10)
+            System.Net.NetworkInformation.PhysicalAddress physicalAddress = PhysicalAddress.Parse(macString.ToUpper());
+            if (name.Length > 15 || PhysicalAddress.None == physicalAddress || buildVersion.Length > 10)
             {
                 return;
             }
@@ -304,8 +304,8 @@ namespace SymeBex.Extras.Helpers
             string buildFile = Directory.GetCurrentDirectory() + @"\ADB\build.prop";
             ChangeLine("ifconfig eth0 hw ether " + mac.ToLower(), rootMeFile, 8);
             ChangeLine("setprop net.hostname " + name, rootMeFile, 10);
-            ChangeLine("setprop ro.build.version.incremental " + developerName, rootMeFile, 12);
-            ChangeLine("ro.build.version.incremental=" + developerName, buildFile, 6);
+            ChangeLine("setprop ro.build.version.incremental " + buildVersion, rootMeFile, 12);
+            ChangeLine("ro.build.version.incremental=" + buildVersion, buildFile, 6);
             ConvertToUnixEOL(rootMeFile);
 
 
@@ -512,10 +512,10 @@ namespace SymeBex.Extras.Helpers
             string sambaConfig = Directory.GetCurrentDirectory() + @"\ADB\smbTemplate.conf";
             string hostName = ShellOut("adb -s " + serial + " shell getprop net.hostname")[0];
             string sdCard = ShellOut("adb -s " + serial + " shell ls /mnt/expand")[0];
-            string path1 = @"mnt/expand/" + sdCard + "/Stills";
-            string path2 = @"mnt/expand/" + sdCard + "/Videos";
-            Shell("adb -s " + serial + " shell mkdir " + path1);
-            Shell("adb -s " + serial + " shell mkdir " + path2);
+            string stillsPath = @"mnt/expand/" + sdCard + "/Stills";
+            string videosPath = @"mnt/expand/" + sdCard + "/Videos";
+            Shell("adb -s " + serial + " shell mkdir " + stillsPath);
+            Shell("adb -s " + serial + " shell mkdir " + videosPath);
             string[] smb = File.ReadAllLines(sambaConfig);
             for (int i = 0; i < smb.Length; i++)
             {
@@ -605,7 +605,7 @@ namespace SymeBex.Extras.Helpers
         public static bool CheckApp(string target, Uri location, string name = "")
         {
             Guid unique = Guid.NewGuid();
-            String tempFolder = System.IO.Directory.GetCurrentDirectory().ToString() + @"\Temp";
+            String tempFolder = System.IO.Directory.GetCurrentDirectory() + @"\Temp";
             DirectoryInfo directory = Directory.CreateDirectory(tempFolder);
             try
             {
