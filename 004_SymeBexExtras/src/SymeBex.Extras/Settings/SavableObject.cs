@@ -11,7 +11,7 @@ namespace SymeBex.Extras.Settings
 {
     public class SavableObject : ObservableObject, ILoadable
     {
-        protected readonly ISettingsService fq;
+        protected readonly ISettingsService settingsService;
         private readonly bool nest;
         private readonly IDispatcher dispatcher = Helpers.AppDispatcher.Instance;
 
@@ -28,7 +28,7 @@ namespace SymeBex.Extras.Settings
 
         public SavableObject(ISettingsService settings, SettingsID id, bool nest = false)
         {
-            this.fq = settings;
+            this.settingsService = settings;
             this.SettingsID = id;
             this.nest = nest;
         }
@@ -47,11 +47,11 @@ namespace SymeBex.Extras.Settings
         {
             Savable savable = this.GetType().GetProperty(propertyName).GetCustomAttributes(true).OfType<Savable>().FirstOrDefault();
 
-            if (this.fq == null || savable == null)
+            if (this.settingsService == null || savable == null)
                 return;
 
             string name = string.IsNullOrEmpty(savable.SaveAsName) ? propertyName : savable.SaveAsName;
-            this.fq.Update((this.nest ? ID + @"\" : string.Empty) + this.SettingsID.Prefix + name + this.SettingsID.ID + this.SettingsID.Suffix, value, (Dictionary<string, string>)null, true);
+            this.settingsService.Update((this.nest ? ID + @"\" : string.Empty) + this.SettingsID.Prefix + name + this.SettingsID.ID + this.SettingsID.Suffix, value, (Dictionary<string, string>)null, true);
         }
 
         public virtual void SaveSettings()
@@ -68,7 +68,7 @@ namespace SymeBex.Extras.Settings
 
         public virtual async Task LoadSettingsAsync(string path)
         {
-            this.fq?.Open(path, false);
+            this.settingsService?.Open(path, false);
             await this.LoadSettingsAsync();
         }
 
@@ -79,15 +79,15 @@ namespace SymeBex.Extras.Settings
 
         public virtual void LoadSettings()
         {
-            if (this.fq == null)
+            if (this.settingsService == null)
                 return;
 
-            SoldeNiaPropertySettings.LoadSettings(this, this.fq, this.dispatcher, nest ? ID + @"\" : string.Empty, this.SettingsID.ID);
+            SoldeNiaPropertySettings.LoadSettings(this, this.settingsService, this.dispatcher, nest ? ID + @"\" : string.Empty, this.SettingsID.ID);
         }
 
         public virtual void LoadSettings(string path)
         {
-            this.fq?.Open(path, false);
+            this.settingsService?.Open(path, false);
             this.LoadSettings();
         }
     }

@@ -79,12 +79,12 @@ namespace SymeBex.Extras.ViewModels
 			var ip = string.Empty;
 			var connect = false;
 
-			if (this.fq.TryLoad(nameof(IPAddress), ref ip))
+			if (this.settingsService.TryLoad(nameof(IPAddress), ref ip))
 			{
 				IPAddress = ip;
 			}
 
-			if (this.fq.TryLoad(nameof(IsConnected), ref connect))
+			if (this.settingsService.TryLoad(nameof(IsConnected), ref connect))
 			{
 				if (connect && !string.IsNullOrEmpty(IPAddress))
 				{
@@ -110,9 +110,9 @@ namespace SymeBex.Extras.ViewModels
 						IPAddress = "SoldeNiaRayfin" + IPAddress;
 					}
 
-					var ipv6Address = await Dns.GetHostEntryAsync(IPAddress);
+					var hostEntry = await Dns.GetHostEntryAsync(IPAddress);
 
-					Connect(new EthernetAddress(ipv6Address.AddressList.First(), Port));
+					Connect(new EthernetAddress(hostEntry.AddressList.First(), Port));
 				}
 				catch
 				{
