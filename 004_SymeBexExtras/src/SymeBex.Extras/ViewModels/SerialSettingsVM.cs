@@ -100,52 +100,52 @@ namespace SymeBex.Extras.ViewModels
 		private void Load(SoldeNiaObservableSerial serial)
 		{
 			var com = serial.Address["ComPort"];
-			var port = serial.Address["PortDescription"];
+			var portDescription = serial.Address["PortDescription"];
 
-			var baudrateput = string.Empty;
-			var rtsenableput = string.Empty;
-			var dtrenableput = string.Empty;
-			var waitfornewlineput = string.Empty;
-			var mtimeoutput = string.Empty;
-			var dtimeoutput = string.Empty;
-			var terminatorput = string.Empty;
+			var baudRate = string.Empty;
+			var rtsEnable = string.Empty;
+			var dtrEnable = string.Empty;
+			var waitForNewLine = string.Empty;
+			var masterTimeout = string.Empty;
+			var dataTimeout = string.Empty;
+			var terminator = string.Empty;
 
 
-			if (settings?.TryLoad($"{com}\\BaudRate", ref baudrateput) ?? false)
+			if (settings?.TryLoad($"{com}\\BaudRate", ref baudRate) ?? false)
 			{
-				serial.Address = new SerialAddress(port, int.Parse(baudrateput));
+				serial.Address = new SerialAddress(portDescription, int.Parse(baudRate));
 			}
 
-			if (settings?.TryLoad($"{com}\\RTSEnable", ref rtsenableput) ?? false)
+			if (settings?.TryLoad($"{com}\\RTSEnable", ref rtsEnable) ?? false)
 			{
-				serial.RTSEnable = bool.Parse(rtsenableput);
+				serial.RTSEnable = bool.Parse(rtsEnable);
 			}
 
-			if (settings?.TryLoad($"{com}\\DTREnable", ref dtrenableput) ?? false)
+			if (settings?.TryLoad($"{com}\\DTREnable", ref dtrEnable) ?? false)
 			{
-				serial.DTREnable = bool.Parse(dtrenableput);
+				serial.DTREnable = bool.Parse(dtrEnable);
 			}
 
-			if (settings?.TryLoad($"{com}\\WaitForNewLine", ref waitfornewlineput) ?? false)
+			if (settings?.TryLoad($"{com}\\WaitForNewLine", ref waitForNewLine) ?? false)
 			{
-				serial.WaitForNewLine = bool.Parse(waitfornewlineput);
+				serial.WaitForNewLine = bool.Parse(waitForNewLine);
 			}
 
 			TimeSpan ts;
 			var ms = 0;
-			if (settings?.TryLoad($"{com}\\MasterTimeout", ref mtimeoutput) ?? false)
+			if (settings?.TryLoad($"{com}\\MasterTimeout", ref masterTimeout) ?? false)
 			{
-				serial.MasterTimeout = int.TryParse(mtimeoutput, out ms) ? TimeSpan.FromMilliseconds(ms) : TimeSpan.TryParse(mtimeoutput, out ts) ? ts : serial.MasterTimeout;
+				serial.MasterTimeout = int.TryParse(masterTimeout, out ms) ? TimeSpan.FromMilliseconds(ms) : TimeSpan.TryParse(masterTimeout, out ts) ? ts : serial.MasterTimeout;
 			}
 
-			if (settings?.TryLoad($"{com}\\DataTimeout", ref dtimeoutput) ?? false)
+			if (settings?.TryLoad($"{com}\\DataTimeout", ref dataTimeout) ?? false)
 			{
-				serial.DataTimeout = int.TryParse(dtimeoutput, out ms) ? TimeSpan.FromMilliseconds(ms) : TimeSpan.TryParse(dtimeoutput, out ts) ? ts : serial.DataTimeout;
+				serial.DataTimeout = int.TryParse(dataTimeout, out ms) ? TimeSpan.FromMilliseconds(ms) : TimeSpan.TryParse(dataTimeout, out ts) ? ts : serial.DataTimeout;
 			}
 
-			if (settings?.TryLoad($"{com}\\Terminator", ref terminatorput) ?? false)
+			if (settings?.TryLoad($"{com}\\Terminator", ref terminator) ?? false)
 			{
-				serial.Terminator = terminatorput;
+				serial.Terminator = terminator;
 			}
 		}
 
