@@ -41,7 +41,7 @@ namespace SymeBex.Extras.ViewModels
 						},
 					() =>
 					{
-						return (this.Input as ICommunicator)?.IsConnected ?? false;
+						return this.Input?.IsConnected ?? false;
 					}));
 			}
 		}
@@ -138,7 +138,7 @@ namespace SymeBex.Extras.ViewModels
 					?? (this.selectionChangedCmd = new SymeBex.Extras.Command.RelayCommand<Tuple<Type, string>>(
 						t =>
 						{
-							(this.Input as ICommunicator)?.DisconnectAsync();
+							this.Input?.DisconnectAsync();
 							ICommunicator c = Extras.IOC.SimpleIoc.Default.CreateInstance(t.Item1) as ICommunicator;
 							this.Input = c;
 						}));
