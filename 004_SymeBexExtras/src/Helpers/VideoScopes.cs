@@ -70,10 +70,8 @@ namespace SymeBex.Extras.Helpers
 
         }
 
-        private static Bitmap GenerateRGBParade(Bitmap image, int Divider)
+        private static Bitmap GenerateRGBParade(Bitmap image, int divider)
         {
-            
-            int divider = Divider;
             
             var OutputWidth = (image.Width / divider) * 3;
             var widthDivided = image.Width / divider;
@@ -106,47 +104,47 @@ namespace SymeBex.Extras.Helpers
             }
         }
 
-        private static Color AddColor(Color original, char Channel, int divider)
+        private static Color AddColor(Color original, char channel, int divider)
         {
             Color newVal = new Color();
-            int divider1 = (int)(4 * (4f / divider));
-            int whiteThreshold = 255 - divider1;
+            int increment = (int)(4 * (4f / divider));
+            int whiteThreshold = 255 - increment;
             int multiFactor = 3;
-            switch (Channel)
+            switch (channel)
             {
                 case 'R': 
                     if (original.R >= whiteThreshold && original.B < whiteThreshold)
                     {
-                        newVal = Color.FromArgb(whiteThreshold, original.G + (divider1 / 4), original.B + (divider1 / 4));
+                        newVal = Color.FromArgb(whiteThreshold, original.G + (increment / 4), original.B + (increment / 4));
                         return newVal;
                     }
                     else if (original.R < whiteThreshold)
                     {
-                        newVal = Color.FromArgb(original.R + divider1, (original.R / multiFactor), (original.R / multiFactor));
+                        newVal = Color.FromArgb(original.R + increment, (original.R / multiFactor), (original.R / multiFactor));
                         return newVal;
                     }
                     return original;
                 case 'G':
                     if (original.G >= whiteThreshold && original.B < whiteThreshold)
                     {
-                        newVal = Color.FromArgb(original.R + (divider1 / 4), whiteThreshold, original.B + (divider1 / 4));
+                        newVal = Color.FromArgb(original.R + (increment / 4), whiteThreshold, original.B + (increment / 4));
                         return newVal;
                     }
                     else if (original.G < whiteThreshold)
                     {
-                        newVal = Color.FromArgb((original.G / multiFactor), original.G + divider1, (original.G / multiFactor));
+                        newVal = Color.FromArgb((original.G / multiFactor), original.G + increment, (original.G / multiFactor));
                         return newVal;
                     }
                     return original;
                 case 'B':
                     if (original.B >= whiteThreshold && original.R < whiteThreshold)
                     {
-                        newVal = Color.FromArgb(original.R + (divider1 / 4), original.G + (divider1 / 4), whiteThreshold);
+                        newVal = Color.FromArgb(original.R + (increment / 4), original.G + (increment / 4), whiteThreshold);
                         return newVal;
                     }
                     else if (original.B < whiteThreshold)
                     {
-                        newVal = Color.FromArgb((original.B / multiFactor), (original.B / multiFactor), original.B + divider1);
+                        newVal = Color.FromArgb((original.B / multiFactor), (original.B / multiFactor), original.B + increment);
                         return newVal;
                     }
                     return original;
