@@ -16,7 +16,7 @@ namespace SymeBex.Extras.Helpers
 {
     public static class FilesFolders
     {
-        public static bool CheckVideoLength(FileInfo videoFile, TimeSpan expectedLength, out TimeSpan actualLength, double tolerence = 0.05)
+        public static bool CheckVideoLength(FileInfo videoFile, TimeSpan expectedLength, out TimeSpan actualLength, double tolerance = 0.05)
         {
             actualLength = TimeSpan.FromSeconds(0);
 
@@ -31,7 +31,7 @@ namespace SymeBex.Extras.Helpers
                 if(TimeSpan.TryParse(objFolder.GetDetailsOf(objFolderItem, 27),out TimeSpan length))
                 {
                     actualLength = TimeSpan.FromSeconds(Math.Round(length.TotalSeconds, 1));
-                    return (actualLength - expectedLength).Duration() <= TimeSpan.FromSeconds(expectedLength.TotalSeconds * tolerence);
+                    return (actualLength - expectedLength).Duration() <= TimeSpan.FromSeconds(expectedLength.TotalSeconds * tolerance);
                 }
             }
             catch { return false; }
@@ -144,7 +144,7 @@ namespace SymeBex.Extras.Helpers
             TextReader reader = new StringReader(html);
             using (var doc = new Document(PageSize.A4, 30f, 30f, 30f, 30f))
             {
-                PdfWriter wri = PdfWriter.GetInstance(doc, new FileStream(path, FileMode.Create));
+                PdfWriter writer = PdfWriter.GetInstance(doc, new FileStream(path, FileMode.Create));
                 var worker = new HTMLWorker(doc);
                 doc.Open();
                 worker.StartDocument();
