@@ -26,7 +26,7 @@ namespace SymeBex.Extras.Communicators
             this.reader = reader;
             this.counter = counter;
             Data = new Dictionary<DateTime, IList<string>>();
-            reader.FilesChanged += Reader_FilesOpened;
+            reader.FilesChanged += Reader_FilesChanged;
             reader.Parsed += Reader_Parsed;
             if (counter != null) counter.SecondsChanged += Counter_SecondsChanged;
         }
@@ -61,7 +61,7 @@ namespace SymeBex.Extras.Communicators
             if ((Data?.Count ?? 0) > 0) firstTime = previousTime = Data.First().Key;
         }
 
-        private void Reader_FilesOpened(object sender, IEnumerable<System.IO.FileInfo> e)
+        private void Reader_FilesChanged(object sender, IEnumerable<System.IO.FileInfo> e)
         {
             Address = new FileAddress(e.FirstOrDefault()?.FullName);
             StartSending();
