@@ -14,9 +14,9 @@ namespace SymeBex.Communicators.DataTypes
         }
 
         /// <summary>
-        /// Sends the query and waits up to timeout milliseconds for the reply to the command.
+        /// Sends the query and waits up to timeout milliseconds for the reply that begins with response.
         /// </summary>
-        public CommunicationData(string command, int timeout, string query) : this(query, command)
+        public CommunicationData(string response, int timeout, string query) : this(query, response)
         {
             Timeout = TimeSpan.FromMilliseconds(timeout);
         }
