@@ -24,6 +24,6 @@ namespace SymeBex.Droid
 
         public CameraType CameraType { get; set; }
 
-        public string PreferredName => string.IsNullOrEmpty(Name) ? (TCPAddress ?? IP)?["IP ADDRESS"] ?? string.Empty : Name;
+        public string PreferredName => string.IsNullOrEmpty(Name) ? (TCPAddress ?? IP)?[KaliDatabase.IPAddress] ?? string.Empty : Name;
     }
 }
