@@ -93,10 +93,10 @@ public sealed partial class CameraDiscoveryService
             foreach (DiscoveryDevice discoveryDevice in discoveryDevices)
             {
                 ModelMatchState matchState = new ModelMatchState();
-                if (discoveryDevice != null && discoveryDevice.Mfr == p.dg(545707742))
+                if (discoveryDevice != null && discoveryDevice.Mfr == StringTable.Get(545707742))
                 {
-                    string model = (discoveryDevice.Model ?? string.Empty).Replace(p.dg(545707733), p.dg(545707715));
-                    matchState.ModelMatch = Regex.Match(model, p.dg(545707771));
+                    string model = (discoveryDevice.Model ?? string.Empty).Replace(StringTable.Get(545707733), StringTable.Get(545707715));
+                    matchState.ModelMatch = Regex.Match(model, StringTable.Get(545707771));
                     if (matchState.ModelMatch.Success && System.Net.IPAddress.TryParse(discoveryDevice.Address, out System.Net.IPAddress address))
                     {
                         IEnumerable<CameraType> source = Enum.GetValues(typeof (CameraType)).Cast<CameraType>();
@@ -122,7 +122,7 @@ public sealed partial class CameraDiscoveryService
         }
         catch (Exception ex)
         {
-            Console.WriteLine(p.dg(545707656) + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace);
+            Console.WriteLine(StringTable.Get(545707656) + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace);
             discoveryCompleted?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -17,7 +17,7 @@ internal sealed class ResourceStrings
     internal static ResourceManager GetResourceManager()
     {
         if (resourceManager == null)
-            resourceManager = new ResourceManager(p.dg(545708452), typeof (ResourceStrings).Assembly);
+            resourceManager = new ResourceManager(StringTable.Get(545708452), typeof (ResourceStrings).Assembly);
         return resourceManager;
     }
 
@@ -33,6 +33,6 @@ internal sealed class ResourceStrings
 
     internal static string GetLocalizedText()
     {
-        return ResourceStrings.GetResourceManager().GetString(p.dg(545708371), resourceCulture);
+        return ResourceStrings.GetResourceManager().GetString(StringTable.Get(545708371), resourceCulture);
     }
 }

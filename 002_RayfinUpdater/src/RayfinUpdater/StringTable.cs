@@ -1,9 +1,9 @@
 /// <summary>
-/// The updater's obfuscated strings, looked up by id.
+/// The updater's strings, looked up by id.
 /// </summary>
-internal static class p
+internal static class StringTable
 {
-    public static string dg(int id) => id switch
+    public static string Get(int id) => id switch
     {
         545707656 => "Error while discovering cameras:",
         545707715 => " ",
