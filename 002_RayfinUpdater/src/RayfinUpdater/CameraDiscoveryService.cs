@@ -25,54 +25,54 @@ public sealed partial class CameraDiscoveryService
 
     public void AddCameraFound(EventHandler<CameraInfo> handler)
     {
-        EventHandler<CameraInfo> eventHandler1 = cameraFound;
-        EventHandler<CameraInfo> eventHandler2;
+        EventHandler<CameraInfo> current = cameraFound;
+        EventHandler<CameraInfo> expected;
         do
         {
-            eventHandler2 = eventHandler1;
-            EventHandler<CameraInfo> comparand = (EventHandler<CameraInfo>) Delegate.Combine(eventHandler2, handler);
-            eventHandler1 = System.Threading.Interlocked.CompareExchange(ref cameraFound, comparand, eventHandler2);
+            expected = current;
+            EventHandler<CameraInfo> combined = (EventHandler<CameraInfo>) Delegate.Combine(expected, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref cameraFound, combined, expected);
         }
-        while (eventHandler1 != eventHandler2);
+        while (current != expected);
     }
 
     public void RemoveCameraFound(EventHandler<CameraInfo> handler)
     {
-        EventHandler<CameraInfo> eventHandler1 = cameraFound;
-        EventHandler<CameraInfo> eventHandler2;
+        EventHandler<CameraInfo> current = cameraFound;
+        EventHandler<CameraInfo> expected;
         do
         {
-            eventHandler2 = eventHandler1;
-            EventHandler<CameraInfo> oldValue = (EventHandler<CameraInfo>) Delegate.Remove(eventHandler2, handler);
-            eventHandler1 = System.Threading.Interlocked.CompareExchange(ref cameraFound, oldValue, eventHandler2);
+            expected = current;
+            EventHandler<CameraInfo> remaining = (EventHandler<CameraInfo>) Delegate.Remove(expected, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref cameraFound, remaining, expected);
         }
-        while (eventHandler1 != eventHandler2);
+        while (current != expected);
     }
 
     public void AddDiscoveryCompleted(EventHandler handler)
     {
-        EventHandler eventHandler1 = this.discoveryCompleted;
-        EventHandler eventHandler2;
+        EventHandler current = this.discoveryCompleted;
+        EventHandler expected;
         do
         {
-            eventHandler2 = eventHandler1;
-            EventHandler comparand = (EventHandler) Delegate.Combine(eventHandler2, handler);
-            eventHandler1 = System.Threading.Interlocked.CompareExchange(ref this.discoveryCompleted, comparand, eventHandler2);
+            expected = current;
+            EventHandler combined = (EventHandler) Delegate.Combine(expected, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref this.discoveryCompleted, combined, expected);
         }
-        while (eventHandler1 != eventHandler2);
+        while (current != expected);
     }
 
     public void RemoveDiscoveryCompleted(EventHandler handler)
     {
-        EventHandler eventHandler1 = this.discoveryCompleted;
-        EventHandler eventHandler2;
+        EventHandler current = this.discoveryCompleted;
+        EventHandler expected;
         do
         {
-            eventHandler2 = eventHandler1;
-            EventHandler oldValue = (EventHandler) Delegate.Remove(eventHandler2, handler);
-            eventHandler1 = System.Threading.Interlocked.CompareExchange(ref this.discoveryCompleted, oldValue, eventHandler2);
+            expected = current;
+            EventHandler remaining = (EventHandler) Delegate.Remove(expected, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref this.discoveryCompleted, remaining, expected);
         }
-        while (eventHandler1 != eventHandler2);
+        while (current != expected);
     }
 
     public void Start()
@@ -99,11 +99,11 @@ public sealed partial class CameraDiscoveryService
                     matchState.ModelMatch = Regex.Match(model, StringTable.Get(545707771));
                     if (matchState.ModelMatch.Success && System.Net.IPAddress.TryParse(discoveryDevice.Address, out System.Net.IPAddress address))
                     {
-                        IEnumerable<CameraType> source = Enum.GetValues(typeof (CameraType)).Cast<CameraType>();
+                        IEnumerable<CameraType> cameraTypes = Enum.GetValues(typeof (CameraType)).Cast<CameraType>();
                         var ethernetAddress = new EthernetAddress(address, 8888, string.Empty);
                         CameraInfo cameraInfo = new CameraInfo
                         {
-                            CameraType = source.FirstOrDefault(matchState.MatchesCameraType),
+                            CameraType = cameraTypes.FirstOrDefault(matchState.MatchesCameraType),
                             IP = ethernetAddress,
                             Name = discoveryDevice.Mfr + matchState.ModelMatch.Groups[1].Value.Trim() + matchState.ModelMatch.Groups[2].Value,
                             RomVersion = matchState.ModelMatch.Groups[3].Value,
@@ -115,10 +115,7 @@ public sealed partial class CameraDiscoveryService
                 }
             }
 
-            EventHandler eventHandler = discoveryCompleted;
-            if(eventHandler == null)
-                return;
-            eventHandler(this, EventArgs.Empty);
+            discoveryCompleted?.Invoke(this, EventArgs.Empty);
         }
         catch (Exception ex)
         {
