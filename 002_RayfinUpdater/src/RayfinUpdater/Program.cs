@@ -414,7 +414,7 @@ internal sealed partial class CameraFirmwareTool
 		return cams;
 	}
 
-	private static async Task<IEnumerable<CameraInfo>> GetCamerasAsync2()
+	private static async Task<IEnumerable<CameraInfo>> GetCamerasTcpAsync()
 	{
 		List<CameraInfo> cams = new List<CameraInfo>();
 
@@ -543,7 +543,7 @@ internal sealed partial class CameraFirmwareTool
 		//TCP
 		Task.Run(async () =>
 		{
-			tcpCam = await GetCamerasAsync2();
+			tcpCam = await GetCamerasTcpAsync();
 			tcpSuccess = true;
 		});
 
