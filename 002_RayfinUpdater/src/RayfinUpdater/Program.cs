@@ -436,19 +436,19 @@ internal sealed partial class CameraFirmwareTool
 	private static async Task<IEnumerable<CameraInfo>> GetCamerasZeroconfAsync()
 	{
 		List<CameraInfo> found = new List<CameraInfo>();
-		TaskCompletionSource<List<CameraInfo>> tmr = new TaskCompletionSource<List<CameraInfo>>();
+		TaskCompletionSource<List<CameraInfo>> completed = new TaskCompletionSource<List<CameraInfo>>();
 		var browser = new CameraDiscoveryService();
-		browser.AddCameraFound(new EventHandler<CameraInfo>((a, b) =>
+		browser.AddCameraFound(new EventHandler<CameraInfo>((sender, camera) =>
 		{
-			found.Add(b);
+			found.Add(camera);
 		}));
-		browser.AddDiscoveryCompleted(new EventHandler((a, b) =>
+		browser.AddDiscoveryCompleted(new EventHandler((sender, e) =>
 		{
-			tmr.SetResult(found);
+			completed.SetResult(found);
 		}));
 		browser.Start();
 
-		return await tmr.Task.ConfigureAwait(false);
+		return await completed.Task.ConfigureAwait(false);
 	}
 	/// <summary>
 	/// Add information to camera object by querying device over ADB if possible
