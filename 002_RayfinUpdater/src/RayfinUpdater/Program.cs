@@ -264,21 +264,21 @@ internal sealed partial class CameraFirmwareTool
 						if (string.IsNullOrEmpty(oldIst))
 							oldIst = "R7";
 
-						var NoAnat = oldIst == "R7" ? "R7_NO_ANATOMY" : "R7_AUTO_SNAPS";
+						var generation = oldIst == "R7" ? "R7_NO_ANATOMY" : "R7_AUTO_SNAPS";
 						var oldIstNames = GetZipFileConstant(info as FileInfo, @"\[post_script_commands\]\n(sed[\d\D]*?)\n");
 
 						if (string.IsNullOrEmpty(oldIstNames))
 							oldIstNames = "R7_NO_ANATOMY";
-						if (!oldIstNames.Contains(NoAnat))
+						if (!oldIstNames.Contains(generation))
 						{
-							var and = Regex.Match(devType, @"(android-)([0-9.]+)");
-							if (!and.Success)
+							var androidRelease = Regex.Match(devType, @"(android-)([0-9.]+)");
+							if (!androidRelease.Success)
 								Close(1, "Unable to identify android release version from ROM");
 
-							if (!Version.TryParse(and.Groups[2].Value, out Version anVer) || anVer < new Version(3, 4, 5))
+							if (!Version.TryParse(androidRelease.Groups[2].Value, out Version anVer) || anVer < new Version(3, 4, 5))
 							{
 								Close(1, $"This firmware contains new ISTA IDs that require Android version >=3.4.5\r\n" +
-									$"Device has {rayfinvers} {NoAnat}; ROM appears to contain {rayfinvers} {oldIstNames}; Cannot continue. Bailing out");
+									$"Device has {rayfinvers} {generation}; ROM appears to contain {rayfinvers} {oldIstNames}; Cannot continue. Bailing out");
 							}
 							if (anVer.Major >= 4)
 							{
