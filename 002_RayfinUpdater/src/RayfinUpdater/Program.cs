@@ -337,11 +337,11 @@ internal sealed partial class CameraFirmwareTool
 		Close(0);
 	}
 
-	private static string CenterString(string a, int width)
+	private static string CenterString(string text, int width)
 	{
-		a = a.Length > width ? a.Substring(0, width - 3) + "..." : a;
-		if (string.IsNullOrEmpty(a)) return new string(' ', width);
-		return a.PadRight(width - (width - a.Length) / 2).PadLeft(width);
+		text = text.Length > width ? text.Substring(0, width - 3) + "..." : text;
+		if (string.IsNullOrEmpty(text)) return new string(' ', width);
+		return text.PadRight(width - (width - text.Length) / 2).PadLeft(width);
 	}
 
 	private static void ShowCameras()
@@ -549,7 +549,7 @@ internal sealed partial class CameraFirmwareTool
 
 		Timer.Start();
 
-		int m = 300;
+		int delay = 300;
 		while (!Exit && !EscapePressed)
 		{
 			Console.Write($"\rSearching for cameras [{(tcpSuccess ? "+" : " ")}:{(p2pSuccess ? "+" : " ")}:{(zeroConfSuccess ? "+" : " ")}] (press ESC to skip)" + new string(' ', 4));
@@ -563,7 +563,7 @@ internal sealed partial class CameraFirmwareTool
 				Console.Write($"\rSearching for cameras [{(tcpSuccess ? "+" : " ")}:{(p2pSuccess ? "+" : " ")}:{(zeroConfSuccess ? "+" : " ")}] (press ESC to skip)" + new string('.', i + 1));
 				if (Exit || EscapePressed)
 					break;
-				Thread.Sleep(m);
+				Thread.Sleep(delay);
 			}
 		}
 		Timer.Stop();
@@ -628,12 +628,12 @@ internal sealed partial class CameraFirmwareTool
 	/// </summary>
 	private static void ExtractMediaDataPartition(FileInfo updateBundle)
 	{
-		string deldir = Path.Combine(updateBundle.DirectoryName, "mediad.yaffs");
-		File.Delete(deldir);
+		string imagePath = Path.Combine(updateBundle.DirectoryName, "mediad.yaffs");
+		File.Delete(imagePath);
 
 		using ZipArchive archive = ZipFile.OpenRead(updateBundle.FullName);
-		ZipArchiveEntry? pfe = archive.Entries.FirstOrDefault(e => e.Name == "mediad.yaffs");
+		ZipArchiveEntry? imageEntry = archive.Entries.FirstOrDefault(e => e.Name == "mediad.yaffs");
 
-		pfe?.ExtractToFile(deldir);
+		imageEntry?.ExtractToFile(imagePath);
 	}
 }
