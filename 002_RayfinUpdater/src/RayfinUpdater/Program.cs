@@ -348,7 +348,7 @@ internal sealed partial class CameraFirmwareTool
 	{
 		Console.ForegroundColor = ConsoleColor.Green;
 
-		ShowSeparator(80);
+		ShowSeparator(MessageWidth);
 		RowWithValues((@"NO.", 5), ("NAME", 17), ("CAMERA TYPE", 14), ("FIRMWARE", 21), ("IP ADDRESS", 17));
 		ShowSeparator(5, 17, 14, 21, 17);
 		for (int i = 0; i < Cameras.Count; i++)
@@ -360,7 +360,7 @@ internal sealed partial class CameraFirmwareTool
 		}
 		ShowSeparator(5, 17, 14, 21, 17);
 		RowWithValues(((Cameras.Count + 1).ToString(), 5), (string.Empty, 17), (string.Empty, 14), (string.Empty, 21), (@"Manually set IP", 17));
-		ShowSeparator(80);
+		ShowSeparator(MessageWidth);
 
 		Console.ForegroundColor = ConsoleColor.White;
 	}
