@@ -21,7 +21,7 @@ namespace SymeBex.Zeroconf
         public async Task<IEnumerable<CameraInfo>> GetCamerasAsync()
         {
 
-            bool alreadyCancelled = false;
+            bool browseStarted = false;
             bool finished = false;
             bool cancelled = false;
             bool keys = !Console.IsInputRedirected;
@@ -33,9 +33,9 @@ namespace SymeBex.Zeroconf
             {
                 while (!finished && !(keys && Console.KeyAvailable))
                 {
-                    if (!alreadyCancelled)
+                    if (!browseStarted)
                     {
-                        alreadyCancelled = true;
+                        browseStarted = true;
                         browse = Task.Run(async () =>
                         {
                             try
