@@ -118,13 +118,13 @@ namespace SymeBex.Zeroconf
         {
             if (!MacAddressTable.Any())
             {
-                MacAddressTable = GetAllMacAddressesAndIppairs();
+                MacAddressTable = GetAllMacAddressesAndIpPairs();
             }
             Ping ping = new Ping();
             var pingReply = await ping.SendPingAsync(ip, 100);
             if (pingReply.Status == IPStatus.Success)
             {
-                MacAddressTable = GetAllMacAddressesAndIppairs();
+                MacAddressTable = GetAllMacAddressesAndIpPairs();
                 string mac = GetMacByIp(ip);
                 if (mac!=null && mac.StartsWith("58-FC-DB", StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -135,7 +135,7 @@ namespace SymeBex.Zeroconf
             return false;
         }
 
-        private Dictionary<string, string> GetAllMacAddressesAndIppairs()
+        private Dictionary<string, string> GetAllMacAddressesAndIpPairs()
         {
             var ret = new Dictionary<string, string>();
             using var pProcess = new System.Diagnostics.Process
