@@ -121,24 +121,24 @@ namespace SymeBex.Zeroconf
 
         private static Dictionary<string, string> ParseTXT(byte[] data)
         {
-            System.Collections.IDictionary ht = NetService.DictionaryFromTXTRecordData(data);
-            Dictionary<string, string> Rdata = new Dictionary<string, string>();
-            foreach (System.Collections.DictionaryEntry entry in ht)
+            System.Collections.IDictionary entries = NetService.DictionaryFromTXTRecordData(data);
+            Dictionary<string, string> result = new Dictionary<string, string>();
+            foreach (System.Collections.DictionaryEntry entry in entries)
             {
                 string k = (string)entry.Key;
                 byte[] v = (byte[])entry.Value;
                 string val = Encoding.UTF8.GetString(v);
-                if (Rdata.ContainsKey(k))
+                if (result.ContainsKey(k))
                 {
-                    Rdata[k] = val;
+                    result[k] = val;
                 }
                 else
                 {
-                    Rdata.Add(k, val);
+                    result.Add(k, val);
                 }
             }
 
-            return Rdata;
+            return result;
         }
 
         private void NsBrowserDidFindService(NetServiceBrowser browser, NetService service, bool moreComing)
