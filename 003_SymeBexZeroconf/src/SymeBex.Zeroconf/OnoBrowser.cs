@@ -104,7 +104,7 @@ namespace SymeBex.Zeroconf
                     }
 
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
 
                 }
