@@ -264,21 +264,21 @@ internal sealed partial class CameraFirmwareTool
 						if (string.IsNullOrEmpty(oldIst))
 							oldIst = "R7";
 
-						var NoAnat = oldIst == "R7" ? "R7_NO_ANATOMY" : "R7_AUTO_SNAPS";
+						var generation = oldIst == "R7" ? "R7_NO_ANATOMY" : "R7_AUTO_SNAPS";
 						var oldIstNames = GetZipFileConstant(info as FileInfo, @"\[post_script_commands\]\n(sed[\d\D]*?)\n");
 
 						if (string.IsNullOrEmpty(oldIstNames))
 							oldIstNames = "R7_NO_ANATOMY";
-						if (!oldIstNames.Contains(NoAnat))
+						if (!oldIstNames.Contains(generation))
 						{
-							var and = Regex.Match(devType, @"(android-)([0-9.]+)");
-							if (!and.Success)
+							var androidRelease = Regex.Match(devType, @"(android-)([0-9.]+)");
+							if (!androidRelease.Success)
 								Close(1, "Unable to identify android release version from ROM");
 
-							if (!Version.TryParse(and.Groups[2].Value, out Version anVer) || anVer < new Version(3, 4, 5))
+							if (!Version.TryParse(androidRelease.Groups[2].Value, out Version anVer) || anVer < new Version(3, 4, 5))
 							{
 								Close(1, $"This firmware contains new ISTA IDs that require Android version >=3.4.5\r\n" +
-									$"Device has {rayfinvers} {NoAnat}; ROM appears to contain {rayfinvers} {oldIstNames}; Cannot continue. Bailing out");
+									$"Device has {rayfinvers} {generation}; ROM appears to contain {rayfinvers} {oldIstNames}; Cannot continue. Bailing out");
 							}
 							if (anVer.Major >= 4)
 							{
@@ -337,18 +337,18 @@ internal sealed partial class CameraFirmwareTool
 		Close(0);
 	}
 
-	private static string CenterString(string a, int width)
+	private static string CenterString(string text, int width)
 	{
-		a = a.Length > width ? a.Substring(0, width - 3) + "..." : a;
-		if (string.IsNullOrEmpty(a)) return new string(' ', width);
-		return a.PadRight(width - (width - a.Length) / 2).PadLeft(width);
+		text = text.Length > width ? text.Substring(0, width - 3) + "..." : text;
+		if (string.IsNullOrEmpty(text)) return new string(' ', width);
+		return text.PadRight(width - (width - text.Length) / 2).PadLeft(width);
 	}
 
 	private static void ShowCameras()
 	{
 		Console.ForegroundColor = ConsoleColor.Green;
 
-		ShowSeparator(80);
+		ShowSeparator(MessageWidth);
 		RowWithValues((@"NO.", 5), ("NAME", 17), ("CAMERA TYPE", 14), ("FIRMWARE", 21), ("IP ADDRESS", 17));
 		ShowSeparator(5, 17, 14, 21, 17);
 		for (int i = 0; i < Cameras.Count; i++)
@@ -360,7 +360,7 @@ internal sealed partial class CameraFirmwareTool
 		}
 		ShowSeparator(5, 17, 14, 21, 17);
 		RowWithValues(((Cameras.Count + 1).ToString(), 5), (string.Empty, 17), (string.Empty, 14), (string.Empty, 21), (@"Manually set IP", 17));
-		ShowSeparator(80);
+		ShowSeparator(MessageWidth);
 
 		Console.ForegroundColor = ConsoleColor.White;
 	}
@@ -414,7 +414,7 @@ internal sealed partial class CameraFirmwareTool
 		return cams;
 	}
 
-	private static async Task<IEnumerable<CameraInfo>> GetCamerasAsync2()
+	private static async Task<IEnumerable<CameraInfo>> GetCamerasTcpAsync()
 	{
 		List<CameraInfo> cams = new List<CameraInfo>();
 
@@ -436,19 +436,19 @@ internal sealed partial class CameraFirmwareTool
 	private static async Task<IEnumerable<CameraInfo>> GetCamerasZeroconfAsync()
 	{
 		List<CameraInfo> found = new List<CameraInfo>();
-		TaskCompletionSource<List<CameraInfo>> tmr = new TaskCompletionSource<List<CameraInfo>>();
+		TaskCompletionSource<List<CameraInfo>> completed = new TaskCompletionSource<List<CameraInfo>>();
 		var browser = new CameraDiscoveryService();
-		browser.AddCameraFound(new EventHandler<CameraInfo>((a, b) =>
+		browser.AddCameraFound(new EventHandler<CameraInfo>((sender, camera) =>
 		{
-			found.Add(b);
+			found.Add(camera);
 		}));
-		browser.AddDiscoveryCompleted(new EventHandler((a, b) =>
+		browser.AddDiscoveryCompleted(new EventHandler((sender, e) =>
 		{
-			tmr.SetResult(found);
+			completed.SetResult(found);
 		}));
 		browser.Start();
 
-		return await tmr.Task.ConfigureAwait(false);
+		return await completed.Task.ConfigureAwait(false);
 	}
 	/// <summary>
 	/// Add information to camera object by querying device over ADB if possible
@@ -543,13 +543,13 @@ internal sealed partial class CameraFirmwareTool
 		//TCP
 		Task.Run(async () =>
 		{
-			tcpCam = await GetCamerasAsync2();
+			tcpCam = await GetCamerasTcpAsync();
 			tcpSuccess = true;
 		});
 
 		Timer.Start();
 
-		int m = 300;
+		int delay = 300;
 		while (!Exit && !EscapePressed)
 		{
 			Console.Write($"\rSearching for cameras [{(tcpSuccess ? "+" : " ")}:{(p2pSuccess ? "+" : " ")}:{(zeroConfSuccess ? "+" : " ")}] (press ESC to skip)" + new string(' ', 4));
@@ -563,7 +563,7 @@ internal sealed partial class CameraFirmwareTool
 				Console.Write($"\rSearching for cameras [{(tcpSuccess ? "+" : " ")}:{(p2pSuccess ? "+" : " ")}:{(zeroConfSuccess ? "+" : " ")}] (press ESC to skip)" + new string('.', i + 1));
 				if (Exit || EscapePressed)
 					break;
-				Thread.Sleep(m);
+				Thread.Sleep(delay);
 			}
 		}
 		Timer.Stop();
@@ -628,12 +628,12 @@ internal sealed partial class CameraFirmwareTool
 	/// </summary>
 	private static void ExtractMediaDataPartition(FileInfo updateBundle)
 	{
-		string deldir = Path.Combine(updateBundle.DirectoryName, "mediad.yaffs");
-		File.Delete(deldir);
+		string imagePath = Path.Combine(updateBundle.DirectoryName, "mediad.yaffs");
+		File.Delete(imagePath);
 
 		using ZipArchive archive = ZipFile.OpenRead(updateBundle.FullName);
-		ZipArchiveEntry? pfe = archive.Entries.FirstOrDefault(e => e.Name == "mediad.yaffs");
+		ZipArchiveEntry? imageEntry = archive.Entries.FirstOrDefault(e => e.Name == "mediad.yaffs");
 
-		pfe?.ExtractToFile(deldir);
+		imageEntry?.ExtractToFile(imagePath);
 	}
 }

@@ -21,7 +21,7 @@ namespace SymeBex.Zeroconf
         public async Task<IEnumerable<CameraInfo>> GetCamerasAsync()
         {
 
-            bool alreadyCancelled = false;
+            bool browseStarted = false;
             bool finished = false;
             bool cancelled = false;
             bool keys = !Console.IsInputRedirected;
@@ -33,9 +33,9 @@ namespace SymeBex.Zeroconf
             {
                 while (!finished && !(keys && Console.KeyAvailable))
                 {
-                    if (!alreadyCancelled)
+                    if (!browseStarted)
                     {
-                        alreadyCancelled = true;
+                        browseStarted = true;
                         browse = Task.Run(async () =>
                         {
                             try
@@ -104,7 +104,7 @@ namespace SymeBex.Zeroconf
                     }
 
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
 
                 }
@@ -118,13 +118,13 @@ namespace SymeBex.Zeroconf
         {
             if (!MacAddressTable.Any())
             {
-                MacAddressTable = GetAllMacAddressesAndIppairs();
+                MacAddressTable = GetAllMacAddressesAndIpPairs();
             }
             Ping ping = new Ping();
             var pingReply = await ping.SendPingAsync(ip, 100);
             if (pingReply.Status == IPStatus.Success)
             {
-                MacAddressTable = GetAllMacAddressesAndIppairs();
+                MacAddressTable = GetAllMacAddressesAndIpPairs();
                 string mac = GetMacByIp(ip);
                 if (mac!=null && mac.StartsWith("58-FC-DB", StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -135,7 +135,7 @@ namespace SymeBex.Zeroconf
             return false;
         }
 
-        private Dictionary<string, string> GetAllMacAddressesAndIppairs()
+        private Dictionary<string, string> GetAllMacAddressesAndIpPairs()
         {
             var ret = new Dictionary<string, string>();
             using var pProcess = new System.Diagnostics.Process
