@@ -21,7 +21,7 @@ namespace AlsaRa
 				ShowInTaskbar = false
 			});
 
-			this.Resources.Add(ResourceKeyDecoder.agp(-126150974), new MainViewModel());
+			this.Resources.Add(ResourceKeyDecoder.Get(-126150974), new MainViewModel());
 
 			this.MainWindow = new MainWindow2();
 			this.MainWindow.Show();

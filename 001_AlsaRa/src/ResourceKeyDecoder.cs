@@ -3,7 +3,7 @@
 /// </summary>
 internal static class ResourceKeyDecoder
 {
-    public static string agp(int id) => id switch
+    public static string Get(int id) => id switch
     {
         -126156724 => "/AlsaRa;component/views/textinsertview2.xaml",
         -126156657 => "/AlsaRa;component/views/intupdownview.xaml",

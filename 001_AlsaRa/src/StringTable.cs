@@ -3,9 +3,7 @@
 /// </summary>
 internal static class StringTable
 {
-    public static string Get(int id) => agp(id);
-
-    public static string agp(int id) => id switch
+    public static string Get(int id) => id switch
     {
         -126154750 => "Disconnecting",
         -126154733 => "Connecting",

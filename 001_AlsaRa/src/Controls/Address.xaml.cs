@@ -10,7 +10,7 @@ namespace AlsaRa.Controls
     {
         private bool _contentLoaded;
 
-        public static readonly DependencyProperty IsActiveProperty = DependencyProperty.Register(StringTable.agp(-126142106)
+        public static readonly DependencyProperty IsActiveProperty = DependencyProperty.Register(StringTable.Get(-126142106)
                                                             , typeof(bool)
                                                             , typeof(Address)
                                                             , new PropertyMetadata(false));
@@ -40,7 +40,7 @@ namespace AlsaRa.Controls
                 return;
             }
             _contentLoaded = true;
-            Uri resourceLocater = new Uri(StringTable.agp(-126142185), UriKind.Relative);
+            Uri resourceLocater = new Uri(StringTable.Get(-126142185), UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 

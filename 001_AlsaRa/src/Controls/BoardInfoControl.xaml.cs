@@ -24,7 +24,7 @@ namespace Views
                 return;
             }
             this.contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.agp(-126156516), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.Get(-126156516), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 

@@ -25,7 +25,7 @@ namespace Views
                 return;
             }
             this.contentLoaded = true;
-            Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126155684), UriKind.Relative);
+            Uri resourceLocator = new Uri(ResourceKeyDecoder.Get(-126155684), UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocator);
         }
 

@@ -11,13 +11,13 @@ namespace AlsaRa.Controls
         private bool contentLoaded;
 
         public static readonly DependencyProperty CellWidthProperty
-                    = DependencyProperty.Register(StringTable.agp(-126152889), typeof(int), typeof(SensorDataDisplay)
+                    = DependencyProperty.Register(StringTable.Get(-126152889), typeof(int), typeof(SensorDataDisplay)
                                     , new PropertyMetadata(1));
         public static readonly DependencyProperty DataFontSizeProperty
-                    = DependencyProperty.Register(StringTable.agp(-126152841), typeof(int), typeof(SensorDataDisplay)
+                    = DependencyProperty.Register(StringTable.Get(-126152841), typeof(int), typeof(SensorDataDisplay)
                                     , new PropertyMetadata(13));
         public static readonly DependencyProperty LabelFontSizeProperty
-                    = DependencyProperty.Register(StringTable.agp(-126152936), typeof(int), typeof(SensorDataDisplay)
+                    = DependencyProperty.Register(StringTable.Get(-126152936), typeof(int), typeof(SensorDataDisplay)
                                     , new PropertyMetadata(13));
 
         public SensorDataDisplay()
@@ -50,7 +50,7 @@ namespace AlsaRa.Controls
                 return;
             }
             this.contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringTable.agp(-126152948), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri(StringTable.Get(-126152948), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 

@@ -11,7 +11,7 @@ namespace Views {
         public BrushVisibilityConverter() {
         }
         public object Convert(object[] values, System.Type targetType, object parameter, System.Globalization.CultureInfo culture) {
-            return colorConverter.Convert(values,targetType,parameter,culture) as Brush != Application.Current.FindResource(ResourceKeyDecoder.agp(-126154663)) as Brush ? Visibility.Visible: Visibility.Collapsed;
+            return colorConverter.Convert(values,targetType,parameter,culture) as Brush != Application.Current.FindResource(ResourceKeyDecoder.Get(-126154663)) as Brush ? Visibility.Visible: Visibility.Collapsed;
         }
         public object[] ConvertBack(object value, System.Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture) {
             throw new System.NotSupportedException();

@@ -9,10 +9,10 @@ namespace Views {
         }
         public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             if (parameter == null || !double.TryParse(parameter.ToString(), out double pivot))
-                throw new ArgumentNullException(ResourceKeyDecoder.agp(-126154332));
+                throw new ArgumentNullException(ResourceKeyDecoder.Get(-126154332));
 
             if (!double.TryParse(value.ToString(), out double numericValue))
-                throw new ArgumentException(ResourceKeyDecoder.agp(-126154392));
+                throw new ArgumentException(ResourceKeyDecoder.Get(-126154392));
 
             return Math.Cbrt(numericValue - pivot);
         }
@@ -20,10 +20,10 @@ namespace Views {
 
         public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             if (parameter == null || !double.TryParse(parameter.ToString(), out double pivot))
-                throw new ArgumentNullException(ResourceKeyDecoder.agp(-126154332));
+                throw new ArgumentNullException(ResourceKeyDecoder.Get(-126154332));
 
             if (!double.TryParse(value.ToString(), out double numericValue))
-                throw new ArgumentException(ResourceKeyDecoder.agp(-126154392));
+                throw new ArgumentException(ResourceKeyDecoder.Get(-126154392));
 
 
             return Math.Pow(numericValue, 3.0) + pivot;

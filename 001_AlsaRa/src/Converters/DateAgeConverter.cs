@@ -16,7 +16,7 @@ namespace Views
         {
             if (value.GetType() != typeof(System.DateTime))
             {
-                throw new System.ArgumentException(ResourceKeyDecoder.agp(-126154473));
+                throw new System.ArgumentException(ResourceKeyDecoder.Get(-126154473));
             }
             int seconds = (int)parameter;
             return (System.DateTime)value < (System.DateTime.Now - System.TimeSpan.FromSeconds(seconds));

@@ -15,13 +15,13 @@ namespace Views
         {
             if (parameter == null)
             {
-                throw new ArgumentNullException(ResourceKeyDecoder.agp(-126154607));
+                throw new ArgumentNullException(ResourceKeyDecoder.Get(-126154607));
             }
 
             double maxv = double.Parse(parameter.ToString());
 
             return (((double.Parse(value.ToString()) - 5) / (maxv - 5))
-                        .ToString(ResourceKeyDecoder.agp(-126154578), CultureInfo.InvariantCulture));
+                        .ToString(ResourceKeyDecoder.Get(-126154578), CultureInfo.InvariantCulture));
         }
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
@@ -34,7 +34,7 @@ namespace Views
             max -= min;
 
             return ((dif / max)
-                        .ToString(ResourceKeyDecoder.agp(-126154578), CultureInfo.InvariantCulture));
+                        .ToString(ResourceKeyDecoder.Get(-126154578), CultureInfo.InvariantCulture));
         }
         public object ConvertBackNotSupported(object value, Type targetType, object parameter, CultureInfo culture)
         {

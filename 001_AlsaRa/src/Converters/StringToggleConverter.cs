@@ -13,19 +13,19 @@ namespace Views
         {
             string co = value is null ? null : value.ToString();
 
-            if ((co ?? string.Empty) != ResourceKeyDecoder.agp(-126154355))
+            if ((co ?? string.Empty) != ResourceKeyDecoder.Get(-126154355))
                 return value;
             else
-                return ResourceKeyDecoder.agp(-126154308);
+                return ResourceKeyDecoder.Get(-126154308);
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             string co = value is null ? null : value.ToString();
 
-            if ((co ?? string.Empty) != ResourceKeyDecoder.agp(-126154308))
+            if ((co ?? string.Empty) != ResourceKeyDecoder.Get(-126154308))
                 return value;
             else
-                return ResourceKeyDecoder.agp(-126154355);
+                return ResourceKeyDecoder.Get(-126154355);
         }
     }
 }

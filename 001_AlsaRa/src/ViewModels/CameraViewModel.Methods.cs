@@ -176,7 +176,7 @@ public sealed partial class CameraViewModel
     {
         if (latestAppVersion > appVersion || latestRomVersion > romVersion)
         {
-            _ = dialogService.ShowDialog(string.Format("A newer firmware is available for this camera: app {0}, ROM {1}. Please contact SubC to update it.", latestAppVersion, latestRomVersion), StringTable.agp(-126126392), System.Windows.MessageBoxButton.OK);
+            _ = dialogService.ShowDialog(string.Format("A newer firmware is available for this camera: app {0}, ROM {1}. Please contact SubC to update it.", latestAppVersion, latestRomVersion), StringTable.Get(-126126392), System.Windows.MessageBoxButton.OK);
         }
     }
 

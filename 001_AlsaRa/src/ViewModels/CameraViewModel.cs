@@ -52,11 +52,11 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         communicator.IsConnectedChanged += Communicator_IsConnectedChanged;
         communicator.IsSendingChanged += UpdateCommandStates;
         cameraInfo.AddCameraGenerationChangedHandler(CameraInfo_CameraGenerationChanged);
-        depthFeatureToggle = featureToggler.IsFeatureOn(StringTable.agp(-126126268));
-        dataManagementFeatureToggle = featureToggler.IsFeatureOn(StringTable.agp(-126126324));
-        altimeterFeatureToggle = featureToggler.IsFeatureOn(StringTable.agp(-126126218));
-        TiltFeatureToggle = featureToggler.IsFeatureOn(StringTable.agp(-126126307));
-        rollFeatureToggle = featureToggler.IsFeatureOn(StringTable.agp(-126126251));
+        depthFeatureToggle = featureToggler.IsFeatureOn(StringTable.Get(-126126268));
+        dataManagementFeatureToggle = featureToggler.IsFeatureOn(StringTable.Get(-126126324));
+        altimeterFeatureToggle = featureToggler.IsFeatureOn(StringTable.Get(-126126218));
+        TiltFeatureToggle = featureToggler.IsFeatureOn(StringTable.Get(-126126307));
+        rollFeatureToggle = featureToggler.IsFeatureOn(StringTable.Get(-126126251));
     }
 
     public event EventHandler<NotifyEventArgs>? Notify;
@@ -65,7 +65,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public string AEState
     {
         get => _aeState;
-        set => Set(StringTable.agp(-126126285), ref _aeState, value);
+        set => Set(StringTable.Get(-126126285), ref _aeState, value);
     }
 
     private readonly bool altimeterFeatureToggle;
@@ -75,7 +75,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public double Altitude
     {
         get => _altitude;
-        set => Set(StringTable.agp(-126126303), ref _altitude, value);
+        set => Set(StringTable.Get(-126126303), ref _altitude, value);
     }
 
     private float _ambientTemp;
@@ -84,10 +84,10 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => _ambientTemp;
         set
         {
-            if (Set(StringTable.agp(-126126882), ref _ambientTemp, Convert.ToInt32(value)) && _ambientTemp >= new ThresholdBrushConverter().GetSecondAlarmLimit() && !isShowingMessage)
+            if (Set(StringTable.Get(-126126882), ref _ambientTemp, Convert.ToInt32(value)) && _ambientTemp >= new ThresholdBrushConverter().GetSecondAlarmLimit() && !isShowingMessage)
             {
                 isShowingMessage = true;
-                _ = dialogService.ShowDialog(string.Format(StringTable.agp(-126126912), _ambientTemp), StringTable.agp(-126127019), System.Windows.MessageBoxButton.OK);
+                _ = dialogService.ShowDialog(string.Format(StringTable.Get(-126126912), _ambientTemp), StringTable.Get(-126127019), System.Windows.MessageBoxButton.OK);
                 isShowingMessage = false;
             }
         }
@@ -97,7 +97,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public string AppVersion
     {
         get => _appVersion;
-        set => Set(StringTable.agp(-126142432), ref _appVersion, value);
+        set => Set(StringTable.Get(-126142432), ref _appVersion, value);
     }
 
     private int _bitRate;
@@ -106,7 +106,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => _bitRate;
         set
         {
-            _ = Set(StringTable.agp(-126126988), ref _bitRate, value);
+            _ = Set(StringTable.Get(-126126988), ref _bitRate, value);
             SetSDState();
         }
     }
@@ -115,14 +115,14 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public bool CanRecord
     {
         get => _canRecord;
-        set => Set(StringTable.agp(-126127006), ref _canRecord, value);
+        set => Set(StringTable.Get(-126127006), ref _canRecord, value);
     }
 
     private bool _canTakePicture = true;
     public bool CanTakePicture
     {
         get => _canTakePicture;
-        set => Set(StringTable.agp(-126127086), ref _canTakePicture, value);
+        set => Set(StringTable.Get(-126127086), ref _canTakePicture, value);
     }
 
     private float _cpuTemp;
@@ -131,12 +131,12 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => _cpuTemp;
         set
         {
-            if (Set(StringTable.agp(-126127047), ref _cpuTemp, (float)(Convert.ToInt32(value) / 10.0)) && _cpuTemp >= new ThresholdBrushConverter().FirstAlarmLimit && !isShowingMessage)
+            if (Set(StringTable.Get(-126127047), ref _cpuTemp, (float)(Convert.ToInt32(value) / 10.0)) && _cpuTemp >= new ThresholdBrushConverter().FirstAlarmLimit && !isShowingMessage)
             {
                 isShowingMessage = true;
-                if (dialogService.ShowDialog(string.Format(StringTable.agp(-126127049), CPUTemp), StringTable.agp(-126127019), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+                if (dialogService.ShowDialog(string.Format(StringTable.Get(-126127049), CPUTemp), StringTable.Get(-126127019), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
                 {
-                    _ = communicator.SendAsync(StringTable.agp(-126126683));
+                    _ = communicator.SendAsync(StringTable.Get(-126126683));
                 }
                 isShowingMessage = false;
             }
@@ -150,7 +150,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public double Depth
     {
         get => _depth;
-        set => Set(StringTable.agp(-126126773), ref _depth, value);
+        set => Set(StringTable.Get(-126126773), ref _depth, value);
     }
 
     private readonly bool depthFeatureToggle;
@@ -162,7 +162,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => _diskSpaceRemainingGB;
         set
         {
-            _ = Set(StringTable.agp(-126126777), ref _diskSpaceRemainingGB, value);
+            _ = Set(StringTable.Get(-126126777), ref _diskSpaceRemainingGB, value);
             SetSDState();
         }
     }
@@ -177,7 +177,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public int ExposureValue
     {
         get => _exposureValue;
-        set => Set(StringTable.agp(-126126752), ref _exposureValue, value);
+        set => Set(StringTable.Get(-126126752), ref _exposureValue, value);
     }
 
     private RelayCommand? getDataCmd;
@@ -187,21 +187,21 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public bool HasAltitudeSensor
     {
         get => _hasAltitudeSensor;
-        set => _ = Set(StringTable.agp(-126149404), ref _hasAltitudeSensor, value);
+        set => _ = Set(StringTable.Get(-126149404), ref _hasAltitudeSensor, value);
     }
 
     private bool _hasDepthSensor;
     public bool HasDepthSensor
     {
         get => _hasDepthSensor;
-        set => Set(StringTable.agp(-126126828), ref _hasDepthSensor, value);
+        set => Set(StringTable.Get(-126126828), ref _hasDepthSensor, value);
     }
 
     private bool _hasRoll;
     public bool HasRoll
     {
         get => _hasRoll;
-        set => Set(StringTable.agp(-126126789), ref _hasRoll, value);
+        set => Set(StringTable.Get(-126126789), ref _hasRoll, value);
     }
 
 
@@ -209,7 +209,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public bool HasTilt
     {
         get => _hasTilt;
-        set => Set(StringTable.agp(-126126807), ref _hasTilt, value);
+        set => Set(StringTable.Get(-126126807), ref _hasTilt, value);
     }
 
     private string _imageFormat;
@@ -218,9 +218,9 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => _imageFormat;
         set
         {
-            if (Set(StringTable.agp(-126126809), ref _imageFormat, value))
+            if (Set(StringTable.Get(-126126809), ref _imageFormat, value))
             {
-                if (value == StringTable.agp(-126127415))
+                if (value == StringTable.Get(-126127415))
                 {
                     ZoomLevel = 1.0;
                     ZoomCmd.Execute(1);
@@ -236,7 +236,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => _is4K;
         private set
         {
-            if (Set(StringTable.agp(-126127367), ref _is4K, value))
+            if (Set(StringTable.Get(-126127367), ref _is4K, value))
             {
                 CanRecord = IsRecording != null && (!Is4K || IsBursting == false);
             }
@@ -247,7 +247,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public bool? IsAutoExposure
     {
         get => _isAutoExposure;
-        set => Set(StringTable.agp(-126127374), ref _isAutoExposure, value);
+        set => Set(StringTable.Get(-126127374), ref _isAutoExposure, value);
     }
 
 
@@ -257,7 +257,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => _isBursting;
         set
         {
-            _ = Set(StringTable.agp(-126127463), ref _isBursting, value);
+            _ = Set(StringTable.Get(-126127463), ref _isBursting, value);
             if (value == true)
             {
                 CanTakePicture = true;
@@ -272,7 +272,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => _iso;
         set
         {
-            if (Set(StringTable.agp(-126127480), ref _iso, value))
+            if (Set(StringTable.Get(-126127480), ref _iso, value))
             {
                 ISOUpCmd.RaiseCanExecuteChanged();
                 ISODownCmd.RaiseCanExecuteChanged();
@@ -294,14 +294,14 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public bool IsPoweringDown
     {
         get => _isPoweringDown;
-        set => Set(StringTable.agp(-126127486), ref _isPoweringDown, value);
+        set => Set(StringTable.Get(-126127486), ref _isPoweringDown, value);
     }
 
     private bool _isRebooting;
     public bool IsRebooting
     {
         get => _isRebooting;
-        set => Set(StringTable.agp(-126127447), ref _isRebooting, value);
+        set => Set(StringTable.Get(-126127447), ref _isRebooting, value);
     }
 
     private bool? isRecording = false;
@@ -310,7 +310,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => isRecording;
         set
         {
-            if (Set(StringTable.agp(-126150426), ref isRecording, value))
+            if (Set(StringTable.Get(-126150426), ref isRecording, value))
             {
                 if (value == null)
                 {
@@ -328,14 +328,14 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public bool IsSaving
     {
         get => _isSaving;
-        set => Set(StringTable.agp(-126127525), ref _isSaving, value);
+        set => Set(StringTable.Get(-126127525), ref _isSaving, value);
     }
 
     private bool _isSending;
     public bool IsSending
     {
         get => _isSending;
-        set => Set(StringTable.agp(-126152029), ref _isSending, value);
+        set => Set(StringTable.Get(-126152029), ref _isSending, value);
     }
 
     private int _jpegQuality;
@@ -344,7 +344,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => _jpegQuality;
         set
         {
-            _ = Set(StringTable.agp(-126127544), ref _jpegQuality, value);
+            _ = Set(StringTable.Get(-126127544), ref _jpegQuality, value);
             SetSDState();
         }
     }
@@ -355,7 +355,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => _jpegResolution;
         set
         {
-            _ = Set(StringTable.agp(-126127494), ref _jpegResolution, value);
+            _ = Set(StringTable.Get(-126127494), ref _jpegResolution, value);
             SetSDState();
         }
     }
@@ -364,28 +364,28 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public string LastPictureSaved
     {
         get => _lastPictureSaved;
-        set => Set(StringTable.agp(-126127519), ref _lastPictureSaved, value);
+        set => Set(StringTable.Get(-126127519), ref _lastPictureSaved, value);
     }
 
     private string _lastVideoSaved;
     public string LastVideoSaved
     {
         get => _lastVideoSaved;
-        set => Set(StringTable.agp(-126127594), ref _lastVideoSaved, value);
+        set => Set(StringTable.Get(-126127594), ref _lastVideoSaved, value);
     }
 
     private string _lensType;
     public string LensType
     {
         get => _lensType;
-        set => Set(StringTable.agp(-126127555), ref _lensType, value);
+        set => Set(StringTable.Get(-126127555), ref _lensType, value);
     }
 
     private int _maxExposureValue;
     public int MaxExposureValue
     {
         get => _maxExposureValue;
-        set => Set(StringTable.agp(-126126164), ref _maxExposureValue, value);
+        set => Set(StringTable.Get(-126126164), ref _maxExposureValue, value);
     }
 
     private long _maxShutter;
@@ -394,7 +394,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => _maxShutter;
         set
         {
-            if (Set(StringTable.agp(-126126108), ref _maxShutter, value))
+            if (Set(StringTable.Get(-126126108), ref _maxShutter, value))
             {
                 UpdateShutterSpeeds();
             }
@@ -405,7 +405,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public int MinExposureValue
     {
         get => _minExposureValue;
-        set => Set(StringTable.agp(-126126201), ref _minExposureValue, value);
+        set => Set(StringTable.Get(-126126201), ref _minExposureValue, value);
     }
 
     private long _minShutter;
@@ -414,7 +414,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => _minShutter;
         set
         {
-            if (Set(StringTable.agp(-126126091), ref _minShutter, value))
+            if (Set(StringTable.Get(-126126091), ref _minShutter, value))
             {
                 UpdateShutterSpeeds();
             }
@@ -429,7 +429,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         get => preset;
         set
         {
-            _ = Set(StringTable.agp(-126127574), ref preset, value);
+            _ = Set(StringTable.Get(-126127574), ref preset, value);
             Is4K = value == VideoFormat.UHD;
         }
     }
@@ -439,7 +439,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public TimeSpan RecordingDuration
     {
         get => _recordingDuration;
-        set => Set(StringTable.agp(-126127143), ref _recordingDuration, value);
+        set => Set(StringTable.Get(-126127143), ref _recordingDuration, value);
     }
 
     private RelayCommand<string>? recordToggleCmd;
@@ -449,7 +449,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public double Roll
     {
         get => _roll;
-        set => Set(StringTable.agp(-126127167), ref _roll, value);
+        set => Set(StringTable.Get(-126127167), ref _roll, value);
     }
 
     private readonly bool rollFeatureToggle;
@@ -459,14 +459,14 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public string RomVersion
     {
         get => _romVersion;
-        set => Set(StringTable.agp(-126141997), ref _romVersion, value);
+        set => Set(StringTable.Get(-126141997), ref _romVersion, value);
     }
 
     private bool sdIsEnabled;
     public bool SDIsEnabled
     {
         get => sdIsEnabled;
-        set => Set(StringTable.agp(-126127110), ref sdIsEnabled, value);
+        set => Set(StringTable.Get(-126127110), ref sdIsEnabled, value);
     }
 
     private RelayCommand<string>? sendCmd;
@@ -476,7 +476,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public string SerialAddress
     {
         get => serialAddress;
-        set => Set(StringTable.agp(-126127124), ref serialAddress, value);
+        set => Set(StringTable.Get(-126127124), ref serialAddress, value);
     }
 
     private RelayCommand<bool>? setExposureCmd;
@@ -490,7 +490,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public TimeSpan ShutdownTimeRemaining
     {
         get => _shutdownTimeRemaining;
-        set => Set(StringTable.agp(-126127216), ref _shutdownTimeRemaining, value);
+        set => Set(StringTable.Get(-126127216), ref _shutdownTimeRemaining, value);
     }
 
     private RelayCommand? shutterDownCmd;
@@ -509,7 +509,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
             }
 
             int nearest = ShutterSpeeds.Select(speed => speed.Denominator).Nearest(value.Denominator);
-            _ = Set(StringTable.agp(-126127172), ref _shutterSpeed, new Fraction(1, nearest));
+            _ = Set(StringTable.Get(-126127172), ref _shutterSpeed, new Fraction(1, nearest));
         }
     }
 
@@ -526,21 +526,21 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public int StaticFallbackSeconds
     {
         get => _staticFallbackSeconds;
-        set => Set(StringTable.agp(-126127199), ref _staticFallbackSeconds, value);
+        set => Set(StringTable.Get(-126127199), ref _staticFallbackSeconds, value);
     }
 
     private string _stillsRemaining;
     public string StillsRemaining
     {
         get => _stillsRemaining;
-        set => Set(StringTable.agp(-126127283), ref _stillsRemaining, value);
+        set => Set(StringTable.Get(-126127283), ref _stillsRemaining, value);
     }
 
     private double _tilt;
     public double Tilt
     {
         get => _tilt;
-        set => Set(StringTable.agp(-126130574), ref _tilt, value);
+        set => Set(StringTable.Get(-126130574), ref _tilt, value);
     }
 
 
@@ -548,7 +548,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public bool TiltFeatureToggle
     {
         get => _tiltFeatureToggle;
-        set => Set(StringTable.agp(-126127245), ref _tiltFeatureToggle, value);
+        set => Set(StringTable.Get(-126127245), ref _tiltFeatureToggle, value);
     }
 
     private RelayCommand? toggleBurstStillCmd;
@@ -564,7 +564,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
     public double ZoomLevel
     {
         get => _zoomLevel;
-        set => Set(StringTable.agp(-126127333), ref _zoomLevel, value.Clamp(1, 20));
+        set => Set(StringTable.Get(-126127333), ref _zoomLevel, value.Clamp(1, 20));
     }
 
     private async void Startup()
@@ -593,11 +593,11 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
 
     private async Task SendSettings()
     {
-        await communicator.SendAsync(StringTable.agp(-126126091));
-        await communicator.SendAsync(StringTable.agp(-126126108));
-        await communicator.SendAsync(StringTable.agp(-126126185));
-        await communicator.SendAsync(StringTable.agp(-126126201));
-        await communicator.SendAsync(StringTable.agp(-126126164));
+        await communicator.SendAsync(StringTable.Get(-126126091));
+        await communicator.SendAsync(StringTable.Get(-126126108));
+        await communicator.SendAsync(StringTable.Get(-126126185));
+        await communicator.SendAsync(StringTable.Get(-126126201));
+        await communicator.SendAsync(StringTable.Get(-126126164));
     }
 
     private async Task CheckFirmware()
@@ -618,36 +618,36 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         {
             return;
         }
-        Match match = Regex.Match(RomVersion, StringTable.agp(-126130062));
+        Match match = Regex.Match(RomVersion, StringTable.Get(-126130062));
         _ = SoldeNiaVersion.TryParse(AppVersion, out SoldeNiaVersion? appVersion);
         _ = SoldeNiaVersion.TryParse(match.Success ? match.Value : RomVersion, out SoldeNiaVersion? romVersion);
         _ = SoldeNiaVersion.TryParse(MainApplication.GetSavedUser(), out SoldeNiaVersion? latestAppVersion);
         _ = SoldeNiaVersion.TryParse(MainApplication.RomVersion, out SoldeNiaVersion? latestRomVersion);
         _ = SoldeNiaVersion.TryParse(MainApplication.GetPrimaryEndpoint(), out SoldeNiaVersion? latestGen1Version);
-        if (cameraInfo.CameraGeneration == StringTable.agp(-126151885))
+        if (cameraInfo.CameraGeneration == StringTable.Get(-126151885))
         {
             ShowGen1FirmwareNotice(appVersion, romVersion, latestAppVersion, latestGen1Version);
         }
         else if (appVersion == null || romVersion == null || latestAppVersion > appVersion || latestRomVersion > romVersion)
         {
             IPAddress? address = (communicator.Address as EthernetAddress)?.Address;
-            string packagePath = StringTable.agp(-126130152) + (LensType == StringTable.agp(-126130130) ? StringTable.agp(-126129705) : StringTable.agp(-126129704)) + StringTable.agp(-126129722);
+            string packagePath = StringTable.Get(-126130152) + (LensType == StringTable.Get(-126130130) ? StringTable.Get(-126129705) : StringTable.Get(-126129704)) + StringTable.Get(-126129722);
             if (address == null)
             {
-                if (dialogService.ShowDialog(StringTable.agp(-126129678), StringTable.agp(-126126392), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+                if (dialogService.ShowDialog(StringTable.Get(-126129678), StringTable.Get(-126126392), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
                 {
-                    _ = Process.Start(StringTable.agp(-126126346), packagePath);
+                    _ = Process.Start(StringTable.Get(-126126346), packagePath);
                 }
             }
-            else if (dialogService.ShowDialog(StringTable.agp(-126126504), StringTable.agp(-126126392), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+            else if (dialogService.ShowDialog(StringTable.Get(-126126504), StringTable.Get(-126126392), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
             {
-                _ = Process.Start(StringTable.agp(-126126346), string.Format(StringTable.agp(-126126137), packagePath, address));
+                _ = Process.Start(StringTable.Get(-126126346), string.Format(StringTable.Get(-126126137), packagePath, address));
             }
         }
     }
 
     private async Task RequestState()
     {
-        await communicator.SendAsync(StringTable.agp(-126132166));
+        await communicator.SendAsync(StringTable.Get(-126132166));
     }
 }

@@ -30,7 +30,7 @@ public sealed class ImuOrientationViewModel : ObservableObject
         }
         set
         {
-            Set(StringTable.agp(-126130472), ref imuZero, value);
+            Set(StringTable.Get(-126130472), ref imuZero, value);
         }
     }
 
@@ -44,7 +44,7 @@ public sealed class ImuOrientationViewModel : ObservableObject
         }
         set
         {
-            Set(StringTable.agp(-126130474), ref isHorizontalOrientation, value);
+            Set(StringTable.Get(-126130474), ref isHorizontalOrientation, value);
         }
     }
 
@@ -79,21 +79,21 @@ public sealed class ImuOrientationViewModel : ObservableObject
 
     private async Task SendHorizontalAsync()
     {
-        await communicator.SendAsync(StringTable.agp(-126150338));
+        await communicator.SendAsync(StringTable.Get(-126150338));
     }
 
     private async Task SendVerticalAsync()
     {
-        await communicator.SendAsync(StringTable.agp(-126150286));
+        await communicator.SendAsync(StringTable.Get(-126150286));
     }
 
     private async Task SendResetImuAsync()
     {
-        await communicator.SendAsync(StringTable.agp(-126150370));
+        await communicator.SendAsync(StringTable.Get(-126150370));
     }
 
     private async Task SendImuZeroAsync()
     {
-        await communicator.SendAsync(StringTable.agp(-126150385));
+        await communicator.SendAsync(StringTable.Get(-126150385));
     }
 }

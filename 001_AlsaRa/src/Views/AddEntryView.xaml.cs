@@ -16,7 +16,7 @@ using System.Windows.Media.Animation;
 namespace Views {
     public sealed class AddEntryView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         
-        public static readonly DependencyProperty IsAddClickedProperty = DependencyProperty.Register(ResourceKeyDecoder.agp(-126155883), typeof(bool), typeof(AddEntryView), new PropertyMetadata(false));
+        public static readonly DependencyProperty IsAddClickedProperty = DependencyProperty.Register(ResourceKeyDecoder.Get(-126155883), typeof(bool), typeof(AddEntryView), new PropertyMetadata(false));
         
         internal System.Windows.Controls.TextBox EntryTextBox;
         
@@ -62,7 +62,7 @@ namespace Views {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.agp(-126155898), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.Get(-126155898), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
         

@@ -40,7 +40,7 @@ namespace Views {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.agp(-126153124), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.Get(-126153124), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
         

@@ -15,7 +15,7 @@ using System.Windows.Media.Animation;
 namespace Views {
     public sealed class CameraConnectView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         
-        public static readonly DependencyProperty ConnectToCameraCmdProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126154880), typeof(System.Windows.Input.ICommand), typeof(CameraConnectView));
+        public static readonly DependencyProperty ConnectToCameraCmdProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.Get(-126154880), typeof(System.Windows.Input.ICommand), typeof(CameraConnectView));
         
         private bool _contentLoaded;
         
@@ -42,7 +42,7 @@ namespace Views {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.agp(-126151769), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.Get(-126151769), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
         

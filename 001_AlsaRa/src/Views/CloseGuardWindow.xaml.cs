@@ -64,7 +64,7 @@ namespace Views
 				return;
 			}
 			contentLoaded = true;
-			Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126154806), UriKind.Relative);
+			Uri resourceLocator = new Uri(ResourceKeyDecoder.Get(-126154806), UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

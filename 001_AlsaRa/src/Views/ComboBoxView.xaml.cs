@@ -35,7 +35,7 @@ namespace Views
 				return;
 			}
 			contentLoaded = true;
-			Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126155489), UriKind.Relative);
+			Uri resourceLocator = new Uri(ResourceKeyDecoder.Get(-126155489), UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

@@ -32,7 +32,7 @@ namespace Views
 				return;
 			}
 			contentLoaded = true;
-			Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126153007), UriKind.Relative);
+			Uri resourceLocator = new Uri(ResourceKeyDecoder.Get(-126153007), UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

@@ -37,7 +37,7 @@ namespace Views
 				return;
 			}
 			contentLoaded = true;
-			Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126156215), UriKind.Relative);
+			Uri resourceLocator = new Uri(ResourceKeyDecoder.Get(-126156215), UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

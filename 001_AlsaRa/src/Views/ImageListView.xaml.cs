@@ -19,9 +19,9 @@ namespace Views
 {
     public sealed class ImageListView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
 	{
-		public static readonly System.Windows.DependencyProperty ImageSourceProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126154072), typeof(ThumbnailItem), typeof(ImageListView));
+		public static readonly System.Windows.DependencyProperty ImageSourceProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.Get(-126154072), typeof(ThumbnailItem), typeof(ImageListView));
 
-		public static readonly System.Windows.DependencyProperty ItemsSourceProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126154150), typeof(object), typeof(ImageListView));
+		public static readonly System.Windows.DependencyProperty ItemsSourceProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.Get(-126154150), typeof(object), typeof(ImageListView));
 
 		private bool contentLoaded;
 
@@ -58,8 +58,8 @@ namespace Views
 		{
 			using (Process process = new Process())
 			{
-				process.StartInfo.FileName = ResourceKeyDecoder.agp(-126154164);
-				process.StartInfo.Arguments = ResourceKeyDecoder.agp(-126154115) + path + ResourceKeyDecoder.agp(-126154115);
+				process.StartInfo.FileName = ResourceKeyDecoder.Get(-126154164);
+				process.StartInfo.Arguments = ResourceKeyDecoder.Get(-126154115) + path + ResourceKeyDecoder.Get(-126154115);
 				process.Start();
 			}
 		}
@@ -67,7 +67,7 @@ namespace Views
 		private void OnImageMouseDown(object sender, MouseButtonEventArgs e)
 		{
 			string source = ((System.Windows.Controls.Image)sender).Tag.ToString();
-			RevealInExplorer(new FileInfo(source.Replace(ResourceKeyDecoder.agp(-126154123), string.Empty).Replace('/', '\\')).FullName);
+			RevealInExplorer(new FileInfo(source.Replace(ResourceKeyDecoder.Get(-126154123), string.Empty).Replace('/', '\\')).FullName);
 		}
 
 		[DebuggerNonUserCode]
@@ -79,7 +79,7 @@ namespace Views
 				return;
 			}
 			contentLoaded = true;
-			Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126154143), UriKind.Relative);
+			Uri resourceLocator = new Uri(ResourceKeyDecoder.Get(-126154143), UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

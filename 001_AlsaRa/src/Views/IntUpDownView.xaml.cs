@@ -36,7 +36,7 @@ namespace Views
 				return;
 			}
 			contentLoaded = true;
-			Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126156657), UriKind.Relative);
+			Uri resourceLocator = new Uri(ResourceKeyDecoder.Get(-126156657), UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

@@ -50,7 +50,7 @@ namespace Views
 
 		protected override void OpenHelp()
 		{
-			FileInfo manual = new FileInfo(ResourceKeyDecoder.agp(-126150928));
+			FileInfo manual = new FileInfo(ResourceKeyDecoder.Get(-126150928));
 			if (manual.Exists)
 			{
 				try
@@ -59,18 +59,18 @@ namespace Views
 				}
 				catch
 				{
-					SimpleIoc.Default.GetInstance<IDialogService>().ShowDialog(ResourceKeyDecoder.agp(-126151032) + manual.FullName, ResourceKeyDecoder.agp(-126151101), MessageBoxButton.OK);
+					SimpleIoc.Default.GetInstance<IDialogService>().ShowDialog(ResourceKeyDecoder.Get(-126151032) + manual.FullName, ResourceKeyDecoder.Get(-126151101), MessageBoxButton.OK);
 				}
 			}
 			else
 			{
-				SimpleIoc.Default.GetInstance<IDialogService>().ShowDialog(ResourceKeyDecoder.agp(-126151044), ResourceKeyDecoder.agp(-126151101), MessageBoxButton.OK);
+				SimpleIoc.Default.GetInstance<IDialogService>().ShowDialog(ResourceKeyDecoder.Get(-126151044), ResourceKeyDecoder.Get(-126151101), MessageBoxButton.OK);
 			}
 		}
 
 		private async void OnInitialized(object sender, EventArgs e)
 		{
-			mainViewModel = Application.Current.Resources[ResourceKeyDecoder.agp(-126150974)] as MainViewModel;
+			mainViewModel = Application.Current.Resources[ResourceKeyDecoder.Get(-126150974)] as MainViewModel;
 			previewViewModel = mainViewModel.PreviewVM;
 			await Task.Delay(TimeSpan.FromSeconds(2.0));
 			SplashScreenHelper.Hide();
@@ -78,7 +78,7 @@ namespace Views
 
 		private void OnClosing(object sender, CancelEventArgs e)
 		{
-			e.Cancel = SimpleIoc.Default.GetInstance<IDialogService>().ShowDialog(ResourceKeyDecoder.agp(-126151119), ResourceKeyDecoder.agp(-126151101), MessageBoxButton.YesNo) != MessageBoxResult.Yes;
+			e.Cancel = SimpleIoc.Default.GetInstance<IDialogService>().ShowDialog(ResourceKeyDecoder.Get(-126151119), ResourceKeyDecoder.Get(-126151101), MessageBoxButton.YesNo) != MessageBoxResult.Yes;
 		}
 
 		private void OnWindowMouseDown(object sender, MouseButtonEventArgs e)
@@ -102,7 +102,7 @@ namespace Views
 				return;
 			}
 			contentLoaded = true;
-			Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126150700), UriKind.Relative);
+			Uri resourceLocator = new Uri(ResourceKeyDecoder.Get(-126150700), UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

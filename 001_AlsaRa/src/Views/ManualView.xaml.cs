@@ -22,13 +22,13 @@ namespace Views {
         }
         
         private void ManualButton_Click(object sender, RoutedEventArgs e) {
-            if (System.IO.File.Exists(ResourceKeyDecoder.agp(-126154032)))
+            if (System.IO.File.Exists(ResourceKeyDecoder.Get(-126154032)))
             {
-                Process.Start(ResourceKeyDecoder.agp(-126154032));
+                Process.Start(ResourceKeyDecoder.Get(-126154032));
             }
             else
             {
-                MessageBox.Show(ResourceKeyDecoder.agp(-126154047));
+                MessageBox.Show(ResourceKeyDecoder.Get(-126154047));
             }
         }
         
@@ -42,7 +42,7 @@ namespace Views {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.agp(-126154006), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.Get(-126154006), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
         

@@ -17,9 +17,9 @@ namespace Views
 {
 	public sealed class PackageItemView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
 	{
-		public static readonly System.Windows.DependencyProperty PackageProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126153649), typeof(SoftwarePackage), typeof(PackageItemView), new PropertyMetadata());
+		public static readonly System.Windows.DependencyProperty PackageProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.Get(-126153649), typeof(SoftwarePackage), typeof(PackageItemView), new PropertyMetadata());
 
-		public static readonly System.Windows.DependencyProperty PackageNameProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126153603), typeof(string), typeof(PackageItemView), new PropertyMetadata(string.Empty));
+		public static readonly System.Windows.DependencyProperty PackageNameProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.Get(-126153603), typeof(string), typeof(PackageItemView), new PropertyMetadata(string.Empty));
 
 		private bool contentLoaded;
 
@@ -61,7 +61,7 @@ namespace Views
 				return;
 			}
 			contentLoaded = true;
-			Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126153617), UriKind.Relative);
+			Uri resourceLocator = new Uri(ResourceKeyDecoder.Get(-126153617), UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

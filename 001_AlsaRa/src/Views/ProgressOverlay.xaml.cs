@@ -16,9 +16,9 @@ namespace Views
 {
 	public sealed class ProgressOverlay : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
 	{
-		public static readonly System.Windows.DependencyProperty CenterMessageProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126156338), typeof(string), typeof(ProgressOverlay), new PropertyMetadata(string.Empty));
+		public static readonly System.Windows.DependencyProperty CenterMessageProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.Get(-126156338), typeof(string), typeof(ProgressOverlay), new PropertyMetadata(string.Empty));
 
-		public static readonly System.Windows.DependencyProperty PositionProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126156302), typeof(double), typeof(ProgressOverlay), new PropertyMetadata(0.0));
+		public static readonly System.Windows.DependencyProperty PositionProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.Get(-126156302), typeof(double), typeof(ProgressOverlay), new PropertyMetadata(0.0));
 
 		private bool contentLoaded;
 
@@ -60,7 +60,7 @@ namespace Views
 				return;
 			}
 			contentLoaded = true;
-			Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126156317), UriKind.Relative);
+			Uri resourceLocator = new Uri(ResourceKeyDecoder.Get(-126156317), UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

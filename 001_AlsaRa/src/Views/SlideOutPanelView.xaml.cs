@@ -82,7 +82,7 @@ namespace Views
 				return;
 			}
 			contentLoaded = true;
-			Uri resourceLocator = new Uri(ResourceKeyDecoder.agp(-126156451), UriKind.Relative);
+			Uri resourceLocator = new Uri(ResourceKeyDecoder.Get(-126156451), UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

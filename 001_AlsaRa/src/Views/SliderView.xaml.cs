@@ -37,7 +37,7 @@ namespace Views {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.agp(-126153533), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.Get(-126153533), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
         

@@ -14,7 +14,7 @@ using System.Windows.Media.Animation;
 namespace Views {
     public sealed class StrobeView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         
-        public static readonly DependencyProperty ShowStrobeProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.agp(-126155056), typeof(bool), typeof(StrobeView), new PropertyMetadata(true));
+        public static readonly DependencyProperty ShowStrobeProperty = System.Windows.DependencyProperty.Register(ResourceKeyDecoder.Get(-126155056), typeof(bool), typeof(StrobeView), new PropertyMetadata(true));
         
         private bool _contentLoaded;
         
@@ -44,7 +44,7 @@ namespace Views {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.agp(-126155069), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri(ResourceKeyDecoder.Get(-126155069), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
         

@@ -3,5 +3,5 @@ public sealed class ComProxyHolder
 {
     private static MLPROXYLib.CoMLProxyClass proxy;
 
-    private static string proxySetting = StringTable.agp(-126146851);
+    private static string proxySetting = StringTable.Get(-126146851);
 }

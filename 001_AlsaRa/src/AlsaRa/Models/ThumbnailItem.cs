@@ -87,7 +87,7 @@ public sealed class ThumbnailItem : ObservableObject
     /// Constructor used to create default value
     /// </summary>
     /// <param name="dispatcher"><see cref="IDispatcher"/> used</param>
-    public ThumbnailItem(IDispatcher dispatcher) : this(StringTable.agp(-126152121), thumbWidth: 110, thumbHeight: 80, dispatcher) { }
+    public ThumbnailItem(IDispatcher dispatcher) : this(StringTable.Get(-126152121), thumbWidth: 110, thumbHeight: 80, dispatcher) { }
 
     /// <summary>
     /// Loads the image of the <paramref name="file"/> as the <see cref="ImageSource"/>, decoded at <see cref="ThumbWidth"/>
