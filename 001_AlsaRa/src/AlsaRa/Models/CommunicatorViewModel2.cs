@@ -43,9 +43,9 @@ public sealed partial class CommunicatorViewModel2 : ObservableObject, INotifier
     public CommunicatorViewModel2(SelectableCommunicator communicator, ISettingsService settings, IDialogService dialog, IHelpService help)
     {
         Communicator = communicator;
-        foreach (var communicator_to_fix in Communicator.Communicators)
+        foreach (var item in Communicator.Communicators)
         {
-            communicator_to_fix.IsConnectedChanged += (sender, e) =>
+            item.IsConnectedChanged += (sender, e) =>
             {
                 if (!(sender is IEthernetCommunicator c))
                     return;
