@@ -606,7 +606,7 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         {
             return;
         }
-        if (MainApplication.GetSavedUser() == string.Empty && MainApplication.RomVersion == string.Empty)
+        if (MainApplication.GetAppVersion() == string.Empty && MainApplication.RomVersion == string.Empty)
         {
             return;
         }
@@ -614,16 +614,16 @@ public sealed partial class CameraViewModel : GalaSoft.MvvmLight.ObservableObjec
         {
             return;
         }
-        if (AppVersion == MainApplication.GetSavedUser() && RomVersion == MainApplication.RomVersion)
+        if (AppVersion == MainApplication.GetAppVersion() && RomVersion == MainApplication.RomVersion)
         {
             return;
         }
         Match match = Regex.Match(RomVersion, StringTable.Get(-126130062));
         _ = SoldeNiaVersion.TryParse(AppVersion, out SoldeNiaVersion? appVersion);
         _ = SoldeNiaVersion.TryParse(match.Success ? match.Value : RomVersion, out SoldeNiaVersion? romVersion);
-        _ = SoldeNiaVersion.TryParse(MainApplication.GetSavedUser(), out SoldeNiaVersion? latestAppVersion);
+        _ = SoldeNiaVersion.TryParse(MainApplication.GetAppVersion(), out SoldeNiaVersion? latestAppVersion);
         _ = SoldeNiaVersion.TryParse(MainApplication.RomVersion, out SoldeNiaVersion? latestRomVersion);
-        _ = SoldeNiaVersion.TryParse(MainApplication.GetPrimaryEndpoint(), out SoldeNiaVersion? latestGen1Version);
+        _ = SoldeNiaVersion.TryParse(MainApplication.GetGen1Version(), out SoldeNiaVersion? latestGen1Version);
         if (cameraInfo.CameraGeneration == StringTable.Get(-126151885))
         {
             ShowGen1FirmwareNotice(appVersion, romVersion, latestAppVersion, latestGen1Version);

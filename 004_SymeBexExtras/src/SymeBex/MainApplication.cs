@@ -11,9 +11,9 @@ namespace SymeBex
     {
         public static string RomVersion { get; } = ReadLatest();
 
-        public static string GetSavedUser() => string.Empty;
+        public static string GetAppVersion() => string.Empty;
 
-        public static string GetPrimaryEndpoint() => string.Empty;
+        public static string GetGen1Version() => string.Empty;
 
         private static string ReadLatest()
         {
